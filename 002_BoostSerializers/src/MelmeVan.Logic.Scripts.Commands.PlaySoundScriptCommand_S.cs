@@ -1,0 +1,40 @@
+using System;
+using Tomahawk.Serialization.SerialBoost;
+using Tomahawk.Serialization.SerialBoost.Attributes;
+using Tomahawk.Serialization.SerialBoost.IO;
+using Tomahawk.Serialization.SerialBoost.Serializers;
+
+namespace BoostSerializers
+{
+    /// <summary>
+    /// Binary reader and writer for PlaySoundScriptCommand; fields go in a fixed order that
+    /// DeserializeInner must read back identically.
+    /// </summary>
+    public class MelmeVan_Logic_Scripts_Commands_PlaySoundScriptCommand : BoostSerializer
+    {    
+		public override string TypeName { get { return "MelmeVan.Logic.Scripts.Commands.PlaySoundScriptCommand"; } }
+		public override string ShortTypeName { get { return "PlaySoundScriptCommand"; } }
+		public override Object CreateInstance() { return new MelmeVan.Logic.Scripts.Commands.PlaySoundScriptCommand(); }
+        public override void Serialize(Object obj2Serialize, EndianBinaryWriter writer) { SerializeInner(obj2Serialize, writer); }
+
+		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
+		{
+			var b2 = obj2Serialize as MelmeVan.Logic.Scripts.Commands.PlaySoundScriptCommand;
+			// A null string is written as empty, so after a round trip MapElementID, Song and
+			// Sound are never null, only empty.
+			writer.Write(b2.MapElementID != null ? b2.MapElementID : "");
+			writer.Write(b2.Song != null ? b2.Song : "");
+			writer.Write(b2.Sound != null ? b2.Sound : "");
+		}
+
+		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
+		{
+			var b2 = targetObj as MelmeVan.Logic.Scripts.Commands.PlaySoundScriptCommand;
+			// Reads must follow the write order exactly; swapping Song and Sound here would
+			// silently exchange their values.
+			b2.MapElementID = reader.ReadString ();
+			b2.Song = reader.ReadString ();
+			b2.Sound = reader.ReadString ();
+		}
+	}
+}

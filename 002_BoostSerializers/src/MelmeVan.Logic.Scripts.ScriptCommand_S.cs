@@ -1,0 +1,32 @@
+using System;
+using Tomahawk.Serialization.SerialBoost;
+using Tomahawk.Serialization.SerialBoost.Attributes;
+using Tomahawk.Serialization.SerialBoost.IO;
+using Tomahawk.Serialization.SerialBoost.Serializers;
+
+namespace BoostSerializers
+{
+    /// <summary>
+    /// Reader and writer for the base ScriptCommand, which carries only MapElementID.
+    /// </summary>
+    public class MelmeVan_Logic_Scripts_ScriptCommand : BoostSerializer
+    {    
+		public override string TypeName { get { return "MelmeVan.Logic.Scripts.ScriptCommand"; } }
+		public override string ShortTypeName { get { return "ScriptCommand"; } }
+		public override Object CreateInstance() { return new MelmeVan.Logic.Scripts.ScriptCommand(); }
+        public override void Serialize(Object obj2Serialize, EndianBinaryWriter writer) { SerializeInner(obj2Serialize, writer); }
+
+		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
+		{
+			var b2 = obj2Serialize as MelmeVan.Logic.Scripts.ScriptCommand;
+			// Null is written as an empty string, so the field is never null after reading.
+			writer.Write(b2.MapElementID != null ? b2.MapElementID : "");
+		}
+
+		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
+		{
+			var b2 = targetObj as MelmeVan.Logic.Scripts.ScriptCommand;
+			b2.MapElementID = reader.ReadString ();
+		}
+	}
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+using Tomahawk.Serialization.SerialBoost;
+using Tomahawk.Serialization.SerialBoost.Attributes;
+using Tomahawk.Serialization.SerialBoost.IO;
+using Tomahawk.Serialization.SerialBoost.Serializers;
+
+namespace BoostSerializers
+{
+    /// <summary>
+    /// Reader and writer for Script, which holds an ID and an optional list of commands.
+    /// </summary>
+    public class MelmeVan_Logic_Scripts_Script : BoostSerializer
+    {    
+		public override string TypeName { get { return "MelmeVan.Logic.Scripts.Script"; } }
+		public override string ShortTypeName { get { return "Script"; } }
+		public override Object CreateInstance() { return new MelmeVan.Logic.Scripts.Script(); }
+        public override void Serialize(Object obj2Serialize, EndianBinaryWriter writer) { SerializeInner(obj2Serialize, writer); }
+
+		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
+		{
+			var b2 = obj2Serialize as MelmeVan.Logic.Scripts.Script;
+			writer.Write(b2.ID != null ? b2.ID : "");
+			// The flag keeps a null list distinct from an empty one; the count follows only when
+			// the flag is true.
+			writer.Write(b2.indexScriptCommand != null);
+			if (b2.indexScriptCommand != null) { 
+				writer.Write (b2.indexScriptCommand.Count);
+
+				foreach( var i in b2.indexScriptCommand )
+				{
+					// Commands are written through the base object-field path, so each can be a
+					// ScriptCommand subclass and be handled by that subclass's serializer.
+					base.SerializeObjectField(writer, i);
+				}
+			}
+		}
+
+		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
+		{
+			var b2 = targetObj as MelmeVan.Logic.Scripts.Script;
+			b2.ID = reader.ReadString ();
+			if (reader.ReadBoolean ()) {
+				b2.indexScriptCommand = new SerializableList<MelmeVan.Logic.Scripts.ScriptCommand>();
+
+				var iCount = reader.ReadInt32 ();
+				while (iCount > 0) {
+					// The read must go through the same base path so that the subclass written for
+					// each element is restored.
+					var temp = base.DeserializeObjectField<MelmeVan.Logic.Scripts.ScriptCommand>(reader);
+					b2.indexScriptCommand.Add (temp);
+					iCount--;
+				}
+			} else {
+				b2.indexScriptCommand = null;
+			}
+		}
+	}
+}

@@ -1,0 +1,84 @@
+using Tomahawk.Runtime.Logic.UI;
+using Tomahawk.Serialization.SerialBoost;
+using Tomahawk.Serialization.SerialBoost.IO;
+using MelmeVan.Logic.UI;
+using Tomahawk.Runtime.Canvas.CanvasManager;
+using Tomahawk.Runtime.Timeline;
+
+namespace BoostSerializers
+{
+	public class MelmeVan_Logic_UI_AudiogramToolScene : BoostSerializer
+	{
+      public override string TypeName
+		{
+         get
+         {
+				return "MelmeVan.Logic.UI.AudiogramToolScene";
+			}
+		}
+
+		public override string ShortTypeName
+		{
+			get
+			{
+				return "AudiogramToolScene";
+			}
+		}
+
+		public override object CreateInstance()
+		{
+			return new AudiogramToolScene();
+		}
+
+		public override void Serialize( object obj2Serialize, EndianBinaryWriter writer)
+		{
+			SerializeInner(obj2Serialize, writer );
+			
+		}
+
+		/// <summary>
+		/// The stream has no field names, so the read order is the format: UIName, the child list,
+		/// CanvasLayer, Timeline, then Enabled, Keyboard and Player.
+		/// </summary>
+		public override void DeserializeInner( EndianBinaryReader reader, object targetObj )
+		{
+			AudiogramToolScene obj = targetObj as AudiogramToolScene;
+			obj.UIName = reader.ReadString();
+			
+			// This flag tells an absent list apart from a present one. False leaves ChildControls
+			// null. True builds a list, which may stay empty.
+			if ( reader.ReadBoolean() )
+			{
+				
+				obj.ChildControls = new SerializableList<XUIControl>();
+				int ChildControlsCount = reader.ReadInt32();
+				// A count of zero or less reads nothing and leaves the list empty.
+				while ( ChildControlsCount > 0 )
+				{
+					XUIControl temp = DeserializeObjectField<XUIControl>( reader );
+					obj.ChildControls.Add( temp );
+					--ChildControlsCount;
+				}
+			}
+			else
+			{
+				obj.ChildControls = null;
+			}
+
+			
+			// The layer is stored as its int value. A number with no named member still casts
+			// without error.
+			obj.CanvasLayer = (CanvasManager.CanvasLayers)reader.ReadInt32();
+			obj.Timeline = ( DeserializeObjectField<Timeline>( reader ) );
+			
+			// Initializer members run in the order they are written, so Enabled, Keyboard and
+			// Player are read in exactly that sequence.
+			obj.InputConfig = new XUIScene.HandleInputConfig
+				{ 
+					Enabled = reader.ReadBoolean(),
+					Keyboard = reader.ReadBoolean(),
+					Player = (XUIScene.PlayerInputFilter)reader.ReadInt32(),
+				};			
+		}
+	}
+}

@@ -1,0 +1,51 @@
+using System;
+
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+using Vector2 = Microsoft.Xna.Framework.Vector2;
+using Vector3 = Microsoft.Xna.Framework.Vector3;
+using Vector4 = Microsoft.Xna.Framework.Vector4;
+using Matrix = Microsoft.Xna.Framework.Matrix;
+
+
+namespace Tomahawk.Runtime.Rendering.Particles
+{
+	/// <summary>
+    /// The structure used to pass particle information to the particle shader.
+    /// This structure matches the vertex declaration and the layout of the
+    /// Particle structure.
+    /// </summary>
+    public struct ParticleVertex
+    {
+        // Stores the starting position of the particle
+        public Vector3 Position;
+
+
+        // Stores the current velocity of the particle
+        public Vector3 Velocity;
+
+
+        // Each particle has its own random value, which will be passed into the
+        // shader and used to drive the particle behavior.
+        public Color Random;
+
+
+        // The particle's age, in seconds since its creation
+        public float Time;
+
+
+        // Describe the layout of this vertex structure.
+        public static readonly VertexElement[] VertexElements =
+        {
+			new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
+            new VertexElement(0, 12, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Normal, 0),
+            new VertexElement(0, 24, VertexElementFormat.Color, VertexElementMethod.Default, VertexElementUsage.Color, 0),
+            new VertexElement(0, 28, VertexElementFormat.Single, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0)
+        };
+
+
+        // Describe the size of this vertex structure.
+        public const int SizeInBytes = 32;
+    }
+}
