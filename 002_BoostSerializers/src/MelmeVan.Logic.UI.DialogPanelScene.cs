@@ -2,7 +2,7 @@ using Tomahawk.Runtime.Logic.UI;
 using Tomahawk.Serialization.SerialBoost;
 using Tomahawk.Serialization.SerialBoost.IO;
 using MelmeVan.Logic.UI;
-using Tomahawk.Runtime.Canvas.CanvasManager;
+using Tomahawk.Runtime.Canvas;
 using Tomahawk.Runtime.Timeline;
 
 namespace BoostSerializers

@@ -231,7 +231,7 @@ namespace Tomahawk.Runtime
                 this.engineConfigArchetype = value;
             }
         }
-        public void Run()
+        public new void Run()
         {
             // Run builds the configuration before anything else; every later step, including the
             // graphics settings and the vsync flag, reads from it, so a null result from
@@ -290,10 +290,9 @@ namespace Tomahawk.Runtime
             PresentationParameters param = e.GraphicsDeviceInformation.PresentationParameters;
             // Reads through the static instance rather than this, so it assumes this object is
             // Engine.Instance.
-            MultiSampleType mt = Engine.Instance.EngineConfiguration._Video.multisampling;
+            int mt = Engine.Instance.EngineConfiguration._Video.multisampling;
             
-            param.MultiSampleQuality = 0;
-            param.MultiSampleType = mt;
+            param.MultiSampleCount = mt;
         }
 
         private void OnDeviceReset( object sender, EventArgs e )
@@ -578,26 +577,23 @@ namespace Tomahawk.Runtime
         {
             // The 512x512 shadow target is created only here, so RenderShadows must not run before
             // SetupShadowMap.
-            rtShadowMap = new RenderTarget2D( device, 512, 512, 1, SurfaceFormat.Color );
+            rtShadowMap = new RenderTarget2D( device, 512, 512, false, SurfaceFormat.Color, DepthFormat.Depth24 );
         }
 
         public void RenderShadows( GraphicsDevice device )
         {
-            device.RenderState.AlphaBlendEnable = false;
-            device.RenderState.AlphaTestEnable = false;
-            device.RenderState.DepthBufferEnable = true;
-            device.RenderState.DepthBufferFunction = CompareFunction.LessEqual;
-            device.RenderState.DepthBufferWriteEnable = true;
+            device.BlendState = BlendState.Opaque;
+            device.DepthStencilState = DepthStencilState.Default;
 
-            // The target is only cleared to white and then unbound; GetTexture must follow the
-            // unbind to read the result.
-            device.SetRenderTarget( 0, rtShadowMap );
+            // The target is only cleared to white and then unbound; it is read as the texture
+            // after the unbind.
+            device.SetRenderTarget( rtShadowMap );
 
             this.graphicsDeviceManager.GraphicsDevice.Clear( Color.White );
 
-            device.SetRenderTarget( 0, null );
+            device.SetRenderTarget( null );
 
-            this.txShadowMap = rtShadowMap.GetTexture();
+            this.txShadowMap = rtShadowMap;
         }
         #endregion
 
@@ -906,11 +902,8 @@ namespace Tomahawk.Runtime
 
         private void setDeviceStateDefault3D( GraphicsDevice device )
         {
-            device.RenderState.AlphaBlendEnable = true;
-            device.RenderState.SourceBlend = Blend.One;
-            device.RenderState.DestinationBlend = Blend.DestinationAlpha;
-            device.SamplerStates[ 0 ].AddressU = TextureAddressMode.Wrap;
-            device.SamplerStates[ 0 ].AddressV = TextureAddressMode.Wrap;
+            device.BlendState = new BlendState { ColorSourceBlend = Blend.One, AlphaSourceBlend = Blend.One, ColorDestinationBlend = Blend.DestinationAlpha, AlphaDestinationBlend = Blend.DestinationAlpha };
+            device.SamplerStates[ 0 ] = SamplerState.LinearWrap;
         }
 
         #endregion

@@ -46,14 +46,22 @@ namespace Tomahawk.Serialization.SerialBoost
         /// </summary>
         /// <param name="obj2Serialize"></param>
         /// <param name="binW"></param>
-        public abstract void SerializeInner(object obj2Serialize, EndianBinaryWriter binW);
+        /// <remarks>Serializers generated for reading only don't write: they throw.</remarks>
+        public virtual void SerializeInner(object obj2Serialize, EndianBinaryWriter binW)
+        {
+            throw new NotSupportedException(this.TypeName + " has no write side");
+        }
 
         /// <summary>
         /// Deserialize the class from the binary stream.
         /// </summary>
         /// <param name="?"></param>
         /// <returns></returns>
-        public abstract void DeserializeInner(EndianBinaryReader binR, object targetObj);
+        /// <remarks>Serializers generated without a read side throw.</remarks>
+        public virtual void DeserializeInner(EndianBinaryReader binR, object targetObj)
+        {
+            throw new NotSupportedException(this.TypeName + " has no read side");
+        }
 
         /// <summary>
         /// CreateInstance supplies the object and DeserializeInner fills it; no type name is read

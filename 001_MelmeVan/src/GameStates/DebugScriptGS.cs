@@ -1,5 +1,4 @@
 using Tomahawk.Runtime;
-using Tomahawk.Runtime.Rendering.Objects;
 using Tomahawk.Runtime.Logic;
 using Microsoft.Xna.Framework.Media;
 

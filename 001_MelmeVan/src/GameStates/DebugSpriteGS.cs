@@ -1,6 +1,5 @@
 using MelmeVan.Logic.Sprite;
 using Tomahawk.Runtime;
-using Tomahawk.Runtime.Engine;
 using Tomahawk.Runtime.Logic;
 
 namespace MelmeVan.GameStates

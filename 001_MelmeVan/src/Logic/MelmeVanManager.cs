@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 using Tomahawk.Runtime;
 using Tomahawk.Runtime.Logic.UI;
 using MelmeVan.GameStates;
-using Tomahawk.Runtime.GameState;
+using static Tomahawk.Runtime.GameState;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.GamerServices;
 using MelmeVan.Storage;

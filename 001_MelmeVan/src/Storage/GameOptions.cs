@@ -2,12 +2,10 @@ using System;
 using Tomahawk.Runtime.Localization;
 using System.Xml.Serialization;
 using Tomahawk.Serialization.SerialBoost;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using Tomahawk.Runtime.Player;
 using Tomahawk.Runtime;
-using Tomahawk.Runtime.Util;
 
 namespace MelmeVan.Storage
 {

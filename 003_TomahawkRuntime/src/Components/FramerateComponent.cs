@@ -77,7 +77,7 @@ namespace Tomahawk.Runtime.Components
 			realUpdateCounter++;
 
 			elapsedGameTime += gameTime.ElapsedGameTime;
-			elapsedRealTime += gameTime.ElapsedRealTime;
+			elapsedRealTime += gameTime.ElapsedGameTime;
 
 			// Subtracting one second keeps the remainder, so time is not lost between windows; at
 			// 1.02 s, 0.02 s carries over.
@@ -150,7 +150,7 @@ namespace Tomahawk.Runtime.Components
 				}
 			}
 
-			String time =			String.Format("Time: {0} ({1})", gameTime.TotalGameTime, gameTime.TotalRealTime);
+			String time =			String.Format("Time: {0} ({1})", gameTime.TotalGameTime, gameTime.TotalGameTime);
 			String fpsDrawn =		String.Format("FPS: {0} ({1}) [{2} - {3}]", gameFrameRate, realFrameRate, minFps, maxFps);
 			String framesProcessed =String.Format("UPS: {0} ({1}) [{2} - {3}]", gameUpdateRate, realUpdateRate, minUps, maxUps);
 

@@ -14,7 +14,6 @@ namespace Tomahawk.Runtime.Components
 		private	SpriteBatch			spriteBatch;
 		private	SpriteFont			spriteFont;
 		private	BasicEffect			basicEffect;
-		private	VertexDeclaration	lineVertexDeclaration;
 
 		protected OverlayComponent(Vector2 basePos, Game game)
 			: base(game)
@@ -30,8 +29,7 @@ namespace Tomahawk.Runtime.Components
 		{
 			spriteBatch = new SpriteBatch(GraphicsDevice);
 			spriteFont = content.Load<SpriteFont>(@"Tomahawk.Content\Debug\DebugWriter");
-			basicEffect = new BasicEffect(GraphicsDevice, null);
-			lineVertexDeclaration = new VertexDeclaration(GraphicsDevice, VertexPositionColor.VertexElements);
+			basicEffect = new BasicEffect(GraphicsDevice);
 		}
 
 		protected override void UnloadContent()
@@ -96,12 +94,9 @@ namespace Tomahawk.Runtime.Components
 			basicEffect.Projection = Engine.Instance.CameraManager.ActiveCamera.ProjectionMatrix;
 			basicEffect.VertexColorEnabled = true;
 
-			// The vertex declaration must be set before the effect draws user primitives.
-			GraphicsDevice.VertexDeclaration = lineVertexDeclaration;
-			basicEffect.Begin();
 			foreach (EffectPass pass in basicEffect.CurrentTechnique.Passes)
 			{
-				pass.Begin();
+				pass.Apply();
 				// Primitive count is a line count, so 2 * nbVertices lines need 4 * nbVertices
 				// vertices.
 				GraphicsDevice.DrawUserPrimitives(
@@ -115,10 +110,7 @@ namespace Tomahawk.Runtime.Components
 					origin,
 					0,
 					2);
-
-				pass.End();
 			}
-			basicEffect.End();
 		}
 
 		private Vector2 basePos = Vector2.Zero;
@@ -154,9 +146,8 @@ namespace Tomahawk.Runtime.Components
 
 			// SpriteBatch leaves depth off and blending on; these are restored so later 3D drawing
 			// is not affected.
-			GraphicsDevice.RenderState.DepthBufferEnable = true;
-			GraphicsDevice.RenderState.AlphaBlendEnable = false;
-			GraphicsDevice.RenderState.AlphaTestEnable = false;
+			GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+			GraphicsDevice.BlendState = BlendState.Opaque;
 		}
 
 		protected abstract void OnUpdate(GameTime gameTime);

@@ -35,6 +35,7 @@ namespace Tomahawk.Runtime.Console
         {
             // Replaces any existing table, so every command registered earlier is dropped.
             commandTable = new Dictionary<string, ConsoleCommand>();
+            foreach (ConsoleCommand command in new ConsoleCommand[] { new Commands.HelpCommand() }) commandTable.Add(command.GetName(), command);
         }
 
         /// <summary>

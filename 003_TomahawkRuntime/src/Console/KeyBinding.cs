@@ -18,7 +18,7 @@ namespace Tomahawk.Runtime.Console
 
         public string ShiftAltString;
 
-        public KeyBinding(Keys key, string unmodifiedString, string shiftString, string altString, string shiftAltString)
+        public KeyBinding(Keys key, string unmodifiedString, string shiftString = "", string altString = "", string shiftAltString = "")
         {
             Key = key;
             UnmodifiedString = unmodifiedString;

@@ -68,7 +68,7 @@ namespace Tomahawk.Runtime.Debug
                     color.R = (colorLines[i].R);
                     color.G = ( colorLines[i].G);
                     color.B = ( colorLines[i].B);
-                    color.A = (byte)(alpha * 255);
+                    color *= alpha;
                     spriteBatch.DrawString(font, textLines[i], linePosition, color);
                     linePosition.Y -= (lineSize.Y + 2);
                 }

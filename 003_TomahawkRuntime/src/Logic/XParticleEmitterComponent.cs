@@ -4,7 +4,6 @@ using Tomahawk.Runtime.Resources;
 using Tomahawk.Runtime.Rendering.Particles;
 using Microsoft.Xna.Framework;
 using Tomahawk.Runtime.Logic;
-using Tomahawk.Runtime.Settings;
 using System.Xml.Serialization;
 using Tomahawk.Serialization.SerialBoost;
 

@@ -45,6 +45,26 @@ namespace Tomahawk.Runtime.Rendering
             Foreground_1,
             Foreground_2,
             Foreground_3,
+            // The layers the game draws in, back to front.
+            BackgroundAbsolute,
+            Background3,
+            Background2,
+            Background1,
+            BackPlatform,
+            Platform,
+            Enemies3,
+            ForePlatform,
+            Foreground1,
+            Foreground2,
+            Foreground3,
+            ForegroundLayer8,
+            Over4,
+            Shadows,
+            Fog,
+            Collision,
+            Debug,
+            Hud,
+            HUDContents,
 
             LayerCount
         }
@@ -288,10 +308,10 @@ namespace Tomahawk.Runtime.Rendering
         internal RenderSceneNodeList[] renderNodes;
         internal CommandListPerLayerPerEffect renderCommands;
         /// <summary>
-        /// Equals the number of Layers values before LayerCount (11); ExecuteCommands walks this
-        /// many layers.
+        /// Equals the number of Layers values before LayerCount; ExecuteCommands walks this many
+        /// layers.
         /// </summary>
-        private int MAX_LAYER_IDX = 11;
+        private int MAX_LAYER_IDX = (int)Layers.LayerCount;
         #endregion
 
         // shader overrides
@@ -366,14 +386,14 @@ namespace Tomahawk.Runtime.Rendering
             // pool resets throws.
             RenderCommand command = renderCommandPool.Get();
 
-            command.indexBuffer = mesh.IndexBuffer;
-            command.vertexBuffer = mesh.VertexBuffer;
-            command.vertexDeclaration = part.VertexDeclaration;
-            command.streamOffset = part.StreamOffset;
+            command.indexBuffer = part.IndexBuffer;
+            command.vertexBuffer = part.VertexBuffer;
+            command.vertexDeclaration = part.VertexBuffer.VertexDeclaration;
+            command.streamOffset = 0;
             command.context.primitiveType = PrimitiveType.TriangleList;
-            // These part fields are guarded against null, but part.VertexDeclaration above is read
+            // These part fields are guarded against null, but part.VertexBuffer above is read
             // without a guard.
-            command.context.baseVertex = part != null ? part.BaseVertex : 0;
+            command.context.baseVertex = part != null ? part.VertexOffset : 0;
             command.context.numVertices = part != null ? part.NumVertices : 0;
             command.context.indexedVertices = true;
             command.context.startIndex = part != null ? part.StartIndex : 0;
@@ -414,14 +434,14 @@ namespace Tomahawk.Runtime.Rendering
             command.vertexBuffer = particles.VertexBuffer;
             command.vertexDeclaration = particles.VertexDeclaration;
             command.streamOffset = 0;
-            // Particles are drawn as unindexed points. baseVertex holds the first particle and
-            // primitiveCount the number of points.
-            command.context.primitiveType = PrimitiveType.PointList;
-            command.context.baseVertex = firstParticle;
+            // Particles are drawn unindexed, two triangles (six vertices) each, since XNA 4.0 has no
+            // point sprites. baseVertex holds the first particle's first vertex.
+            command.context.primitiveType = PrimitiveType.TriangleList;
+            command.context.baseVertex = firstParticle * 6;
             command.context.numVertices = 1;
             command.context.indexedVertices = false;
             command.context.startIndex = 0;
-            command.context.primitiveCount = particleCount;
+            command.context.primitiveCount = particleCount * 2;
             command.world = worldMatrix;
             command.material = material;
 

@@ -21,10 +21,10 @@ namespace Tomahawk.Runtime.Resources
     {
         #region Enumeration
         /// <summary>
-        /// GameState resources use the loader passed to LoadPendantResources. Global and Core
-        /// resources use managers owned by this class.
+        /// GameState resources, and those of the game's pools (Game to Video), use the loader passed
+        /// to LoadPendantResources. Global and Core resources use managers owned by this class.
         /// </summary>
-        public enum ResourcePool { GameState, Global, Core };
+        public enum ResourcePool { GameState, Global, Core, Game, Level, World, Dynamic, Pendant, Scene, UnLoad, Video };
         #endregion
 
         #region Variables
@@ -87,7 +87,7 @@ namespace Tomahawk.Runtime.Resources
             {
                 if (!resource.IsReady)
                 {
-                    if (resource.ResourcePool == ResourcePool.GameState)
+                    if (resource.ResourcePool != ResourcePool.Global && resource.ResourcePool != ResourcePool.Core)
                     {
                         resource.LoadContents(graphicsDevice, loader);
                     }

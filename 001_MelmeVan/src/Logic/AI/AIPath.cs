@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Tomahawk;
-using Tomahawk.GameHost.Scenes;
 using MelmeVan.Logic.Map.MapElements;
 using Tomahawk.Runtime.Logic;
 using Microsoft.Xna.Framework;

@@ -6,8 +6,6 @@ using Microsoft.Xna.Framework.Input;
 using Tomahawk.Runtime.Input;
 using Tomahawk.Runtime.Resources.Generic;
 using System.Xml.Serialization;
-using Tomahawk.Runtime.SceneGraph.Movables;
-using Tomahawk.Runtime.Resources.UI;
 using Tomahawk.Runtime;
 using Tomahawk.Runtime.Player;
 

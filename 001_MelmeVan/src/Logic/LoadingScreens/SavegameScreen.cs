@@ -18,7 +18,7 @@ namespace MelmeVan.Logic.LoadingScreens
         /// <summary>
         /// Holds a copy of the last rendered frame, which is drawn greyed out behind the save icon.
         /// </summary>
-        private ResolveTexture2D backBufferTexture;
+        private Texture2D backBufferTexture;
 
         private ContentManager contentManager;
 
@@ -42,7 +42,12 @@ namespace MelmeVan.Logic.LoadingScreens
 
         private float objSaveGame_Cnt;
 
-        private bool objSaveGame_Continue;
+        private volatile bool objSaveGame_Continue;
+
+        /// <summary>
+        /// Set by the render thread when it has prepared a frame; OpenGL draws only on the game thread.
+        /// </summary>
+        private volatile bool framePending;
 
         private long objSaveGame_Ticks;
 
@@ -60,7 +65,7 @@ namespace MelmeVan.Logic.LoadingScreens
 
             GraphicsDevice gd = Engine.Instance.GraphicDeviceManager.GraphicsDevice;
             // Matches the back buffer's size and format so the frame can be copied into it.
-            backBufferTexture = new ResolveTexture2D(gd, gd.PresentationParameters.BackBufferWidth, gd.PresentationParameters.BackBufferHeight, 1, gd.PresentationParameters.BackBufferFormat);
+            backBufferTexture = new Texture2D(gd, gd.PresentationParameters.BackBufferWidth, gd.PresentationParameters.BackBufferHeight, false, SurfaceFormat.Color);
             bgRect.Y = 0;
             bgRect.X = 0;
             bgRect.Width = Engine.Instance.EngineConfiguration._Video.virtualCanvasWidth;
@@ -77,9 +82,12 @@ namespace MelmeVan.Logic.LoadingScreens
                 GraphicsDevice gdevice = Engine.Instance.GraphicDeviceManager.GraphicsDevice;
                 // The frame is captured on the calling thread before the render thread starts
                 // drawing over it.
-                gdevice.ResolveBackBuffer(backBufferTexture);
+                Color[] pixels = new Color[backBufferTexture.Width * backBufferTexture.Height];
+                gdevice.GetBackBufferData(pixels);
+                backBufferTexture.SetData(pixels);
 
                 this.objSaveGame_Cnt = 0.0f;
+                this.framePending = false;
                 this.objSaveGame_Continue = true;
                 this.objSaveGame_Ticks = DateTime.Now.Ticks;
 
@@ -88,6 +96,30 @@ namespace MelmeVan.Logic.LoadingScreens
                 this.thread.AddTask(this.threadTask);
 
                 Thread.Sleep(0);
+
+                // The first frame the render thread prepares is drawn here, on the game thread, and
+                // stays on screen while the caller saves.
+                while (!this.framePending)
+                {
+                    Thread.Sleep(0);
+                }
+                this.drawFrame();
+            }
+        }
+
+        private void drawFrame()
+        {
+            GraphicsDevice gdevice = Engine.Instance.GraphicDeviceManager.GraphicsDevice;
+            // Drawing and Present share the device with the main thread, so they run under the
+            // engine's resource lock.
+            lock (Engine.ResourceLock)
+            {
+                this.spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
+                this.spriteBatch.Draw(this.backBufferTexture, this.bgRect, Color.Gray);
+                this.spriteBatch.Draw(this.saveGameTx, this.loadingBarRect, this.saveSourceRect, Color.White);
+                this.spriteBatch.End();
+                gdevice.Present();
+                this.framePending = false;
             }
         }
 
@@ -131,8 +163,6 @@ namespace MelmeVan.Logic.LoadingScreens
                     this.objSaveGame_Cnt = 0.0f;
                 }
 
-                GraphicsDevice gdevice = Engine.Instance.GraphicDeviceManager.GraphicsDevice;
-
                 this.loadingBarRect.X = (int)(Engine.Instance.EngineConfiguration._Video.virtualCanvasWidth * 0.8);
                 this.loadingBarRect.Width = 128;
                 this.loadingBarRect.Y = (int)(Engine.Instance.EngineConfiguration._Video.virtualCanvasHeight * 0.65);
@@ -148,16 +178,10 @@ namespace MelmeVan.Logic.LoadingScreens
                 this.saveSourceRect.Height = saveGameTx.Height;
                 this.saveSourceRect.Width = (saveGameTx.Width/4);
 
-                // Drawing and Present share the device with the main thread, so they run under the
-                // engine's resource lock.
-                lock (Engine.ResourceLock)
-                {
-                    this.spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
-                    this.spriteBatch.Draw(this.backBufferTexture, this.bgRect, Color.Gray);
-                    this.spriteBatch.Draw(this.saveGameTx, this.loadingBarRect, this.saveSourceRect, Color.White);
-                    this.spriteBatch.End();
-                    gdevice.Present();
-                }
+                // The frame is handed to the game thread (drawFrame); a pass takes a frame's time,
+                // as Present did.
+                this.framePending = true;
+                Thread.Sleep(16);
             }
 
             this.spriteBatch.Dispose();

@@ -6,10 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Tomahawk;
 using Tomahawk.Runtime;
 using Tomahawk.Runtime.Logic;
-using Tomahawk.Runtime.Scenes;
-using Tomahawk.GameHost;
-using Tomahawk.GameHost.Scenes;
-using TomahawkUtilities;
 using MelmeVan.Logic.Map.MapElements;
 
 namespace MelmeVan.Logic.Map
@@ -580,11 +576,10 @@ namespace MelmeVan.Logic.Map
             int auxX = GridSizeX/10;
             int auxY = GridSizeY / 10;
 
-            // The first angle is converted to radians but Sin below gets the Fov value without
-            // conversion.
+            // Fov is in degrees, so both angles are converted to radians.
             double dist = (cameraPosition.Z - this.Depth) / Math.Cos(MathHelper.ToRadians((float)Engine.Instance.CameraManager.ActiveCamera.Fov / 2));
     
-            double lonE = Math.Abs(dist * Math.Sin(Engine.Instance.CameraManager.ActiveCamera.Fov));
+            double lonE = Math.Abs(dist * Math.Sin(MathHelper.ToRadians(Engine.Instance.CameraManager.ActiveCamera.Fov)));
             
             auxX += (int)lonE;
             auxY += (int)lonE;

@@ -6,7 +6,6 @@ using Tomahawk.Runtime.Logic.UI;
 using Tomahawk.Serialization.SerialBoost;
 using Tomahawk.Runtime;
 using System.Xml.Serialization;
-using MelmeVan.Logic.Utilities;
 using MelmeVan.Logic.Scripts;
 using MelmeVan.Logic.Map.MapElements;
 using MelmeVan.Logic.Pawns;
@@ -15,7 +14,6 @@ using MelmeVan.Logic.UI;
 using Tomahawk.Runtime.Input;
 using Microsoft.Xna.Framework.Input;
 using Tomahawk.Runtime.Player;
-using Tomahawk.Runtime.Logic.Collision;
 
 namespace MelmeVan.Logic.Map
 {

@@ -12,12 +12,8 @@ using Tomahawk.Serialization;
 using Tomahawk.Runtime;
 using Tomahawk.Runtime.Logic;
 using Tomahawk.Runtime.Resources;
-using Tomahawk.Runtime.Math;
 using Tomahawk.Runtime.Input;
-using Tomahawk.Runtime.Leveling;
 using Tomahawk.Runtime.Rendering;
-using Tomahawk.Runtime.Rendering.Paths;
-using Tomahawk.Runtime.ResourceManager;
 
 namespace MelmeVan.Logic.Map
 {
@@ -647,8 +643,8 @@ namespace MelmeVan.Logic.Map
             bool dPadLeft = Engine.Instance.InputManager.GetGamePadDPad(playerIndex).Left == ButtonState.Pressed;
             bool dPadRight = Engine.Instance.InputManager.GetGamePadDPad(playerIndex).Right == ButtonState.Pressed;
 
-            bool dPadRightTest = Engine.Instance.InputManager.TestDPadButtonPressed(playerIndex, Tomahawk.Runtime.Input.InputManager.THDPadKeys.Right);
-            bool dPadLeftTest = Engine.Instance.InputManager.TestDPadButtonPressed(playerIndex, Tomahawk.Runtime.Input.InputManager.THDPadKeys.Left);
+            bool dPadUpTest = Engine.Instance.InputManager.TestDPadButtonPressed(playerIndex, Tomahawk.Runtime.Input.InputManager.THDPadKeys.Up);
+            bool dPadDownTest = Engine.Instance.InputManager.TestDPadButtonPressed(playerIndex, Tomahawk.Runtime.Input.InputManager.THDPadKeys.Down);
 
             bool dPadUp = Engine.Instance.InputManager.GetGamePadDPad(playerIndex).Up == ButtonState.Pressed;
             bool dPadDown = Engine.Instance.InputManager.GetGamePadDPad(playerIndex).Down == ButtonState.Pressed;
@@ -695,8 +691,8 @@ namespace MelmeVan.Logic.Map
 
             if (buttonKeyDel && pickingMode == true)
             {
-                if (OnButtonBPressed != null)
-                    OnButtonBPressed();
+                if (OnKeyDelPressed != null)
+                    OnKeyDelPressed();
             }
 
             if ((buttonRTest) && pickingMode == true)
@@ -776,13 +772,13 @@ namespace MelmeVan.Logic.Map
                 }
             }
 
-            if (dPadRightTest || dPadUp)
+            if (dPadUpTest || dPadUp)
             {
                 if (OnDPADUpPressed != null)
                     OnDPADUpPressed();
             }
 
-            if (dPadLeftTest || dPadDown)
+            if (dPadDownTest || dPadDown)
             {
                 if (OnDPADDownPressed != null)
                     OnDPADDownPressed();
@@ -874,7 +870,7 @@ namespace MelmeVan.Logic.Map
                 // The end key follows the target every frame while the start key stays fixed, so
                 // the path bends toward where the element is now.
                 curveX.Keys[curveX.Keys.Count - 1].Value = mapElement.MapPosition.x;
-                curveY.Keys[curveX.Keys.Count - 1].Value = mapElement.MapPosition.y;
+                curveY.Keys[curveY.Keys.Count - 1].Value = mapElement.MapPosition.y;
 
                 if (curveCounter <= totalPoints)
                 {
@@ -899,7 +895,7 @@ namespace MelmeVan.Logic.Map
         private void updateFollowingPlayerPawnMode(float elapsedTime)
         {
             curveX.Keys[curveX.Keys.Count - 1].Value = playerPawn.MapPosition.x;
-            curveY.Keys[curveX.Keys.Count - 1].Value = playerPawn.MapPosition.y + YCameraDistance;
+            curveY.Keys[curveY.Keys.Count - 1].Value = playerPawn.MapPosition.y + YCameraDistance;
 
             // Same stepping as the element follow, over 100 frames. When it finishes it switches
             // to FixedPlayerPawn, which copies the final offset.

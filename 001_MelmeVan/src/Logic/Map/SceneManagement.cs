@@ -1,9 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using Tomahawk.Framework;
 using Tomahawk.Runtime.Logic;
-using MelmeVan.Logic.Physics;
 
 namespace MelmeVan.Logic.Map
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Tomahawk.Runtime.Engine;
+using static Tomahawk.Runtime.Engine;
 using MelmeVan.Logic.Sprite;
 
 

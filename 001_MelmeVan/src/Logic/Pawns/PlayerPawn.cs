@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework;
 using MelmeVan.Logic.Map;
 using MelmeVan.Logic.Sprite;
 using Tomahawk.Runtime.Rendering;
-using Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
+using static Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
 using MelmeVan.Logic.UI;
 using MelmeVan.Logic.Audio;
 

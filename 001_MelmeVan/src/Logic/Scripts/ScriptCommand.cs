@@ -2,9 +2,6 @@ using System.Xml.Serialization;
 
 using Tomahawk.Runtime.Logic;
 
-using Tomahawk.Framework;
-using Tomahawk.Framework.Parser.Expressions;
-
 using MelmeVan.Logic.Map;
 
 namespace MelmeVan.Logic.Scripts

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Tomahawk.Runtime.Logic;
-using Tomahawk.Runtime.Core;
 using System.Xml.Serialization;
 using Tomahawk.Serialization.SerialBoost;
 

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Storage;
 
 using Tomahawk.Serialization.SerialBoost;
 using Tomahawk.Runtime;
 using Tomahawk.Runtime.Logic;
 using Tomahawk.Runtime.Logic.UI;
 using Tomahawk.Runtime.Rendering;
-using Tomahawk.Runtime.Content;
 using MelmeVan.Logic.Map;
 using MelmeVan.Logic.Map.Components;
 using MelmeVan.Logic.Sprite;
@@ -34,15 +32,15 @@ namespace MelmeVan.Logic.UI
         {
             InputConfig.Enabled = true;
             InputConfig.Keyboard = true;
-            InputConfig.Player = PlayerInputFilter.Controller1AndKeyboard;
+            InputConfig.Player = PlayerInputFilter.One;
 
             audioManager = (AudioManager)XWorld.Instance.GetObject("AudioManager");
 
             base.OnInitialize();
 
-            // The path is relative, so it resolves against the process working directory, not the
-            // executable's location.
-            DirectoryInfo d = new DirectoryInfo(@"MelmeVan.Content\Archetypes\Maps");
+            // The path is relative: ResolvePath looks for it in the process working directory, then
+            // in the executable's folder.
+            DirectoryInfo d = new DirectoryInfo(SerialBoost.ResolvePath(@"MelmeVan.Content\Archetypes\Maps"));
             FileInfo[] Files = d.GetFiles("*.map");
 
             List<XUIButton> buttons = new List<XUIButton>();
@@ -133,7 +131,7 @@ namespace MelmeVan.Logic.UI
             // The folder is scanned again instead of being remembered from OnInitialize. The
             // button text is matched back to a file name. If the file was removed since the menu
             // was built, file stays empty and Notify gets "".
-            DirectoryInfo d = new DirectoryInfo(@"MelmeVan.Content\Archetypes\Maps");
+            DirectoryInfo d = new DirectoryInfo(SerialBoost.ResolvePath(@"MelmeVan.Content\Archetypes\Maps"));
             FileInfo[] Files = d.GetFiles("*.map");
 
             foreach (FileInfo f in Files)

@@ -5,7 +5,7 @@ using Tomahawk.Runtime.Logic.UI;
 using Microsoft.Xna.Framework;
 using Tomahawk.Runtime.Logic;
 using MelmeVan.Logic.Audio;
-using Tomahawk.Runtime.Engine;
+using Tomahawk.Runtime;
 
 namespace MelmeVan.Logic.UI
 {

@@ -4,14 +4,10 @@ using Microsoft.Xna.Framework.Input;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tomahawk.Runtime.Base;
-using Tomahawk.Runtime.Engine;
+using Tomahawk.Runtime;
 using Tomahawk.Runtime.Logic;
-using Tomahawk.Runtime.Logic.Components.UI;
 using Tomahawk.Runtime.Logic.UI;
 using Tomahawk.Runtime.Rendering;
-using Tomahawk.Runtime.Rendering.Objects;
-using Tomahawk.Runtime.Resources.ResourceManager;
 using Tomahawk.Runtime.Player;
 using Tomahawk.Runtime.Resources;
 

@@ -1,9 +1,8 @@
 using Tomahawk.Runtime.Logic.UI;
-using Tomahawk.Runtime.Engine;
+using Tomahawk.Runtime;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Tomahawk.Runtime.Logic;
-using Tomahawk.Runtime.Core;
 using Microsoft.Xna.Framework.Graphics;
 
 

@@ -1,7 +1,6 @@
 using Tomahawk.Runtime;
 using Tomahawk.Runtime.Logic;
 using Tomahawk.Runtime.Logic.UI;
-using Tomahawk.Runtime.Logic.UI.UIScriptedScene;
 using Tomahawk.Runtime.Input;
 
 using Microsoft.Xna.Framework;

@@ -72,20 +72,18 @@ namespace Tomahawk.Runtime.Canvas.Sprite
                 // loads running in parallel do not use the device at the same time.
                 lock( Engine.ResourceLock )
                 {
-                    effect = loadedEffect.Clone( graphics );
+                    effect = loadedEffect.Clone();
                 }
 
                 foreach( var p in effect.Parameters )
                 {
                     if( p.ParameterType == EffectParameterType.Texture )
                     {
-                        // Only texture parameters with a ResourceName annotation get a texture;
-                        // the annotation value is loaded as a content asset name.
-                        EffectAnnotation ea = p.Annotations[ "ResourceName" ];
-
-                        if( ea != null )
+                        // Only texture parameters naming a texture asset get a texture. MonoGame
+                        // keeps no annotations, so the name is carried by the parameter's semantic.
+                        if( !string.IsNullOrEmpty( p.Semantic ) )
                         {
-                            string assetName = ea.GetValueString();
+                            string assetName = p.Semantic;
 
                             Texture texture = contentManager.Load<Texture>( assetName );
 
@@ -107,21 +105,15 @@ namespace Tomahawk.Runtime.Canvas.Sprite
             {
                 // Subscribers can set parameters each time before the pass starts.
                 if( null != loadEffectParameters ) loadEffectParameters( effect );
-                effect.Begin();
-                effect.CurrentTechnique.Passes[ 0 ].Begin();
+                effect.CurrentTechnique.Passes[ 0 ].Apply();
             }
         }
 
         /// <summary>
-        /// Must pair with Begin, ending the pass before the effect.
+        /// Must pair with Begin; an applied pass needs no ending.
         /// </summary>
         internal void End()
         {
-            if( null != effect && effect.IsDisposed == false )
-            {
-                effect.CurrentTechnique.Passes[ 0 ].End();
-                effect.End();
-            }
         }
     }
 }

@@ -2,7 +2,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Media;
-using Tomahawk.Runtime.Resources.ResourceManager;
+using static Tomahawk.Runtime.Resources.ResourceManager;
 
 namespace Tomahawk.Runtime.Canvas.Sprite
 {

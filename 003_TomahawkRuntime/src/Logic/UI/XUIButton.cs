@@ -1,11 +1,9 @@
 using Microsoft.Xna.Framework;
 using Tomahawk.Runtime.Logic.UI.Components;
-using Tomahawk.Runtime.WorldManagement;
 using System.Xml.Serialization;
 using Tomahawk.Serialization;
 using Tomahawk.Runtime.Input;
 using Tomahawk.Runtime.Resources;
-using Tomahawk.Runtime.Logic.UI.XUIBinders;
 using Tomahawk.Runtime.Player;
 
 namespace Tomahawk.Runtime.Logic.UI

@@ -1,7 +1,6 @@
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Tomahawk.Runtime.Logic.UI.Components;
-using Tomahawk.Runtime.WorldManagement;
 using Tomahawk.Runtime.Resources;
 using Tomahawk.Runtime.Input;
 using Microsoft.Xna.Framework.Input;
@@ -15,12 +14,6 @@ namespace Tomahawk.Runtime.Logic.UI
     /// </summary>
     public class XUISlider : XUIPlaceableControl
     {
-        /// <summary>
-        /// Called after every assignment to Value with the value before and after clamping. The two
-        /// can be equal when the value was already at a limit.
-        /// </summary>
-        public delegate void ValueDelegate(XUISlider caller, float oldValue, float newValue);
-
         #region components & properties
 
         public event ValueDelegate ValueChanged;

@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Color = Microsoft.Xna.Framework.Color;
 
 namespace Tomahawk.Runtime.Rendering.LightningBolts
 {

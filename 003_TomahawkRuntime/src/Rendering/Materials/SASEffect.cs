@@ -50,7 +50,17 @@ namespace Tomahawk.Runtime.Rendering.Materials
             /// Sizes preferredTechniques, so it must stay last; adding a group before it grows the
             /// array automatically.
             /// </summary>
-            RenderGroupCount
+            RenderGroupCount,
+            // The names the game gives to custom groups.
+            User1_Composite = Custom_0,
+            User2_Composite = Custom_1,
+            User3_Composite = Custom_2,
+            User4_Composite = Custom_3,
+            User5_Composite = Custom_4,
+            User6_Composite = Custom_5,
+            User7_Composite = Custom_6,
+            User8_Composite = Custom_7,
+            Generic_0 = Custom_8
         };
 
         /// <summary>
@@ -77,9 +87,9 @@ namespace Tomahawk.Runtime.Rendering.Materials
 
         protected string effectFile;
 
-        internal RenderTarget renderSource;
+        internal RenderTarget2D renderSource;
 
-        internal RenderTarget renderTarget;
+        internal RenderTarget2D renderTarget;
 
         protected Effect effect;
 
@@ -100,7 +110,7 @@ namespace Tomahawk.Runtime.Rendering.Materials
         public SASEffect()
         {
             // Every slot starts at -1, which marks it as not yet assigned.
-            int effectListCount = 11;
+            int effectListCount = (int)RenderManager.Layers.LayerCount;
             EffectListIndex = new int[effectListCount];
             for (int i = 0; i < effectListCount; ++i)
             {
@@ -114,7 +124,7 @@ namespace Tomahawk.Runtime.Rendering.Materials
             // EffectListIndex.
             Initialize(effectFile, content);
 
-            int effectListCount = 11;
+            int effectListCount = (int)RenderManager.Layers.LayerCount;
             EffectListIndex = new int[effectListCount];
             for (int i = 0; i < effectListCount; ++i)
             {
@@ -151,7 +161,7 @@ namespace Tomahawk.Runtime.Rendering.Materials
                 Microsoft.Xna.Framework.Graphics.Effect loadedEffect = content.Load<Microsoft.Xna.Framework.Graphics.Effect>(effectFile);
                 // ContentManager caches one Effect per asset; cloning gives this instance its own
                 // parameter values and current technique.
-                effect = loadedEffect.Clone(Engine.Instance.GraphicsDevice);
+                effect = loadedEffect.Clone();
 
                 //Initialize all actual parameters inside the effect
                 foreach (EffectParameter parameter in effect.Parameters)
@@ -374,10 +384,8 @@ namespace Tomahawk.Runtime.Rendering.Materials
         public static void Begin(VertexBuffer vertices, IndexBuffer indices, int offset, VertexDeclaration declaration, GraphicsDevice device)
         {
             device.Indices = indices;
-            device.VertexDeclaration = declaration;
-            // Stride comes from stream 0 of the declaration, and the buffer is bound to stream 0
-            // only.
-            device.Vertices[0].SetSource(vertices, offset, declaration.GetVertexStrideSize(0));
+            // The offset is in bytes; the buffer is bound with the vertex it lands on.
+            device.SetVertexBuffer(vertices, offset / declaration.VertexStride);
         }
 
         public static void End()
@@ -405,9 +413,7 @@ namespace Tomahawk.Runtime.Rendering.Materials
                 {
                     effect.CurrentTechnique = technique.Technique;
                 }
-                // Begin and End bracket the technique script; pass handling is left to the
-                // technique, so sasPass stays null.
-                effect.Begin();
+                // Pass handling is left to the technique, so sasPass stays null.
                 //Execute the shader box associated with the current shading technique
                 SASScript.Context context    = SASScript.Context.EmptyContext;
                 context.sasEnvironment       = Engine.Instance.RenderManager.Environment;
@@ -421,9 +427,7 @@ namespace Tomahawk.Runtime.Rendering.Materials
                 context.startIndex           = startIndex;
                 context.primitiveCount       = primitiveCount;
                 context.device               = device;
-                // If DrawMesh throws, effect.End is never called.
                 success = technique.DrawMesh(ref context);
-                effect.End();
             }
             return success;
         }
@@ -442,7 +446,6 @@ namespace Tomahawk.Runtime.Rendering.Materials
                 {
                     effect.CurrentTechnique = technique.Technique;
                 }
-                effect.Begin();
                 //Execute the shader box associated with the current shading technique
                 SASScript.Context context    = SASScript.Context.EmptyContext;
                 context.sasEnvironment       = Engine.Instance.RenderManager.Environment;
@@ -450,14 +453,13 @@ namespace Tomahawk.Runtime.Rendering.Materials
                 context.sasTechnique         = technique;
                 context.sasPass              = null;
                 context.primitiveType        = PrimitiveType.TriangleList;
-                context.baseVertex           = part != null ? part.BaseVertex : 0;
+                context.baseVertex           = part != null ? part.VertexOffset : 0;
                 context.numVertices          = part != null ? part.NumVertices : 0;
                 context.indexedVertices      = true;
                 context.startIndex           = part != null ? part.StartIndex : 0;
                 context.primitiveCount       = part != null ? part.PrimitiveCount : 0;
                 context.device               = device;
                 success = technique.DrawMesh(ref context);
-                effect.End();
             }
             return success;
         }
@@ -485,7 +487,6 @@ namespace Tomahawk.Runtime.Rendering.Materials
                 {
                     effect.CurrentTechnique = technique.Technique;
                 }
-                effect.Begin();
                 success = true;
             }
             return success;
@@ -494,12 +495,10 @@ namespace Tomahawk.Runtime.Rendering.Materials
         virtual public bool EndCommands(GraphicsDevice device)
         {
             bool success = false;
-            // The same lookup as in BeginCommands decides whether End is called, so changing
-            // currentRenderGroup in between can leave Begin unmatched.
+            // The same lookup as in BeginCommands decides the result.
             SASTechnique technique = GetPreferredTechnique(currentRenderGroup);
             if (technique != null)
             {
-                effect.End();
                 success = true;
             }
             return success;
@@ -575,7 +574,8 @@ namespace Tomahawk.Runtime.Rendering.Materials
         }
 
         /// <summary>
-        /// Sized to 11 slots in both constructors, not RenderGroupCount.
+        /// One slot per render layer (RenderManager.Layers.LayerCount) in both constructors, not
+        /// RenderGroupCount.
         /// </summary>
         public int[] EffectListIndex;
 

@@ -88,29 +88,12 @@ namespace Tomahawk.Runtime.Rendering.Materials
         }
 
         /// <summary>
-        /// The previous named buffer gives back the device buffer it replaced before the new one
-        /// saves the current buffer, so nested swaps unwind in order.
+        /// Since XNA 4.0 the depth buffer belongs to the bound render target, so there is no
+        /// device buffer to swap; only the name is recorded.
         /// </summary>
         override internal bool ActivateDepthStencilBuffer(string name, GraphicsDevice gd)
         {
             bool success = true;
-            SASParameter parameterOld = Parameters[currentDepthStencilBuffer];
-            if (parameterOld != null && parameterOld is SASDepthStencilParameter)
-            {
-                SASDepthStencilParameter newBuffer = (SASDepthStencilParameter)parameterOld;
-                gd.DepthStencilBuffer = newBuffer.PreviousBuffer;
-            }
-
-            SASParameter parameterNew = Parameters[name];
-            if (parameterNew != null && parameterNew is SASDepthStencilParameter)
-            {
-                SASDepthStencilParameter newBuffer = (SASDepthStencilParameter)parameterNew;
-                newBuffer.PreviousBuffer = gd.DepthStencilBuffer;
-                gd.DepthStencilBuffer = newBuffer.CurrentBuffer;
-            }
-
-            // Also records names that are not depth-stencil parameters; on the next call such a
-            // name restores nothing.
             currentDepthStencilBuffer = name;
             return success;
         }
@@ -127,11 +110,11 @@ namespace Tomahawk.Runtime.Rendering.Materials
             if (parameterNew != null && parameterNew is SASRenderTargetParameter)
             {
                 SASRenderTargetParameter newSurface = (SASRenderTargetParameter)parameterNew;
-                gd.SetRenderTarget(index, newSurface.RenderTarget);
+                gd.SetRenderTarget(newSurface.RenderTarget);
             }
             else
             {
-                gd.SetRenderTarget(index, null);
+                gd.SetRenderTarget(null);
             }
 
             string oldName = null;
@@ -148,7 +131,7 @@ namespace Tomahawk.Runtime.Rendering.Materials
                 if (parameterNew != null && parameterNew is SASRenderTargetParameter)
                 {
                     SASRenderTargetParameter oldSurface = (SASRenderTargetParameter)parameterNew;
-                    Texture resolvedSurface = oldSurface.RenderTarget.GetTexture();
+                    Texture resolvedSurface = oldSurface.RenderTarget;
                     oldSurface.SetTextureValue(ref resolvedSurface);
                 }
             }
@@ -179,14 +162,12 @@ namespace Tomahawk.Runtime.Rendering.Materials
             bool success = true;
             SASTechnique technique = null;
             // The technique comes from the effect's current technique, not preferredTechniques;
-            // per-frame parameters are refreshed before Begin.
+            // per-frame parameters are refreshed before it draws.
             if (techniqueTable.TryGetValue(effect.CurrentTechnique.Name, out technique))
             {
                 Update(Engine.Instance.RenderManager.Environment, SASParameter.UpdateType.UpdatePerFrame);
-                effect.Begin();
                 //Execute the shader box associated with the current shading technique
                 success = technique.DrawScene(device);
-                effect.End();
             }
             return success;
         }

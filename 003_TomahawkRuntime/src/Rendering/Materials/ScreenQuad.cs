@@ -13,7 +13,7 @@ namespace Tomahawk.Runtime.Rendering.Materials
         VertexDeclaration vertexDecl;
 
         #region private
-        public struct VertexQuad
+        public struct VertexQuad : IVertexType
         {
             public Vector3 Position;
             public Vector3 UVW;
@@ -24,9 +24,13 @@ namespace Tomahawk.Runtime.Rendering.Materials
             /// </summary>
             public static readonly VertexElement[] VertexElements = new VertexElement[] 
             {
-                new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
-                new VertexElement(0, sizeof(float) * 3, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0),
+                new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
+                new VertexElement(sizeof(float) * 3, VertexElementFormat.Vector3, VertexElementUsage.TextureCoordinate, 0),
             };
+
+            public static readonly VertexDeclaration Declaration = new VertexDeclaration(VertexElements);
+
+            VertexDeclaration IVertexType.VertexDeclaration { get { return Declaration; } }
 
             public static int SizeInBytes { get { return sizeof(float) * (3 + 3); } }
 
@@ -43,7 +47,7 @@ namespace Tomahawk.Runtime.Rendering.Materials
 
         public ScreenQuad(GraphicsDevice gd)
         {
-            vertexDecl = new VertexDeclaration(gd, VertexQuad.VertexElements);
+            vertexDecl = new VertexDeclaration(VertexQuad.VertexElements);
             // Positions are filled in by Render; the UVs map corner 0 to (1,1), 1 to (0,1), 2 to
             // (0,0) and 3 to (1,0).
             verts = new VertexQuad[] 
@@ -63,7 +67,6 @@ namespace Tomahawk.Runtime.Rendering.Materials
         /// </summary>
         public void Render(Vector2 v1, Vector2 v2, GraphicsDevice gd)
         {
-            gd.VertexDeclaration = vertexDecl;
             verts[0].Position.X = v2.X;
             verts[0].Position.Y = v1.Y;
 

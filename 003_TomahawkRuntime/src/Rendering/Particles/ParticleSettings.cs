@@ -253,6 +253,46 @@ namespace Tomahawk.Runtime.Rendering.Particles
         /// </summary>
         public RenderBlend RenderMode = RenderBlend.AlphaBlend;
 
+
+        /// <summary>
+        /// Name of these settings inside their collection file ("name@file" loads them).
+        /// </summary>
+        public string name;
+
+
+        /// <summary>
+        /// Technique of the particle effect to draw with.
+        /// </summary>
+        public string Technique = "Particles";
+
+
+        /// <summary>
+        /// Seconds a particle lives; the effect fades it over that time, which each particle runs
+        /// through up to 1 + DurationRandomness times faster.
+        /// </summary>
+        public float Duration = 1;
+        public float DurationRandomness = 0;
+
+
+        /// <summary>
+        /// Constant acceleration, and the fraction of its start velocity a particle keeps at the end.
+        /// </summary>
+        public Vector3 Gravity = Vector3.Zero;
+        public float EndVelocity = 1;
+
+
+        /// <summary>
+        /// Each particle takes a random color, rotation speed and sizes between these limits.
+        /// </summary>
+        public Color MinColor = Color.White;
+        public Color MaxColor = Color.White;
+        public float MinRotateSpeed = 0;
+        public float MaxRotateSpeed = 0;
+        public float MinStartSize = 1;
+        public float MaxStartSize = 1;
+        public float MinEndSize = 1;
+        public float MaxEndSize = 1;
+
                
         #region ICloneable Members
 

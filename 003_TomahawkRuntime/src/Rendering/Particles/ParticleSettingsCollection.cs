@@ -60,7 +60,7 @@ namespace Tomahawk.Runtime.Rendering.Particles
         /// <param name="file"></param>
         public static ParticleSettingsCollection Deserialize( string file )
         {
-            using ( FileStream stream = new FileStream( file, FileMode.Open, FileAccess.Read) )
+            using ( FileStream stream = new FileStream( SerialBoost.ResolvePath( file ), FileMode.Open, FileAccess.Read) )
             {
                 XmlReaderSettings settings = new XmlReaderSettings();
                 // A null resolver stops the reader from fetching external DTDs or entities

@@ -16,8 +16,13 @@ namespace Tomahawk.Runtime.Rendering.Particles
     /// This structure matches the vertex declaration and the layout of the
     /// Particle structure.
     /// </summary>
-    public struct ParticleVertex
+    public struct ParticleVertex : IVertexType
     {
+        // Which corner of the particle's quad this vertex is, from (-1,-1) to (1,1); XNA 4.0 has no
+        // point sprites, so each particle is drawn as two triangles.
+        public Vector2 Corner;
+
+
         // Stores the starting position of the particle
         public Vector3 Position;
 
@@ -38,14 +43,19 @@ namespace Tomahawk.Runtime.Rendering.Particles
         // Describe the layout of this vertex structure.
         public static readonly VertexElement[] VertexElements =
         {
-			new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
-            new VertexElement(0, 12, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Normal, 0),
-            new VertexElement(0, 24, VertexElementFormat.Color, VertexElementMethod.Default, VertexElementUsage.Color, 0),
-            new VertexElement(0, 28, VertexElementFormat.Single, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0)
+			new VertexElement(0, VertexElementFormat.Vector2, VertexElementUsage.Position, 0),
+			new VertexElement(8, VertexElementFormat.Vector3, VertexElementUsage.Position, 1),
+            new VertexElement(20, VertexElementFormat.Vector3, VertexElementUsage.Normal, 0),
+            new VertexElement(32, VertexElementFormat.Color, VertexElementUsage.Color, 0),
+            new VertexElement(36, VertexElementFormat.Single, VertexElementUsage.TextureCoordinate, 0)
         };
+
+        public static readonly VertexDeclaration VertexDeclaration = new VertexDeclaration(VertexElements);
+
+        VertexDeclaration IVertexType.VertexDeclaration { get { return VertexDeclaration; } }
 
 
         // Describe the size of this vertex structure.
-        public const int SizeInBytes = 32;
+        public const int SizeInBytes = 40;
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using MelmeVan.Logic.Map.MapElements;
+using MelmeVan.Logic.Sprite;
 using System.Xml.Serialization;
 
 namespace MelmeVan.Logic.Map.Components

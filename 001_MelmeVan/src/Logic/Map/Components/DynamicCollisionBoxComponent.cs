@@ -3,16 +3,10 @@ using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Storage;
 
 using Tomahawk.Runtime;
-using Tomahawk.Runtime.Content;
-using Tomahawk.Runtime.Resources.ResourceManager;
 using Tomahawk.Runtime.Rendering;
 using Tomahawk.Runtime.Rendering.Materials;
-using Tomahawk.Runtime.Rendering.Materials.SASEffect;
-using Tomahawk.Runtime.Rendering.VertexFormats;
-using Tomahawk.Runtime.Rendering.Lighting;
 
 using Tomahawk.Runtime.Physics2D;
 using Tomahawk.Runtime.Logic;
@@ -22,10 +16,9 @@ using FarseerGames.FarseerPhysics.Factories;
 using FarseerGames.FarseerPhysics.Dynamics;
 using FarseerGames.FarseerPhysics.Dynamics.Joints;
 using FarseerGames.FarseerPhysics.Collisions;
-using FarseerGames.FarseerPhysics.Mathematics;
 
 using Tomahawk.Serialization.SerialBoost;
-using Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
+using static Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
 
 using MelmeVan.Logic.Pawns;
 

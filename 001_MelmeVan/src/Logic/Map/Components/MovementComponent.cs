@@ -1,7 +1,6 @@
 using Tomahawk.Runtime.Logic;
 using Microsoft.Xna.Framework;
 using System.Xml.Serialization;
-using MelmeVan.Logic.Generic;
 using Tomahawk.Runtime;
 using MelmeVan.Logic.Pawns;
 using MelmeVan.Logic.Map.MapElements;
@@ -21,10 +20,7 @@ namespace MelmeVan.Logic.Map.Components
         [XmlElement("MovingSpeed")]
         public float MovingSpeed = 80;
 
-        /// <summary>
-        /// Shares the "MovingSpeed" element name with MovingSpeed above.
-        /// </summary>
-        [XmlElement("MovingSpeed")]
+        [XmlElement("WalkJumpSpeed")]
         public float WalkJumpSpeed = 6;
 
         [XmlElement("JumpAirThreeshold")]

@@ -1,18 +1,12 @@
 using System;
 using Tomahawk.Runtime.Logic;
-using Tomahawk.Runtime.Core;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
-using Tomahawk.Runtime.Engine.Interfaces;
 using Tomahawk.Runtime.Rendering;
 using System.Xml.Serialization;
 using MelmeVan.Logic.Sprite;
 using MelmeVan.Logic.Pawns;
-using Tomahawk.Runtime.Rendering.Lighting;
-using MelmeVan.Logic.Serialization;
 using Tomahawk.Serialization.SerialBoost;
-using Tomahawk.Runtime.Logic.Interfaces;
-using MelmeVan.Logic.Utils;
 using MelmeVan.Logic.Audio;
 
 namespace MelmeVan.Logic.Map.Components
@@ -259,7 +253,7 @@ namespace MelmeVan.Logic.Map.Components
 		void detectStateChanges(float elapsedTime)
 		{
 			// A frozen controller always forces Stand, overriding any movement-based transition.
-			if ((parent as PlayerPawn).Controller.Frozen)
+			if (((parent as PlayerPawn).Controller as PlayerController).Frozen)
 			{
 				if (currentState != AnimationStates.Stand)
 				{

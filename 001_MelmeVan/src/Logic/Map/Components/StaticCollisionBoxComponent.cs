@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework;
 using Tomahawk.Runtime;
 using Tomahawk.Runtime.Logic;
 using MelmeVan.Logic.Map.MapElements;
-using Tomahawk.Runtime.Rendering.Objects;
 using Tomahawk.Runtime.Rendering;
 using MelmeVan.Logic.Pawns;
 using System.Xml.Serialization;
@@ -67,9 +66,8 @@ namespace MelmeVan.Logic.Map.Components
             if (!me.IsEditorMode)
             {
 
-                // The body is built with Width for both sides; the collision shape below takes its
-                // size from the geom, which uses Width and Height.
-                physicsBody = BodyFactory.Instance.CreateRectangleBody(sim, Width, Width, 1.0f);
+                // The body and the geom below are both Width by Height.
+                physicsBody = BodyFactory.Instance.CreateRectangleBody(sim, Width, Height, 1.0f);
                 physicsBody.Position = new Vector2(PositionX, PositionY);
                 physicsBody.Rotation = Rotation;
                 // Static, so the simulator never moves it and collisions only push other bodies.

@@ -7,13 +7,12 @@ using Microsoft.Xna.Framework;
 using Tomahawk.Runtime;
 using Tomahawk.Runtime.Logic;
 using Tomahawk.Runtime.Rendering;
-using Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
-using Tomahawk.Runtime.Resources.ResourceManager;
+using static Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
+using Tomahawk.Runtime.Resources;
 using Tomahawk.Serialization.SerialBoost;
 
 using MelmeVan.Logic.Sprite;
 using MelmeVan.Logic.Map.Components;
-using MelmeVan.Logic.Map.Components.SpriteEffects;
 
 namespace MelmeVan.Logic.Map.MapElements
 {

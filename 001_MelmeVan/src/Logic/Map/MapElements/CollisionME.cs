@@ -7,7 +7,6 @@ namespace MelmeVan.Logic.Map.MapElements
     using System.Collections.Generic;
     using System.Xml.Serialization;
     using Tomahawk.Runtime.Logic;
-    using Tomahawk.Runtime.Phisics;
     using Tomahawk.Serialization;
     using Tomahawk.Runtime.Rendering;
     using Tomahawk.Runtime.Scene;

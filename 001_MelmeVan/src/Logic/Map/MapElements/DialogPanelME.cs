@@ -3,7 +3,6 @@ using Tomahawk.Runtime.Logic;
 using Tomahawk.Runtime.Logic.UI;
 using Tomahawk.Runtime.Input;
 using Microsoft.Xna.Framework;
-using Tomahawk.Runtime.Resources.UI;
 
 namespace MelmeVan.Logic.Map.MapElements
 {

@@ -8,8 +8,8 @@ using MelmeVan.Logic.Sprite;
 using Microsoft.Xna.Framework;
 using Tomahawk.Runtime.Logic;
 using Tomahawk.Runtime.Rendering;
-using Tomahawk.Runtime.Resources.ResourceManager;
-using Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
+using static Tomahawk.Runtime.Resources.ResourceManager;
+using static Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
 
 namespace MelmeVan.Logic.Map.MapElements
 {
@@ -157,15 +157,14 @@ namespace MelmeVan.Logic.Map.MapElements
                 else
                 {
                     // With FinishingTime 3 and a 0.016 s step, the level ends after about 188
-                    // updates. Once the level has ended, finishingTimeLeft is clamped at zero
-                    // while isTriggered stays true, so doEndLevel is called again on every update
-                    // that still runs.
+                    // updates. The end point then stops updating, so the level ends only once.
                     finishingTimeLeft -= elapsedTime;
                     if (finishingTimeLeft <= 0)
                     {
                         finishingTimeLeft = 0;
                         // do return
                         doEndLevel();
+                        UpdateRequired = false;
                     }
 
                 }

@@ -4,16 +4,12 @@ using Tomahawk.Serialization;
 using Tomahawk.Runtime.Logic;
 using MelmeVan.Logic.Pawns;
 using MelmeVan.Logic.Sprite;
-using Tomahawk.Runtime.Resources.ResourceManager;
-using Tomahawk.Runtime.Engine;
-using Tomahawk.Base;
+using static Tomahawk.Runtime.Resources.ResourceManager;
+using static Tomahawk.Runtime.Engine;
 using Microsoft.Xna.Framework;
-using MelmeVan.Logic.Pawns.Components;
 using Tomahawk.Runtime.Rendering;
-using Tomahawk.Runtime.Rendering.Objects;
-using Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
+using static Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
 using MelmeVan.Logic.Scripts;
-using MelmeVan.Logic.Utils;
 using MelmeVan.Logic.Audio;
 
 

@@ -6,29 +6,13 @@ using Tomahawk.Runtime.Logic;
 using XE = Tomahawk.Runtime.Engine;
 using RM = Tomahawk.Runtime.Resources.ResourceManager;
 using RDR = Tomahawk.Runtime.Rendering;
-using Tomahawk.Runtime.Misc;
-using Tomahawk.Runtime.Misc.Geometry;
-using Tomahawk.Runtime.Math;
 
 using Microsoft.Xna.Framework;
-using FarseerPhysics.Dynamics;
-using FarseerPhysics.Dynamics.Contacts;
 
 using MelmeVan.Logic.AI;
-using MelmeVan.Logic.Camera;
-using MelmeVan.Logic.Map.EditorElements;
-using MelmeVan.Logic.Map.RandomGeneration;
-using MelmeVan.Logic.Map.RandomGeneration.Patterns;
-using MelmeVan.Logic.Misc;
-using MelmeVan.Logic.Misc.Data;
-using MelmeVan.Logic.Misc.Graph;
 using MelmeVan.Logic.Pawns;
-using MelmeVan.Logic.Parsers;
-using MelmeVan.Logic.Physics2D;
 using MelmeVan.Logic.Scripts;
 using MelmeVan.Logic.Sprite;
-using MelmeVan.Logic.Sprite.SpriteTypes;
-using MelmeVan.Logic.Misc.PropertyGrid.TypeConverter;
 using MelmeVan.Logic.Audio;
 
 namespace MelmeVan.Logic.Map.MapElements

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using Tomahawk.Runtime.Logic;
 using MelmeVan.Logic.Sprite;
 using MelmeVan.Logic.Pawns;
-using Tomahawk.Framework.Utils;
 using MelmeVan.Logic.Audio;
 using System.Collections.Generic;
 

@@ -5,8 +5,8 @@ using MelmeVan.Logic.Sprite;
 using Microsoft.Xna.Framework;
 using Tomahawk.Runtime.Logic;
 using Tomahawk.Runtime.Rendering;
-using Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
-using Tomahawk.Runtime.Resources.ResourceManager;
+using static Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
+using static Tomahawk.Runtime.Resources.ResourceManager;
 
 namespace MelmeVan.Logic.Map.MapElements
 {

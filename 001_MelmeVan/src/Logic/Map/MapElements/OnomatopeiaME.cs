@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Tomahawk.Runtime.Logic;
 using Tomahawk.Serialization;
 using System.Xml.Serialization;
-using Tomahawk.Runtime.Resources.ArchetypeSystem;
 using Microsoft.Xna.Framework;
 using MelmeVan.Logic.Sprite;
 using MelmeVan.Logic.Map.Components;

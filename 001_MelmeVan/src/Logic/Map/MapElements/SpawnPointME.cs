@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Tomahawk.Runtime.Logic;
-using Tomahawk.Runtime.TextureProcessing;
 using MelmeVan.Logic.Sprite;
-using Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
+using static Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
 using MelmeVan.Logic.Pawns;
 
 namespace MelmeVan.Logic.Map.MapElements

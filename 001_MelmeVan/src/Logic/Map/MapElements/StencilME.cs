@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Tomahawk.Serialization;
-using Tomahawk.Runtime.Resources.ResourceManager;
+using static Tomahawk.Runtime.Resources.ResourceManager;
 using Tomahawk.Runtime.Logic;
 using Microsoft.Xna.Framework;
 using MelmeVan.Logic.Sprite;
 using Tomahawk.Runtime.Rendering;
-using Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
+using static Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
 
 namespace MelmeVan.Logic.Map.MapElements
 {

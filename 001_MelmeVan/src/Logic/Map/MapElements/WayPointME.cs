@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using Tomahawk.Runtime.Logic;
-using Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
-using Tomahawk.Runtime.Core;
+using static Tomahawk.Runtime.Rendering.ShaderParameterUpdater;
 using System.Xml.Serialization;
 using Tomahawk.Runtime.Resources;
 using MelmeVan.Logic.Sprite;
-using MelmeVan.Logic.WayPoint;
 using Microsoft.Xna.Framework;
-using MelmeVan.Logic.Actions;
 
 namespace MelmeVan.Logic.Map.MapElements
 {

@@ -2,8 +2,6 @@ using Tomahawk.Serialization;
 using Tomahawk.Runtime.Logic;
 using MelmeVan.Logic.Map.MapElements;
 using MelmeVan.Logic.Map;
-using MelmeVan.Logic.Pawns.Components;
-using Tomahawk.Runtime.Resources.ResourceManager;
 using MelmeVan.Logic.Pawns;
 using Microsoft.Xna.Framework;
 

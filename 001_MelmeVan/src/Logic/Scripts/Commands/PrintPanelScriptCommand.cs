@@ -3,7 +3,6 @@ using Tomahawk.Runtime.Logic;
 using Tomahawk.Serialization;
 using System.Xml.Serialization;
 using Tomahawk.Runtime;
-using Tomahawk.Runtime.Resources.ArchetypeSystem;
 using Tomahawk.Runtime.Logic.UI;
 using MelmeVan.Logic.UI;
 

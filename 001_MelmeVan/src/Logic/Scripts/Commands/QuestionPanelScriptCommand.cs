@@ -1,6 +1,5 @@
 using Tomahawk.Runtime;
 using Tomahawk.Runtime.Rendering;
-using Tomahawk.Runtime.Physics2D;
 using Tomahawk.Runtime.Logic;
 using Tomahawk.Serialization.SerialBoost;
 

@@ -1,7 +1,6 @@
 using System;
 using Tomahawk.Runtime.Canvas.Sprite;
 using Tomahawk.Runtime.Rendering.Objects;
-using Tomahawk.Runtime.Textures;
 using Microsoft.Xna.Framework;
 using Tomahawk.Runtime.Resources;
 using System.Xml.Serialization;

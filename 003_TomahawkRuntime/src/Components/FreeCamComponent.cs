@@ -1,0 +1,77 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Tomahawk.Runtime.Scene;
+
+namespace Tomahawk.Runtime.Components
+{
+	/// <summary>
+	/// A debug camera flown with the numeric keypad: 4/6 move left and right, 8/2 up and down, 9/3
+	/// forward and back along the view. It starts where the active camera is and, since components
+	/// update after the game logic, it places the active camera every frame.
+	/// </summary>
+	public class FreeCamComponent : GameComponent
+	{
+		private static FreeCamComponent instance;
+
+		/// <summary>
+		/// World units per second.
+		/// </summary>
+		private const float Speed = 100.0f;
+
+		private bool started;
+		private Vector3 position;
+		private Vector3 viewVector;
+		private Vector3 up;
+
+		/// <summary>
+		/// Does nothing when disabled, leaving Instance null.
+		/// </summary>
+		public static void Register(Game game, ref FreeCamParameters parameters)
+		{
+			if (parameters.enabled)
+			{
+				instance = new FreeCamComponent(game);
+				game.Components.Add(instance);
+			}
+		}
+
+		public static FreeCamComponent Instance
+		{
+			get { return instance; }
+		}
+
+		protected FreeCamComponent(Game game)
+			: base(game)
+		{
+		}
+
+		public override void Update(GameTime gameTime)
+		{
+			Camera camera = Engine.Instance.CameraManager.ActiveCamera;
+			if (!started)
+			{
+				position = camera.EyePosition;
+				viewVector = camera.ViewVector;
+				up = camera.YAxis;
+				started = true;
+			}
+
+			float step = Speed * (float)gameTime.ElapsedGameTime.TotalSeconds;
+			Vector3 right = Vector3.Normalize(Vector3.Cross(viewVector, up));
+			position += right * step * (axis(Keys.NumPad6, Keys.NumPad4));
+			position += up * step * (axis(Keys.NumPad8, Keys.NumPad2));
+			position += viewVector * step * (axis(Keys.NumPad9, Keys.NumPad3));
+
+			camera.LookAt(position, position + viewVector, up);
+		}
+
+		/// <summary>
+		/// 1 while the first key is down, -1 while the second is, else 0.
+		/// </summary>
+		private static float axis(Keys positive, Keys negative)
+		{
+			KeyboardState keyboard = Keyboard.GetState();
+			return (keyboard.IsKeyDown(positive) ? 1.0f : 0.0f) - (keyboard.IsKeyDown(negative) ? 1.0f : 0.0f);
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using Tomahawk.Runtime.Resources;
+using Tomahawk.Runtime.Scene;
+
+namespace Tomahawk.Runtime.Rendering.Objects
+{
+    /// <summary>
+    /// Something attached to a scene node. Entities are resources loaded through their pool, and
+    /// the node renders one when it is also an IRenderable.
+    /// </summary>
+    public abstract class Entity : LoadableResource
+    {
+        private SceneNode parentSceneNode;
+
+        /// <summary>
+        /// The node this entity is attached to, or null.
+        /// </summary>
+        protected SceneNode ParentSceneNode
+        {
+            get { return parentSceneNode; }
+        }
+
+        internal void setParentSceneNode(SceneNode node)
+        {
+            parentSceneNode = node;
+        }
+    }
+}

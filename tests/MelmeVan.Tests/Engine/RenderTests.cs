@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Tomahawk.Runtime.Logic;
+using Tomahawk.Runtime.Rendering.Particles;
+using Tomahawk.Runtime.Resources;
+using Tomahawk.Runtime.Scene;
+using Xunit;
+using TomahawkEngine = Tomahawk.Runtime.Engine;
+
+namespace MelmeVan.Tests.Engine
+{
+    /// <summary>
+    /// The engine's rendering (003): particle emitters. Needs a display (xvfb) for the graphics
+    /// device and the placeholder effects (tools/ContentGen) in the output folder.
+    /// </summary>
+    [Collection("Engine")]
+    public class RenderTests
+    {
+        /// <summary>
+        /// Hands out a 1x1 white texture for any texture name, so no texture asset is needed.
+        /// </summary>
+        private class WhiteTextureContent : ContentManager
+        {
+            public WhiteTextureContent() : base(TomahawkEngine.Instance.Services) { }
+
+            public override T Load<T>(string assetName)
+            {
+                if (typeof(T) != typeof(Texture2D))
+                    return base.Load<T>(assetName);
+                Texture2D white = new Texture2D(TomahawkEngine.Instance.GraphicsDevice, 1, 1);
+                white.SetData(new Color[] { Color.White });
+                return (T)(object)white;
+            }
+        }
+
+        private static void setEngineManager(string field, object manager)
+        {
+            typeof(TomahawkEngine).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TomahawkEngine.Instance, manager);
+        }
+
+        /// <summary>
+        /// One frame of the world's update (XObject.Update is internal).
+        /// </summary>
+        private static void updateWorld(float elapsedTime)
+        {
+            typeof(XObject).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(XWorld.Instance, new object[] { elapsedTime });
+        }
+
+        private static string writeFile(string relativePath, string text)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, relativePath);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        [Fact]
+        public void AnEmitterArchetypeMakesParticlesThatAgeAndDie()
+        {
+            GraphicsDeviceManager graphics = (GraphicsDeviceManager)TomahawkEngine.Instance.Services.GetService(typeof(IGraphicsDeviceManager))
+                ?? new GraphicsDeviceManager(TomahawkEngine.Instance);
+            if (graphics.GraphicsDevice == null)
+                ((IGraphicsDeviceManager)graphics).CreateDevice();
+            try
+            {
+                if (TomahawkEngine.Instance.SceneManager == null)
+                    setEngineManager("sceneManager", new SceneManager());
+                ResourceManager resources = new ResourceManager(TomahawkEngine.Instance.GraphicsDevice);
+                setEngineManager("resourceManager", resources);
+                setEngineManager("particlesManager", new ParticlesManager());
+
+                writeFile("RenderTests/Particles.xml",
+                    "<ParticleSettingsCollection><Collection><ParticleSettings><name>Spark</name><TextureName>white</TextureName>"
+                    + "<Count>100</Count><Duration>0.5</Duration></ParticleSettings></Collection></ParticleSettingsCollection>");
+                string archetype = writeFile("RenderTests/Emitter.xml",
+                    "<XParticleEmitterComponent xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"><Emitters>"
+                    + "<ParticleEmitter pool=\"GameState\"><Settings>Spark@renderTESTS\\particles.xml</Settings>"
+                    + "<ParticlesPerSecond>20</ParticlesPerSecond><Source xsi:type=\"ParticleSourcePoint\"><Velocity><Y>1</Y></Velocity></Source>"
+                    + "<Enabled>true</Enabled></ParticleEmitter></Emitters></XParticleEmitterComponent>");
+
+                XParticleEmitterComponent emitter = (XParticleEmitterComponent)XWorld.Instance.CreateObject(typeof(XParticleEmitterComponent), "RenderTestsEmitter", archetype);
+                resources.LoadPendantResources(new WhiteTextureContent());
+                ParticleSystem particles = emitter.emitters[0].ParticleSystem;
+
+                // 2 s at 20 a second start 40 particles, and each lives 0.5 s.
+                for (int frame = 0; frame < 40; frame++)
+                    updateWorld(0.05f);
+                Assert.InRange(particles.ActiveParticles, 5, 12);
+
+                emitter.Enabled = false;
+                for (int frame = 0; frame < 11; frame++)
+                    updateWorld(0.05f);
+                Assert.Equal(0, particles.ActiveParticles);
+            }
+            finally
+            {
+                // Engine.Run makes its own device manager, and a game takes one only: leave none.
+                TomahawkEngine.Instance.Services.RemoveService(typeof(IGraphicsDeviceManager));
+                TomahawkEngine.Instance.Services.RemoveService(typeof(IGraphicsDeviceService));
+                typeof(Game).GetField("_graphicsDeviceManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TomahawkEngine.Instance, null);
+                graphics.Dispose();
+            }
+        }
+    }
+}
