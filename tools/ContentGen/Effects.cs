@@ -53,6 +53,10 @@ namespace ContentGen
     vec4 c = texture2D(Texture, vTexCoord0.xy) * vFrontColor;
     gl_FragColor = vec4(mix(vec3(Gray(c.rgb)), c.rgb, Saturation), c.a);")),
 
+            new Fx(@"Tomahawk.Content\SpriteEffects\TextureOffsetEffect",
+                new[] { Sprite, "float4 TextureOffset" },
+                new Tech("TextureOffset", null, "gl_FragColor = texture2D(Texture, fract(vTexCoord0.xy + TextureOffset.xy)) * vFrontColor;")),
+
             new Fx(@"MelmeVan.Content\Materials\Scene",
                 new[] { "texture SceneTexture : RENDERCOLORTARGET", "float Brightness", "float Contrast = 1" },
                 new Tech("Scene", @"
@@ -65,8 +69,9 @@ namespace ContentGen
                 new[] { "float4x4 WorldViewProjection : WORLDVIEWPROJECTION", "texture DiffuseMap : DIFFUSEMAP",
                     "int TxSizeX = 1", "int TxSizeY = 1", "float4 SpriteUvs = 0, 0, 1, 1" },
                 new Tech("Map_Material", @"
-    gl_Position = POSITION0 * WorldViewProjection;
-    vec2 h = 0.5 / max(vec2(TxSizeX, TxSizeY), 1.0);
+    vec2 size = max(vec2(TxSizeX, TxSizeY), 1.0);
+    gl_Position = vec4(POSITION0.xy * (SpriteUvs.zw - SpriteUvs.xy) * size, POSITION0.z, 1.0) * WorldViewProjection;
+    vec2 h = 0.5 / size;
     vTexCoord0.xy = mix(SpriteUvs.xy + h, SpriteUvs.zw - h, TEXCOORD0.xy);",
                     "gl_FragColor = texture2D(DiffuseMap, vTexCoord0.xy);", "alpha")),
 
@@ -76,7 +81,7 @@ namespace ContentGen
                     "float4 MinColor = 1, 1, 1, 1", "float4 MaxColor = 1, 1, 1, 1", "float4 RotateSpeed",
                     "float4 StartSize = 1, 1", "float4 EndSize = 1, 1", "texture ColorTexture" },
                 new Tech("Particles", @"
-    float age = (CurrentTime - TEXCOORD0.x) * (1.0 + COLOR0.x * DurationRandomness);
+    float age = TEXCOORD0.x * (1.0 + COLOR0.x * DurationRandomness);
     float t = clamp(age / Duration, 0.0, 1.0), v = length(NORMAL0.xyz);
     vec3 p = POSITION1.xyz + Gravity.xyz * age * t;
     if (v > 0.0) p += NORMAL0.xyz / v * (v * t + v * (EndVelocity - 1.0) * t * t * 0.5) * Duration;
