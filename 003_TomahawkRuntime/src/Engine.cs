@@ -249,7 +249,7 @@ namespace Tomahawk.Runtime
 
             graphicsDeviceManager.SynchronizeWithVerticalRetrace = engineConfiguration._Video.vsync;
 
-            // The arguments are ignored: InitGraphicsMode always applies 1280x720 fullscreen,
+            // The arguments are ignored: InitGraphicsMode always applies a 1280x720 window,
             // whatever the configured screen size.
             InitGraphicsMode( graphicsDeviceManager, 1280, 720, true );
 
@@ -394,7 +394,9 @@ namespace Tomahawk.Runtime
         {
             graphics.PreferredBackBufferWidth = 1280;
             graphics.PreferredBackBufferHeight = 720;
-            graphics.IsFullScreen = true;
+            // Windowed on the desktop: a fullscreen window keeps its first size where no window
+            // manager runs (Xvfb), and the frame would not fit it.
+            graphics.IsFullScreen = false;
             graphics.PreferMultiSampling = false;
 
             graphics.ApplyChanges();

@@ -2,17 +2,9 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
 using Tomahawk.Runtime;
-using Tomahawk.Runtime.Content;
-using Tomahawk.Runtime.Resources.ResourceManager;
-using Tomahawk.Runtime.Timer;
 using Tomahawk.Runtime.Rendering;
-using Tomahawk.Runtime.Rendering.Framework;
-using Tomahawk.Runtime.Rendering.Objects;
-using Tomahawk.Runtime.Rendering.VertexFormats;
-using Tomahawk.Runtime.Rendering.Materials.SASEffect;
-using Tomahawk.Runtime.Rendering.PostEffects;
+using static Tomahawk.Runtime.Rendering.Materials.SASEffect;
 using Tomahawk.Runtime.Logic;
-using Tomahawk.Runtime.Databag;
 
 using Tomahawk.Runtime.Logic.UI;
 
@@ -20,7 +12,6 @@ using Tomahawk.Serialization.SerialBoost;
 
 using MelmeVan.Logic;
 using MelmeVan.Logic.UI;
-using MelmeVan.Runtime.Rendering.PostEffects;
 
 namespace ExampleGame
 {
@@ -46,6 +37,7 @@ namespace ExampleGame
         static void Instance_OnAfterInitialize()
         {
             Engine.Instance.RenderManager.GenerateRenderGroupId = GenerateRenderGroupId;
+            XWorld.Instance.CreateObject(typeof(MelmeVanManager), "MelmeVanManager", @"MelmeVan.Content\Archetypes\MelmeVanManager.xml");
             
         }
 
