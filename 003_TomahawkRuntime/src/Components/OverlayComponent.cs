@@ -138,7 +138,7 @@ namespace Tomahawk.Runtime.Components
 			// states.
 			OnDraw3D(gameTime);
 
-			spriteBatch.Begin();
+			spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
 			OnDraw2D(gameTime);
 

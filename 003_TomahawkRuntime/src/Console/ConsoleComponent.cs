@@ -120,7 +120,7 @@ namespace Tomahawk.Runtime.Console
             {
                 Vector2 position = Vector2.Zero;
 
-                this.spriteBatch.Begin();
+                this.spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 for (int i = System.Math.Max(0, this.lines.Count - VisibleLines); i < this.lines.Count; i++)
                 {
                     this.spriteBatch.DrawString(this.font, this.lines[i], position, this.colors[i]);

@@ -52,7 +52,7 @@ namespace Tomahawk.Runtime.Debug
                 // out during its last second.
                 alpha = (timeLeft < 1.0f ? timeLeft : 1.0f);
 
-                spriteBatch.Begin();
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
                 Vector2 lineSize = font.MeasureString("TEST");
                 Vector2 linePosition = Vector2.Zero;
@@ -68,7 +68,7 @@ namespace Tomahawk.Runtime.Debug
                     color.R = (colorLines[i].R);
                     color.G = ( colorLines[i].G);
                     color.B = ( colorLines[i].B);
-                    color *= alpha;
+                    color.A = (byte)(alpha * 255);
                     spriteBatch.DrawString(font, textLines[i], linePosition, color);
                     linePosition.Y -= (lineSize.Y + 2);
                 }
