@@ -84,10 +84,10 @@ namespace MelmeVan.Logic.UI
 
             if (im.TestButtonPressed(p.GamepadIndex, InputManager.THGamePadButtons.X) || im.TestKeyboardPressed(Keys.X))
             {
-                // With no signed-in gamer the buy press is silently ignored.
-                if (p.Gamer != null)
+                // A player with no gamer profile (the keyboard guest) gets the popup too, as one
+                // not signed in to Live does.
                 {
-                    if (p.Gamer.IsSignedInToLive)
+                    if (p.Gamer != null && p.Gamer.IsSignedInToLive)
                     {
 
                         // The marketplace opens only for a Live-signed-in gamer; otherwise an

@@ -37,6 +37,7 @@ namespace MelmeVan.Logic.UI
 
         public void StartPlayerDetection()
         {
+            Engine.Instance.InputManager.PlayerDetected -= this.InputManager_PlayerDetected;
             Engine.Instance.InputManager.PlayerDetected += this.InputManager_PlayerDetected;
             Engine.Instance.InputManager.StartPlayerDetectionMode();
         }
@@ -92,8 +93,8 @@ namespace MelmeVan.Logic.UI
             }
             else
             {
-                // This runs on every active frame while no sign-in is pending, so the handler is
-                // added to PlayerDetected again each time.
+                // This runs on every active frame while no sign-in is pending; the handler is
+                // removed before it is added, so it stays subscribed once.
                 StartPlayerDetection();
             }
         }

@@ -92,6 +92,7 @@ namespace Tomahawk.Runtime.Logic.UI
 
         private void setSpriteVisibility()
         {
+            if (!this.Visible) return;
             switch (currentState)
             {
                 case ControlStates.Pressed:
