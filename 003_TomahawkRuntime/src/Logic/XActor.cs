@@ -60,6 +60,11 @@ namespace Tomahawk.Runtime.Logic
             }
             component.SetOwner(this);
             components.Add(component);
+            // A scene component added to the actor hangs under the actor's own node, so it moves,
+            // scales and hides with the actor.
+            XSceneComponent sceneChild = component as XSceneComponent;
+            if (sceneChild != null && sceneComponent != null && sceneChild != sceneComponent && sceneChild.SceneNode != null)
+                sceneChild.SetParent(sceneComponent);
         }
 
         public void SetLocation(Vector3 location)

@@ -576,6 +576,8 @@ namespace Tomahawk.Runtime.Scene
                 {
                     parentSceneNode.addChildSceneNode(this);
                 }
+                // The world matrix is rebuilt under the new parent on the next update.
+                dirtyPosition = true;
             }
             else
             {

@@ -26,8 +26,7 @@ namespace MelmeVan.Logic.Scripts.Commands
         }
 
         /// <summary>
-        /// Never reset, so on a repeat of the script this command skips showing the panel and only
-        /// waits for IsEnded.
+        /// Set again when the dialogue ends, so a repeat of the script shows the panel again.
         /// </summary>
         bool first = true;
         public override bool OnUpdate(float elapsedTime)
@@ -56,6 +55,7 @@ namespace MelmeVan.Logic.Scripts.Commands
                 {
                     dialogPanelScene.Visible = false;
                     dialogPanelScene.Deactivate();
+                    first = true;
                 }
             }
             return finish;
