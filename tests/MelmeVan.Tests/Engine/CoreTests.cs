@@ -169,6 +169,10 @@ namespace MelmeVan.Tests.Engine
             string log = File.ReadAllText(logPath);
             Assert.Contains(">> help", log);
             Assert.Contains("Available commands", log);
+
+            // The running game (RunningGame) has the console its own configuration asks for.
+            TomahawkEngine.Instance.Components.Remove(console);
+            typeof(ConsoleComponent).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         [Fact]
@@ -179,6 +183,13 @@ namespace MelmeVan.Tests.Engine
             Exception refused = Assert.Throws<Exception>(() => TomahawkEngine.Instance.Run());
 
             Assert.Contains("Unsupported virtual canvas size", refused.Message);
+
+            // The running game (RunningGame) makes its own configuration object and device manager.
+            XWorld.Instance.GetObject("Configuration").Destroy();
+            typeof(XWorld).GetMethod("DestroyAllPendantObjects", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(XWorld.Instance, null);
+            TomahawkEngine.Instance.Services.RemoveService(typeof(IGraphicsDeviceManager));
+            TomahawkEngine.Instance.Services.RemoveService(typeof(IGraphicsDeviceService));
+            typeof(Game).GetField("_graphicsDeviceManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TomahawkEngine.Instance, null);
         }
     }
 }

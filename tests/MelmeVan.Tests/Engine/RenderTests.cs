@@ -102,7 +102,10 @@ namespace MelmeVan.Tests.Engine
                 TomahawkEngine.Instance.Services.RemoveService(typeof(IGraphicsDeviceManager));
                 TomahawkEngine.Instance.Services.RemoveService(typeof(IGraphicsDeviceService));
                 typeof(Game).GetField("_graphicsDeviceManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TomahawkEngine.Instance, null);
+                typeof(Game).GetField("_graphicsDeviceService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TomahawkEngine.Instance, null);
                 graphics.Dispose();
+                // Its scene manager makes the one root node allowed; the game's makes its own.
+                typeof(SceneNode).GetField("rootSceneNodeCreated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             }
         }
     }
