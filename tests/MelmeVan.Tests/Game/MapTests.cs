@@ -1,0 +1,224 @@
+using System;
+using System.Linq;
+using MelmeVan.Logic;
+using MelmeVan.Logic.Map;
+using MelmeVan.Logic.Map.MapElements;
+using MelmeVan.Logic.Pawns;
+using MelmeVan.Logic.Sprite;
+using Microsoft.Xna.Framework;
+using Tomahawk.Runtime.Logic;
+using Tomahawk.Serialization.SerialBoost;
+using Xunit;
+using GameMap = MelmeVan.Logic.Map.Map;
+
+namespace MelmeVan.Tests.GameLogic
+{
+    /// <summary>
+    /// The map jobs in the running game: each test loads a map as the main menu and the end points
+    /// do (MelmeVanManager.LoadMap, then PlayMapGS) and goes back to the main menu.
+    /// </summary>
+    [Collection("RunningGame")]
+    public class MapTests : IDisposable
+    {
+        private const string Intro = @"MelmeVan.Content\Archetypes\Maps\IntroMap.map";
+        private const string Second = @"MelmeVan.Content\Archetypes\Maps\SecondMap.map";
+        // The floor's top (y 0 + 0.132 x 32 px x 6 / 2) plus half the player (0.132 x 128 px / 2).
+        private const float Standing = 12.672f + 8.448f;
+
+        private readonly RunningGame game;
+        private readonly MelmeVanManager manager;
+
+        public MapTests(RunningGame game)
+        {
+            this.game = game;
+            game.MainMenu();
+            manager = game.Invoke(() => (MelmeVanManager)XWorld.Instance.GetObject("MelmeVanManager"));
+        }
+
+        public void Dispose()
+        {
+            game.Invoke(() => { manager.ChangeGameState(MelmeVanManager.ExampleGameStates.MainMenu); return true; });
+            game.MainMenu();
+        }
+
+        private static PlayerPawn player()
+        {
+            XLocalController[] controllers = XWorld.Instance.GetLocalControllers();
+            return controllers.Length == 0 ? null : controllers[0].ControlledPawn as PlayerPawn;
+        }
+
+        /// <summary>
+        /// Waits for a map other than the given one whose player has begun play.
+        /// </summary>
+        private GameMap waitForMap(GameMap previous)
+        {
+            game.WaitUntil(() => XWorld.Instance.GetObject("Map") != previous && player() != null && player().CollisionComponent != null, "the map and its player");
+            return game.Invoke(() => (GameMap)XWorld.Instance.GetObject("Map"));
+        }
+
+        private GameMap play(string path, int anchor)
+        {
+            game.Invoke(() => { manager.LoadMap(path, anchor); return true; });
+            return waitForMap(null);
+        }
+
+        private void moveTo(float x, float y)
+        {
+            game.Invoke(() => { Vector2 at = new Vector2(x, y); player().ApplyRawPosition(ref at); return true; });
+        }
+
+        [Fact]
+        public void MapLoadsAndThePlayerSpawnsAtTheAnchorsSpawnPoint()
+        {
+            GameMap map = play(Second, 1);
+
+            // Spawn1 (x 100, anchor 1) walks the player right for 0.5 s (80 units a second);
+            // Spawn0 is at x 0.
+            Assert.Equal(1, map.Anchor);
+            Assert.InRange(game.Invoke(() => player().MapPosition.x), 100, 140);
+            // Its sprite's quad is drawn where the player is.
+            Assert.Equal(0, game.Invoke(() => player().Components.OfType<XMaterialPlaneComponent>().Single().SceneNode.WorldMatrix.Translation.X - player().MapPosition.x), 2);
+        }
+
+        [Fact]
+        public void PlayerLandsOnTheFloorAndAWallStopsHim()
+        {
+            play(Intro, 0);
+            game.WaitUntil(() => player().MovementComponent.TimeInAir < 0.1f && Math.Abs(player().MapPosition.y - Standing) < 0.01f, "the player on the floor");
+
+            moveTo(320, Standing);
+            game.Invoke(() => { player().StartAutoMovement(PlayerPawn.AutoMovementDirections.Right); return true; });
+            game.Frames(60);
+
+            // The wall's box (0.132 x 32 px x 2.5) at x 350 stops the player's box (0.132 x 64 px) at
+            // 340.5; read after the player's step (80 x 1/60) and before the physics push it back.
+            Vector2 stopped = game.Invoke(() => new Vector2(player().MapPosition.x, player().MapPosition.y));
+            Assert.InRange(stopped.X, 340.4f, 341.9f);
+            Assert.InRange(stopped.Y, Standing - 0.5f, Standing + 0.5f);
+        }
+
+        [Fact]
+        public void TriggerRunsItsScriptToTheEnd()
+        {
+            GameMap map = play(Intro, 0);
+            moveTo(100, Standing);
+            game.WaitUntil(() => RunningGame.Shown("DialogPanel"), "the intro's dialog");
+            game.Press("Return");
+            game.WaitUntil(() => !map.GetScript("Intro").IsPlaying, "the intro script's end", 20);
+
+            Assert.Equal("scenery.SignOpen", game.Invoke(() => ((ScenaryME)map.GetMapElement("Sign")).SpriteId));
+            Assert.Equal(250, game.Invoke(() => map.MapCameraManager.Position.Z));
+            Assert.True(game.Invoke(() => ((PlayerController)player().Controller).ControlledByPlayer));
+        }
+
+        [Fact]
+        public void QuestionPanelTakesAnAnswer()
+        {
+            GameMap map = play(Second, 1);
+            moveTo(200, Standing);
+            game.WaitUntil(() => RunningGame.Shown("QuestionPanel"), "the exam's question");
+            game.Frames(20);
+            game.Press("Return");
+            game.Press("Return");
+            Assert.True(game.Invoke(() => RunningGame.Shown("QuestionPanel") && map.GetScript("Exam").IsPlaying));
+
+            game.Press("Down");
+            game.Press("Return");
+            game.Press("Return");
+            game.WaitUntil(() => !map.GetScript("Exam").IsPlaying, "the exam script's end");
+            Assert.False(game.Invoke(() => RunningGame.Shown("QuestionPanel")));
+            Assert.True(game.Invoke(() => map.GetMapElement("Bird").Active && map.GetMapElement("Bird").WayPointComponent != null));
+        }
+
+        [Fact]
+        public void EndPointLoadsTheNextMapAtItsAnchor()
+        {
+            GameMap intro = play(Intro, 0);
+            moveTo(1340, Standing);
+
+            GameMap second = waitForMap(intro);
+            Assert.Equal(1, second.Anchor);
+            Assert.NotNull(game.Invoke(() => second.GetMapElement("TrigExam")));
+            Assert.Equal(Second, game.Invoke(() => manager.GetLastPlayedLevel()));
+        }
+
+        [Fact]
+        public void GridShowsOnlyTheElementsNearTheCamera()
+        {
+            GameMap map = play(Intro, 0);
+            game.Frames(10);
+            Assert.True(game.Invoke(() => map.GetMapElement("Sign").IsActive));
+            Assert.False(game.Invoke(() => map.GetMapElement("Frog").IsActive));
+
+            moveTo(1150, Standing);
+            game.WaitUntil(() => map.GetMapElement("Frog").IsActive, "the frog shown");
+            Assert.False(game.Invoke(() => map.GetMapElement("Sign").IsActive));
+        }
+
+        [Fact]
+        public void AnimalFollowsItsWaypointChain()
+        {
+            GameMap map = play(Intro, 0);
+            MapElement dog = game.Invoke(() => map.GetMapElement("Dog"));
+            float top = 0;
+            bool straight = true;
+            // WP1 (700) to WP2 (780) straight, an arc of Height 20 to WP3 (840), straight back to WP1.
+            game.WaitUntil(() =>
+            {
+                if (dog.MapPosition.x < 780)
+                    straight &= Math.Abs(dog.MapPosition.y - 16) < 0.01f;
+                else
+                    top = Math.Max(top, dog.MapPosition.y);
+                return dog.MapPosition.x > 835;
+            }, "the dog at WP3", 20);
+            game.WaitUntil(() => dog.MapPosition.x < 705, "the dog back at WP1", 20);
+
+            Assert.True(straight);
+            Assert.InRange(top, 35, 36.5);
+        }
+    }
+
+    /// <summary>
+    /// The sprite rules the map elements draw with, read from the game's own catalogs.
+    /// </summary>
+    public class SpriteTests
+    {
+        private static SpriteCatalog catalog(string name)
+        {
+            SpriteCatalog catalog = (SpriteCatalog)SerialBoost.Instance.Deserialize(false, typeof(SpriteCatalog), @"MelmeVan.Content\Sprites\" + name + ".xml");
+            catalog.Initialize();
+            return catalog;
+        }
+
+        [Fact]
+        public void CatalogCellIsItsPixelRectangleInTextureSpace()
+        {
+            float left, top, right, bottom;
+            catalog("Scenery").GetSprite("Wall").GetSpriteCoords(-1, out left, out top, out right, out bottom);
+
+            Assert.Equal(new Vector4(224 / 256f, 48 / 256f, 1, 112 / 256f), new Vector4(left, top, right, bottom));
+        }
+
+        [Fact]
+        public void AnimationStepsItsFramesAndMovesOnToItsEndAnimation()
+        {
+            SpriteCatalog frog = catalog("Frog");
+            SpriteAnimator animator = new SpriteAnimator((AnimSpriteDefinition)frog.GetSprite("Frog"));
+            int finished = 0;
+            animator.AnimationFinished += () => finished++;
+            animator.Initialize();
+            animator.SetCurrentAnimation("TongueL");
+            float left, top, right, bottom, cellLeft, cellTop, cellRight, cellBottom;
+
+            animator.Update(0.3f);
+            animator.GetSpriteCoords(out left, out top, out right, out bottom);
+            frog.GetCellCoords(2, out cellLeft, out cellTop, out cellRight, out cellBottom);
+            Assert.Equal(new Vector4(cellLeft, cellTop, cellRight, cellBottom), new Vector4(left, top, right, bottom));
+            Assert.Equal(0, finished);
+
+            animator.Update(0.3f);
+            Assert.Equal(1, finished);
+            Assert.Equal("StandL", animator.GetCurrentAnim());
+        }
+    }
+}
