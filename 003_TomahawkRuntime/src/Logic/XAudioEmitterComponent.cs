@@ -1,5 +1,6 @@
 #region Using directives
 using System;
+using System.Collections.Generic;
 
 using Microsoft.Xna.Framework.Audio;
 
@@ -25,6 +26,8 @@ namespace Tomahawk.Runtime.Logic
 
 		AudioEmitter audioEmitter = new AudioEmitter();
 
+		List<Cue> playedCues = new List<Cue>();
+
 		protected override void OnInitialize()
 		{
 			base.OnInitialize();
@@ -49,7 +52,23 @@ namespace Tomahawk.Runtime.Logic
 			}
 
 			cue.Play();
+			playedCues.Add(cue);
+			UpdateRequired = true;
 			return cue;
+		}
+
+		/// <summary>
+		/// XACT disposed a cue once it had stopped; MonoGame keeps it, so it is disposed here.
+		/// </summary>
+		protected override void OnUpdate(float elapsedTime)
+		{
+			base.OnUpdate(elapsedTime);
+
+			playedCues.RemoveAll(delegate(Cue cue)
+			{
+				if (cue.IsStopped) cue.Dispose();
+				return cue.IsDisposed;
+			});
 		}
 	}
 }
