@@ -66,7 +66,7 @@ namespace MelmeVan.Logic.UI
             // first.
             if (Visible)
             {
-                if (im.TestDPadButtonPressed(player.GamepadIndex, InputManager.THDPadKeys.Left) ||
+                if (im.TestButtonPressed(player.GamepadIndex, InputManager.THGamePadButtons.DPadLeft) ||
                    im.TestKeyboardPressed(Microsoft.Xna.Framework.Input.Keys.Down))
                 {
                     if (currentMap.FrecuencyLevel > minFrecuency)
@@ -79,7 +79,7 @@ namespace MelmeVan.Logic.UI
                         
                 }
 
-                if (im.TestDPadButtonPressed(player.GamepadIndex, InputManager.THDPadKeys.Right) ||
+                if (im.TestButtonPressed(player.GamepadIndex, InputManager.THGamePadButtons.DPadRight) ||
                        im.TestKeyboardPressed(Microsoft.Xna.Framework.Input.Keys.Up))
                 {
                     if (currentMap.FrecuencyLevel < maxFrecuency)
