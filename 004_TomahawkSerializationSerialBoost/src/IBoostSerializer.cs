@@ -15,11 +15,6 @@ namespace Tomahawk.Serialization.SerialBoost
         String TypeName { get; }
 
         /// <summary>
-        /// Short name of the serialized type.
-        /// </summary>
-        String ShortTypeName { get; }
-
-        /// <summary>
         /// Creates the instance that DeserializeInner fills.
         /// </summary>
         object CreateInstance();
