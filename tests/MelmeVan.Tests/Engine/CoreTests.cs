@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Tomahawk.Runtime;
 using Tomahawk.Runtime.Attributes;
 using Tomahawk.Runtime.Console;
 using Tomahawk.Runtime.Input;
@@ -34,22 +33,6 @@ namespace MelmeVan.Tests.Engine
 
         private static readonly GamePadState[] noPads = new GamePadState[4];
 
-        /// <summary>
-        /// The engine's managers exist after Engine.Initialize only; tests put one in by hand.
-        /// </summary>
-        private static void setEngineManager(string field, object manager)
-        {
-            typeof(TomahawkEngine).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TomahawkEngine.Instance, manager);
-        }
-
-        private static string writeFile(string relativePath, string text)
-        {
-            string path = Path.Combine(AppContext.BaseDirectory, relativePath);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, text);
-            return path;
-        }
-
         private static string config(int canvasWidth, int canvasHeight)
         {
             return "<XEngineConfiguration><Video><ScreenWidth>1280</ScreenWidth><ScreenHeight>720</ScreenHeight>"
@@ -60,7 +43,7 @@ namespace MelmeVan.Tests.Engine
         [Fact]
         public void WorldCreatesAnObjectFromItsArchetypeAndFindsItByName()
         {
-            string path = writeFile("CoreTests/WorldConfig.xml", config(640, 360));
+            string path = EngineSetup.WriteFile("CoreTests/WorldConfig.xml", config(640, 360));
 
             XObject created = XWorld.Instance.CreateObject(typeof(XEngineConfiguration), "CoreTestsObject", path);
 
@@ -75,7 +58,7 @@ namespace MelmeVan.Tests.Engine
         public void PendingResourcesLoadIntoTheContentManagerOfTheirPool()
         {
             ResourceManager resources = new ResourceManager(null);
-            setEngineManager("resourceManager", resources);
+            EngineSetup.SetManager("resourceManager", resources);
             ContentManager gameStateLoader = new ContentManager(TomahawkEngine.Instance.Services);
             PoolResource game = new PoolResource(ResourceManager.ResourcePool.Game);
             PoolResource video = new PoolResource(ResourceManager.ResourcePool.Video);
@@ -119,7 +102,7 @@ namespace MelmeVan.Tests.Engine
         [Fact]
         public void LocalizationGivesTheTextOfEachLanguageAndReportsMissingKeys()
         {
-            writeFile("CoreTests/Localization/Common.xml",
+            EngineSetup.WriteFile("CoreTests/Localization/Common.xml",
                 "<Localization><String Key=\"POPUP_OK\"><En>OK</En><Es>Aceptar</Es></String></Localization>");
             LocalizationManager localization = new LocalizationManager();
             LocalizationManager.Language changedTo = LocalizationManager.Language.En;
@@ -144,7 +127,7 @@ namespace MelmeVan.Tests.Engine
         public void ConsoleRunsATypedCommand()
         {
             InputManager input = new InputManager();
-            setEngineManager("inputManager", input);
+            EngineSetup.SetManager("inputManager", input);
             XEngineConfiguration.ConsoleParameters parameters = new XEngineConfiguration.ConsoleParameters();
             parameters.enabled = true;
             ConsoleComponent.Register(TomahawkEngine.Instance, ref parameters);
@@ -178,7 +161,7 @@ namespace MelmeVan.Tests.Engine
         [Fact]
         public void RunRefusesUnequalCanvasScales()
         {
-            TomahawkEngine.Instance.EngineConfigArchetype = writeFile("CoreTests/UnequalConfig.xml", config(640, 480));
+            TomahawkEngine.Instance.EngineConfigArchetype = EngineSetup.WriteFile("CoreTests/UnequalConfig.xml", config(640, 480));
 
             Exception refused = Assert.Throws<Exception>(() => TomahawkEngine.Instance.Run());
 
@@ -187,9 +170,7 @@ namespace MelmeVan.Tests.Engine
             // The running game (RunningGame) makes its own configuration object and device manager.
             XWorld.Instance.GetObject("Configuration").Destroy();
             typeof(XWorld).GetMethod("DestroyAllPendantObjects", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(XWorld.Instance, null);
-            TomahawkEngine.Instance.Services.RemoveService(typeof(IGraphicsDeviceManager));
-            TomahawkEngine.Instance.Services.RemoveService(typeof(IGraphicsDeviceService));
-            typeof(Game).GetField("_graphicsDeviceManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TomahawkEngine.Instance, null);
+            EngineSetup.RemoveGraphicsDeviceManager();
         }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -37,25 +35,12 @@ namespace MelmeVan.Tests.Engine
             }
         }
 
-        private static void setEngineManager(string field, object manager)
-        {
-            typeof(TomahawkEngine).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TomahawkEngine.Instance, manager);
-        }
-
         /// <summary>
         /// One frame of the world's update (XObject.Update is internal).
         /// </summary>
         private static void updateWorld(float elapsedTime)
         {
             typeof(XObject).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(XWorld.Instance, new object[] { elapsedTime });
-        }
-
-        private static string writeFile(string relativePath, string text)
-        {
-            string path = Path.Combine(AppContext.BaseDirectory, relativePath);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, text);
-            return path;
         }
 
         [Fact]
@@ -68,15 +53,15 @@ namespace MelmeVan.Tests.Engine
             try
             {
                 if (TomahawkEngine.Instance.SceneManager == null)
-                    setEngineManager("sceneManager", new SceneManager());
+                    EngineSetup.SetManager("sceneManager", new SceneManager());
                 ResourceManager resources = new ResourceManager(TomahawkEngine.Instance.GraphicsDevice);
-                setEngineManager("resourceManager", resources);
-                setEngineManager("particlesManager", new ParticlesManager());
+                EngineSetup.SetManager("resourceManager", resources);
+                EngineSetup.SetManager("particlesManager", new ParticlesManager());
 
-                writeFile("RenderTests/Particles.xml",
+                EngineSetup.WriteFile("RenderTests/Particles.xml",
                     "<ParticleSettingsCollection><Collection><ParticleSettings><name>Spark</name><TextureName>white</TextureName>"
                     + "<Count>100</Count><Duration>0.5</Duration></ParticleSettings></Collection></ParticleSettingsCollection>");
-                string archetype = writeFile("RenderTests/Emitter.xml",
+                string archetype = EngineSetup.WriteFile("RenderTests/Emitter.xml",
                     "<XParticleEmitterComponent xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"><Emitters>"
                     + "<ParticleEmitter pool=\"GameState\"><Settings>Spark@renderTESTS\\particles.xml</Settings>"
                     + "<ParticlesPerSecond>20</ParticlesPerSecond><Source xsi:type=\"ParticleSourcePoint\"><Velocity><Y>1</Y></Velocity></Source>"
@@ -98,11 +83,7 @@ namespace MelmeVan.Tests.Engine
             }
             finally
             {
-                // Engine.Run makes its own device manager, and a game takes one only: leave none.
-                TomahawkEngine.Instance.Services.RemoveService(typeof(IGraphicsDeviceManager));
-                TomahawkEngine.Instance.Services.RemoveService(typeof(IGraphicsDeviceService));
-                typeof(Game).GetField("_graphicsDeviceManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TomahawkEngine.Instance, null);
-                typeof(Game).GetField("_graphicsDeviceService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TomahawkEngine.Instance, null);
+                EngineSetup.RemoveGraphicsDeviceManager();
                 graphics.Dispose();
                 // Its scene manager makes the one root node allowed; the game's makes its own.
                 typeof(SceneNode).GetField("rootSceneNodeCreated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);

@@ -1,4 +1,3 @@
-using System.Reflection;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using Tomahawk.Runtime.Input;
@@ -6,7 +5,6 @@ using Tomahawk.Runtime.Networking;
 using Tomahawk.Runtime.Networking.FileTransfer;
 using Tomahawk.Runtime.Player;
 using Xunit;
-using TomahawkEngine = Tomahawk.Runtime.Engine;
 
 namespace MelmeVan.Tests.Engine
 {
@@ -22,21 +20,16 @@ namespace MelmeVan.Tests.Engine
             public int[] Cells;
         }
 
-        private static void setEngineManager(string field, object manager)
-        {
-            typeof(TomahawkEngine).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TomahawkEngine.Instance, manager);
-        }
-
         /// <summary>
         /// The host offers a file the joiner lacks; the joiner asks for it and receives it.
         /// </summary>
         [Fact]
         public void AFileIsTransferredBetweenTwoServices()
         {
-            setEngineManager("debugConsole", new Tomahawk.Runtime.Debug.Console());
-            setEngineManager("inputManager", new InputManager());
+            EngineSetup.SetManager("debugConsole", new Tomahawk.Runtime.Debug.Console());
+            EngineSetup.SetManager("inputManager", new InputManager());
             PlayerManager players = new PlayerManager();
-            setEngineManager("playerManager", players);
+            EngineSetup.SetManager("playerManager", players);
             players.SignInGuestPlayer(PlayerIndex.One);
 
             NetworkManager network = new NetworkManager();

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -14,7 +12,6 @@ using Tomahawk.Runtime.Logic.UI;
 using Tomahawk.Runtime.Timeline;
 using Tomahawk.Serialization.SerialBoost;
 using Xunit;
-using TomahawkEngine = Tomahawk.Runtime.Engine;
 
 namespace MelmeVan.Tests.Engine
 {
@@ -71,21 +68,14 @@ namespace MelmeVan.Tests.Engine
   </ChildControls>
 </MenuScene>";
 
-        private static void setEngineManager(string field, object manager)
-        {
-            typeof(TomahawkEngine).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TomahawkEngine.Instance, manager);
-        }
-
         [Fact]
         public void SceneMovesFocusWithTheKeysAndNotifiesTheActivatedButton()
         {
             InputManager input = new InputManager();
-            setEngineManager("inputManager", input);
-            setEngineManager("localizationManager", new LocalizationManager());
-            setEngineManager("canvasManager", new CanvasManager(null));
-            string path = Path.Combine(AppContext.BaseDirectory, "UITests", "Menu.xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, MenuXml);
+            EngineSetup.SetManager("inputManager", input);
+            EngineSetup.SetManager("localizationManager", new LocalizationManager());
+            EngineSetup.SetManager("canvasManager", new CanvasManager(null));
+            string path = EngineSetup.WriteFile("UITests/Menu.xml", MenuXml);
 
             MenuScene scene = (MenuScene)XWorld.Instance.CreateObject(typeof(MenuScene), "UITestsMenu", path);
             List<string> notified = new List<string>();
