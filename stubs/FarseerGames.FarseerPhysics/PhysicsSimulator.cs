@@ -43,14 +43,6 @@ namespace FarseerGames.FarseerPhysics
         #region Constructors
 
         /// <summary>
-        /// A world without gravity.
-        /// </summary>
-        public PhysicsSimulator()
-            : this(Vector2.Zero)
-        {
-        }
-
-        /// <summary>
         /// A world whose gravity accelerates every dynamic body.
         /// </summary>
         public PhysicsSimulator(Vector2 gravity)
