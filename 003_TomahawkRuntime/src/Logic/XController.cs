@@ -25,9 +25,6 @@ namespace Tomahawk.Runtime.Logic
             get { return controlledPawn; }
             set { controlledPawn = value; }
         }
-
-        [XmlIgnore]
-        public virtual bool Frozen { get; set; }
         #endregion
 
         #region Protected methods
