@@ -11,8 +11,6 @@ namespace Tomahawk.Runtime.Components
 	/// </summary>
 	public class FreeCamComponent : GameComponent
 	{
-		private static FreeCamComponent instance;
-
 		/// <summary>
 		/// World units per second.
 		/// </summary>
@@ -24,20 +22,14 @@ namespace Tomahawk.Runtime.Components
 		private Vector3 up;
 
 		/// <summary>
-		/// Does nothing when disabled, leaving Instance null.
+		/// Does nothing when disabled.
 		/// </summary>
 		public static void Register(Game game, ref FreeCamParameters parameters)
 		{
 			if (parameters.enabled)
 			{
-				instance = new FreeCamComponent(game);
-				game.Components.Add(instance);
+				game.Components.Add(new FreeCamComponent(game));
 			}
-		}
-
-		public static FreeCamComponent Instance
-		{
-			get { return instance; }
 		}
 
 		protected FreeCamComponent(Game game)

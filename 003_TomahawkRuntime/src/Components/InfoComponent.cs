@@ -10,23 +10,15 @@ namespace Tomahawk.Runtime.Components
 	/// </summary>
 	public class InfoComponent : OverlayComponent
 	{
-		private static InfoComponent instance;
-
 		/// <summary>
-		/// Does nothing when disabled, leaving Instance null.
+		/// Does nothing when disabled.
 		/// </summary>
 		public static void Register(Game game, ref InfoParameters parameters)
 		{
 			if (parameters.enabled)
 			{
-				instance = new InfoComponent(new Vector2(parameters.X, parameters.Y), game);
-				game.Components.Add(instance);
+				game.Components.Add(new InfoComponent(new Vector2(parameters.X, parameters.Y), game));
 			}
-		}
-
-		public static InfoComponent Instance
-		{
-			get { return instance; }
 		}
 
 		protected InfoComponent(Vector2 basePos, Game game)
