@@ -1,5 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Tomahawk.Runtime.Input;
 using Tomahawk.Runtime.Scene;
 
 namespace Tomahawk.Runtime.Components
@@ -58,12 +59,13 @@ namespace Tomahawk.Runtime.Components
 		}
 
 		/// <summary>
-		/// 1 while the first key is down, -1 while the second is, else 0.
+		/// 1 while the first key is down, -1 while the second is, else 0, as the engine's input
+		/// manager read the keyboard this frame.
 		/// </summary>
 		private static float axis(Keys positive, Keys negative)
 		{
-			KeyboardState keyboard = Keyboard.GetState();
-			return (keyboard.IsKeyDown(positive) ? 1.0f : 0.0f) - (keyboard.IsKeyDown(negative) ? 1.0f : 0.0f);
+			InputManager input = Engine.Instance.InputManager;
+			return (input.GetKeyboardIsDown(positive) ? 1.0f : 0.0f) - (input.GetKeyboardIsDown(negative) ? 1.0f : 0.0f);
 		}
 	}
 }
