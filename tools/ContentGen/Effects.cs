@@ -9,7 +9,7 @@ namespace ContentGen
 {
     /// <summary>
     /// Placeholder effects in MonoGame's OpenGL effect format (MGFX version 10, GLSL text), wrapped
-    /// as .xnb files for ContentManager.Load&lt;Effect&gt;. /work/notes/effects.md describes them.
+    /// as .xnb files for ContentManager.Load&lt;Effect&gt;.
     /// </summary>
     static class Effects
     {

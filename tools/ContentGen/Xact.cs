@@ -8,7 +8,7 @@ namespace ContentGen
     /// <summary>
     /// Placeholder XACT files in the layouts MonoGame's AudioEngine, WaveBank and SoundBank read:
     /// one settings file, and per bank a wave bank (silence, tone) and a sound bank whose cues play
-    /// the tone ("silence" plays the silence). /work/notes/audio.md describes them.
+    /// the tone ("silence" plays the silence).
     /// </summary>
     static class Xact
     {
