@@ -20,15 +20,6 @@ namespace Tomahawk.Runtime.Timeline
         private Curve curveY;
         private Vector2 offset;
 
-        public TextureOffsetEffectTrack()
-        {
-        }
-
-        public TextureOffsetEffectTrack(string name)
-            : base(name)
-        {
-        }
-
         protected override string GetEffectFile()
         {
             return @"Tomahawk.Content\SpriteEffects\TextureOffsetEffect";
