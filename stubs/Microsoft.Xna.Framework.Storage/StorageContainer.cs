@@ -13,25 +13,17 @@ namespace Microsoft.Xna.Framework.Storage
         #region Fields
 
         private readonly string path;
-        private bool isDisposed;
 
         #endregion
 
         #region Properties
 
         /// <summary>
-        /// The folder of the container. It cannot be asked for once the container is disposed.
+        /// The folder of the container.
         /// </summary>
         public string Path
         {
-            get
-            {
-                if (this.isDisposed)
-                {
-                    throw new ObjectDisposedException("StorageContainer");
-                }
-                return this.path;
-            }
+            get { return this.path; }
         }
 
         #endregion
@@ -48,11 +40,10 @@ namespace Microsoft.Xna.Framework.Storage
         #region Methods
 
         /// <summary>
-        /// Closes the container.
+        /// Closes the container. A folder holds nothing open: the callers close their own files.
         /// </summary>
         public void Dispose()
         {
-            this.isDisposed = true;
         }
 
         #endregion
