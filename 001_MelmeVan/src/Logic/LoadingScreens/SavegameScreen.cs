@@ -80,8 +80,8 @@ namespace MelmeVan.Logic.LoadingScreens
                 this.saveGameTx = this.saveGameGenericTx;
 
                 GraphicsDevice gdevice = Engine.Instance.GraphicDeviceManager.GraphicsDevice;
-                // The frame is captured on the calling thread before the render thread starts
-                // drawing over it.
+                // The frame is captured on the calling thread before the save screen is drawn
+                // over it.
                 Color[] pixels = new Color[backBufferTexture.Width * backBufferTexture.Height];
                 gdevice.GetBackBufferData(pixels);
                 backBufferTexture.SetData(pixels);
@@ -110,8 +110,8 @@ namespace MelmeVan.Logic.LoadingScreens
         private void drawFrame()
         {
             GraphicsDevice gdevice = Engine.Instance.GraphicDeviceManager.GraphicsDevice;
-            // Drawing and Present share the device with the main thread, so they run under the
-            // engine's resource lock.
+            // Drawing and Present share the device with loads running on other threads, so they
+            // run under the engine's resource lock.
             lock (Engine.ResourceLock)
             {
                 this.spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
