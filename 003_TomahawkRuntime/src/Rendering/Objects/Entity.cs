@@ -9,15 +9,10 @@ namespace Tomahawk.Runtime.Rendering.Objects
     /// </summary>
     public abstract class Entity : LoadableResource
     {
-        private SceneNode parentSceneNode;
-
         /// <summary>
         /// The node this entity is attached to, or null.
         /// </summary>
-        protected SceneNode ParentSceneNode
-        {
-            get { return parentSceneNode; }
-        }
+        private SceneNode parentSceneNode;
 
         internal void setParentSceneNode(SceneNode node)
         {
