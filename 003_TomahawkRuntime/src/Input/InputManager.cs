@@ -24,10 +24,6 @@ namespace Tomahawk.Runtime.Input
             RightShoulder = (int)Buttons.RightShoulder,
             LeftStick = (int)Buttons.LeftStick,
             RightTrigger = (int)Buttons.RightTrigger,
-            DPadLeft = (int)Buttons.DPadLeft,
-            DPadRight = (int)Buttons.DPadRight,
-            ButtonA = (int)Buttons.A,
-            ButtonB = (int)Buttons.B,
         }
 
         public enum THDPadKeys

@@ -86,7 +86,7 @@ namespace MelmeVan.Tests.Engine
             input.Update(new KeyboardState(new Keys[] { Keys.Enter }), pads);
 
             Assert.True(input.TestKeyboardPressed(Keys.Enter));
-            Assert.True(input.TestButtonPressed(PlayerIndex.Two, InputManager.THGamePadButtons.ButtonA));
+            Assert.True(input.TestButtonPressed(PlayerIndex.Two, InputManager.THGamePadButtons.A));
             Assert.True(input.TestDPadButtonPressed(PlayerIndex.Two, InputManager.THDPadKeys.Left));
             Assert.True(input.TestAnalogStickDigitalDirection(PlayerIndex.Two, InputManager.AnalogSticks.Left, InputManager.AnalogStickDigitalDirections.Left));
             Assert.False(input.TestButtonPressed(PlayerIndex.One, InputManager.THGamePadButtons.Start));

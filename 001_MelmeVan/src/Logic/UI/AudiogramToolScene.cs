@@ -66,7 +66,7 @@ namespace MelmeVan.Logic.UI
             // first.
             if (Visible)
             {
-                if (im.TestButtonPressed(player.GamepadIndex, InputManager.THGamePadButtons.DPadLeft) ||
+                if (im.TestDPadButtonPressed(player.GamepadIndex, InputManager.THDPadKeys.Left) ||
                    im.TestKeyboardPressed(Microsoft.Xna.Framework.Input.Keys.Down))
                 {
                     if (currentMap.FrecuencyLevel > minFrecuency)
@@ -79,7 +79,7 @@ namespace MelmeVan.Logic.UI
                         
                 }
 
-                if (im.TestButtonPressed(player.GamepadIndex, InputManager.THGamePadButtons.DPadRight) ||
+                if (im.TestDPadButtonPressed(player.GamepadIndex, InputManager.THDPadKeys.Right) ||
                        im.TestKeyboardPressed(Microsoft.Xna.Framework.Input.Keys.Up))
                 {
                     if (currentMap.FrecuencyLevel < maxFrecuency)

@@ -117,9 +117,9 @@ namespace MelmeVan.Logic.UI
                     // Confirm is gamepad A or B on the player's pad, or Space or Enter on the
                     // keyboard.
                     end = Engine.Instance.InputManager.TestButtonPressed(this.pController.AssociatedPlayer.GamepadIndex,
-                        Tomahawk.Runtime.Input.InputManager.THGamePadButtons.ButtonA) ||
+                        Tomahawk.Runtime.Input.InputManager.THGamePadButtons.A) ||
                         Engine.Instance.InputManager.TestButtonPressed(this.pController.AssociatedPlayer.GamepadIndex,
-                        Tomahawk.Runtime.Input.InputManager.THGamePadButtons.ButtonB) ||
+                        Tomahawk.Runtime.Input.InputManager.THGamePadButtons.B) ||
                         Engine.Instance.InputManager.TestKeyboardPressed(Microsoft.Xna.Framework.Input.Keys.Space) ||
                         Engine.Instance.InputManager.TestKeyboardPressed(Microsoft.Xna.Framework.Input.Keys.Enter);
                 }
