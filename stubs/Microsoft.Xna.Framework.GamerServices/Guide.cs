@@ -1,8 +1,9 @@
 // Stand-in for Microsoft.Xna.Framework.GamerServices.Guide (XNA 3.1), the console's sign-in,
 // billing and system dialog service, which MonoGame does not have. Here the licence is never
-// paid: IsTrialMode always answers true. No profile signs in, the marketplace never sells, and
-// every dialog completes at once: a message box reports what a dismissed box reports (no button),
-// the storage device selector picks the one device there is, the folder given by MELMEVAN_STORAGE.
+// paid: IsTrialMode answers true until a test switches it with the internal Purchased property.
+// No profile signs in, the marketplace never sells, and every dialog completes at once:
+// a message box reports what a dismissed box reports (no button), the storage device selector
+// picks the one device there is, the folder given by MELMEVAN_STORAGE.
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Storage;
@@ -23,11 +24,12 @@ namespace Microsoft.Xna.Framework.GamerServices
         #region Properties
 
         /// <summary>
-        /// True while the game runs without a paid licence, which is always.
+        /// True while the game runs without a paid licence, which is always, unless a test has
+        /// set Purchased.
         /// </summary>
         public static bool IsTrialMode
         {
-            get { return true; }
+            get { return !Purchased; }
         }
 
         /// <summary>
@@ -48,6 +50,12 @@ namespace Microsoft.Xna.Framework.GamerServices
         {
             get { return false; }
         }
+
+        /// <summary>
+        /// Whether the full game has been bought. Only tests set it (InternalsVisibleTo); the
+        /// game has no way to buy.
+        /// </summary>
+        internal static bool Purchased { get; set; }
 
         #endregion
 

@@ -3,6 +3,7 @@ using System.Reflection;
 using MelmeVan.Logic;
 using MelmeVan.Logic.Credits;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Tomahawk.Runtime.Logic;
 using Tomahawk.Runtime.Logic.UI;
 using Xunit;
@@ -153,6 +154,25 @@ namespace MelmeVan.Tests.GameLogic
 
             game.Press("Escape");
             game.MainMenu();
+        }
+
+        [Fact]
+        public void BuyingTheFullGameClosesTheBuyScreenAndTheMenuDropsBuy()
+        {
+            press("MainMenuScene", "btBuy", "Return");
+            game.WaitUntil(() => manager.BuySceneActive, "the buy screen");
+            try
+            {
+                // The engine sees the change from trial to bought and raises OnTrialUnlock once.
+                game.Invoke(() => { Guide.Purchased = true; return true; });
+                game.MainMenu();
+                Assert.False(manager.BuySceneActive);
+                Assert.False(control<XUIButton>("MainMenuScene", "btBuy").Visible);
+            }
+            finally
+            {
+                game.Invoke(() => { Guide.Purchased = false; return true; });
+            }
         }
 
         [Fact]
