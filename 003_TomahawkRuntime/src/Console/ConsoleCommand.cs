@@ -35,7 +35,8 @@ namespace Tomahawk.Runtime.Console
         {
             // Replaces any existing table, so every command registered earlier is dropped.
             commandTable = new Dictionary<string, ConsoleCommand>();
-            foreach (ConsoleCommand command in new ConsoleCommand[] { new Commands.HelpCommand() }) commandTable.Add(command.GetName(), command);
+            ConsoleCommand help = new Commands.HelpCommand();
+            commandTable.Add(help.GetName(), help);
         }
 
         /// <summary>

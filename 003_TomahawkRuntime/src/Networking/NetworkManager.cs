@@ -29,22 +29,13 @@ namespace Tomahawk.Runtime.Networking
             service.StartJoinGame();
         }
 
-        /// <summary>
-        /// Leaves the service's session and stops updating it.
-        /// </summary>
-        public void Abort(NetworkService service)
-        {
-            service.Abort();
-            services.Remove(service);
-        }
-
         private void register(NetworkService service)
         {
             if (!services.Contains(service)) services.Add(service);
         }
 
         /// <summary>
-        /// A service's handlers may start or abort services, so the list is copied first.
+        /// A service's handlers may start services, so the list is copied first.
         /// </summary>
         public void Update(float elapsedTime)
         {

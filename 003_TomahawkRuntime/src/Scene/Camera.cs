@@ -25,7 +25,6 @@ namespace Tomahawk.Runtime.Scene
         public float Fov
         {
             get { return fov; }
-            set { fov = value; }
         }
 
         public Vector3 EyePosition

@@ -15,7 +15,6 @@ namespace Tomahawk.Runtime.Scene
         public Vector3 EyePosition
         {
             get { return eyePosition; }
-            set { eyePosition = value; }
         }
     }
 }

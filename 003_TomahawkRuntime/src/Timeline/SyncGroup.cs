@@ -16,7 +16,6 @@ namespace Tomahawk.Runtime.Timeline
             Loop
         }
 
-        [XmlAttribute("Name")] public string Name = "";
         [XmlAttribute("Mode")] public PlayMode Mode = PlayMode.Play;
         [XmlAttribute("Length")] public float Length;
 

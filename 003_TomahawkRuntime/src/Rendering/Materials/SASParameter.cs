@@ -28,7 +28,6 @@ namespace Tomahawk.Runtime.Rendering.Materials
             None,
             View,
             Projection,
-            ViewProjection,
             Time,
             ElapsedTime,
             Ambient,
@@ -79,7 +78,6 @@ namespace Tomahawk.Runtime.Rendering.Materials
             {
                 case Semantic.View: parameter.SetValue(environment.view); break;
                 case Semantic.Projection: parameter.SetValue(environment.projection); break;
-                case Semantic.ViewProjection: parameter.SetValue(environment.ViewProjection); break;
                 case Semantic.Time: parameter.SetValue(environment.time); break;
                 case Semantic.ElapsedTime: parameter.SetValue(environment.elapsedTime); break;
                 case Semantic.Ambient: parameter.SetValue(environment.light0.ambient); break;

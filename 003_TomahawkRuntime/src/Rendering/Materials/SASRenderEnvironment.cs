@@ -78,11 +78,6 @@ namespace Tomahawk.Runtime.Rendering.Materials
         #endregion
 
         #region Properties
-        public Matrix ViewProjection
-        {
-            get { return view * projection; }
-        }
-
         public Matrix WorldViewProjection
         {
             get

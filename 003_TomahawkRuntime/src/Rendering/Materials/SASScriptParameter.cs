@@ -12,8 +12,7 @@ namespace Tomahawk.Runtime.Rendering.Materials
         public enum ScriptClassType
         {
             Object,
-            Scene,
-            SceneOrObject
+            Scene
         }
 
         private ScriptClassType scriptClass = ScriptClassType.Object;

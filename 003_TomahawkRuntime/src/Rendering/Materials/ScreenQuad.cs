@@ -13,7 +13,7 @@ namespace Tomahawk.Runtime.Rendering.Materials
         VertexDeclaration vertexDecl;
 
         #region private
-        public struct VertexQuad : IVertexType
+        public struct VertexQuad
         {
             public Vector3 Position;
             public Vector3 UVW;
@@ -27,10 +27,6 @@ namespace Tomahawk.Runtime.Rendering.Materials
                 new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
                 new VertexElement(sizeof(float) * 3, VertexElementFormat.Vector3, VertexElementUsage.TextureCoordinate, 0),
             };
-
-            public static readonly VertexDeclaration Declaration = new VertexDeclaration(VertexElements);
-
-            VertexDeclaration IVertexType.VertexDeclaration { get { return Declaration; } }
 
             public static int SizeInBytes { get { return sizeof(float) * (3 + 3); } }
 
@@ -81,7 +77,7 @@ namespace Tomahawk.Runtime.Rendering.Materials
 
             // The vertex array is shared, so concurrent calls on one instance would overwrite each
             // other's corners.
-            gd.DrawUserIndexedPrimitives(PrimitiveType.TriangleList, verts, 0, 4, ib, 0, 2);
+            gd.DrawUserIndexedPrimitives(PrimitiveType.TriangleList, verts, 0, 4, ib, 0, 2, vertexDecl);
         }
 
 

@@ -16,7 +16,7 @@ namespace Tomahawk.Runtime.Rendering.Particles
     /// This structure matches the vertex declaration and the layout of the
     /// Particle structure.
     /// </summary>
-    public struct ParticleVertex : IVertexType
+    public struct ParticleVertex
     {
         // Which corner of the particle's quad this vertex is, from (-1,-1) to (1,1); XNA 4.0 has no
         // point sprites, so each particle is drawn as two triangles.
@@ -51,8 +51,6 @@ namespace Tomahawk.Runtime.Rendering.Particles
         };
 
         public static readonly VertexDeclaration VertexDeclaration = new VertexDeclaration(VertexElements);
-
-        VertexDeclaration IVertexType.VertexDeclaration { get { return VertexDeclaration; } }
 
 
         // Describe the size of this vertex structure.
