@@ -7,8 +7,9 @@ namespace Tomahawk.Runtime.Components
 {
 	/// <summary>
 	/// A debug camera flown with the numeric keypad: 4/6 move left and right, 8/2 up and down, 9/3
-	/// forward and back along the view. It starts where the active camera is and, since components
-	/// update after the game logic, it places the active camera every frame.
+	/// forward and back along the view. It starts where the active camera is, again in each new
+	/// game state (a new map places the camera anew), and, since components update after the game
+	/// logic, it places the active camera every frame.
 	/// </summary>
 	public class FreeCamComponent : GameComponent
 	{
@@ -18,6 +19,7 @@ namespace Tomahawk.Runtime.Components
 		private const float Speed = 100.0f;
 
 		private bool started;
+		private GameState gameState;
 		private Vector3 position;
 		private Vector3 viewVector;
 		private Vector3 up;
@@ -41,11 +43,12 @@ namespace Tomahawk.Runtime.Components
 		public override void Update(GameTime gameTime)
 		{
 			Camera camera = Engine.Instance.CameraManager.ActiveCamera;
-			if (!started)
+			if (!started || gameState != Engine.Instance.CurrentGameState)
 			{
 				position = camera.EyePosition;
 				viewVector = camera.ViewVector;
 				up = camera.YAxis;
+				gameState = Engine.Instance.CurrentGameState;
 				started = true;
 			}
 

@@ -86,25 +86,12 @@ namespace Tomahawk.Runtime.Input
         /// </summary>
         public void Update(float elapsedTime)
         {
-            GamePadState[] gamePads = new GamePadState[MaxGamePads];
-            for (int i = 0; i < MaxGamePads; i++)
-            {
-                gamePads[i] = GamePad.GetState((PlayerIndex)i);
-            }
-            this.Update(Keyboard.GetState(), gamePads);
-        }
-
-        /// <summary>
-        /// Takes the given device states as this update's input.
-        /// </summary>
-        public void Update(KeyboardState keyboard, GamePadState[] gamePads)
-        {
             this.previousKeyboard = this.currentKeyboard;
-            this.currentKeyboard = keyboard;
+            this.currentKeyboard = Keyboard.GetState();
             for (int i = 0; i < MaxGamePads; i++)
             {
                 this.previousGamePads[i] = this.currentGamePads[i];
-                this.currentGamePads[i] = (this.activeGamePads[i] || this.detectingPlayers) ? gamePads[i] : new GamePadState();
+                this.currentGamePads[i] = (this.activeGamePads[i] || this.detectingPlayers) ? GamePad.GetState((PlayerIndex)i) : new GamePadState();
             }
 
             if (this.detectingPlayers)

@@ -1,21 +1,29 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using MelmeVan.Logic;
 using MelmeVan.Logic.Map;
 using MelmeVan.Logic.Map.MapElements;
 using MelmeVan.Logic.Pawns;
 using MelmeVan.Logic.Sprite;
 using Microsoft.Xna.Framework;
+using Tomahawk.Runtime.Attributes;
+using Tomahawk.Runtime.Components;
+using Tomahawk.Runtime.Console;
 using Tomahawk.Runtime.Logic;
+using Tomahawk.Runtime.Scene;
 using Tomahawk.Serialization.SerialBoost;
 using Xunit;
 using GameMap = MelmeVan.Logic.Map.Map;
+using TomahawkEngine = Tomahawk.Runtime.Engine;
 
 namespace MelmeVan.Tests.GameLogic
 {
     /// <summary>
-    /// The map jobs in the running game: each test loads a map as the main menu and the end points
-    /// do (MelmeVanManager.LoadMap, then PlayMapGS) and goes back to the main menu.
+    /// The map jobs, and the engine's free camera and console on a map, in the running game: each
+    /// test loads a map as the main menu and the end points do (MelmeVanManager.LoadMap, then
+    /// PlayMapGS) and goes back to the main menu.
     /// </summary>
     [Collection("RunningGame")]
     public class MapTests : IDisposable
@@ -60,6 +68,11 @@ namespace MelmeVan.Tests.GameLogic
         {
             game.Invoke(() => { manager.LoadMap(path, anchor); return true; });
             return waitForMap(null);
+        }
+
+        private static Camera camera()
+        {
+            return TomahawkEngine.Instance.CameraManager.ActiveCamera;
         }
 
         private void moveTo(float x, float y)
@@ -175,6 +188,81 @@ namespace MelmeVan.Tests.GameLogic
 
             Assert.True(straight);
             Assert.InRange(top, 35, 36.5);
+        }
+
+        [Fact]
+        public void FreeCameraStartsAtEachNewMapsCameraAndTheKeypadMovesIt()
+        {
+            // As Overlay/FreeCam/Enabled turns it on; it starts at the main menu's camera (Z 0).
+            FreeCamParameters on = new FreeCamParameters { enabled = true };
+            // The map's camera moves the view in each update and the free camera after it: the
+            // view drawn is the one found before the next update.
+            Vector3 drawn = Vector3.Zero;
+            TomahawkEngine.UpdateNotification record = elapsedTime => drawn = camera().EyePosition;
+            FreeCamComponent freeCam = game.Invoke(() =>
+            {
+                FreeCamComponent.Register(TomahawkEngine.Instance, ref on);
+                TomahawkEngine.Instance.OnBeforeUpdate += record;
+                return TomahawkEngine.Instance.Components.OfType<FreeCamComponent>().Single();
+            });
+            try
+            {
+                GameMap map = play(Second, 1);
+                Vector3 start = game.Invoke(() => drawn);
+                // The map's camera starts over the spawn point (x 100) at its distance.
+                Assert.Equal(game.Invoke(() => map.MapCameraManager.Position.Z), start.Z);
+                Assert.InRange(start.X, 100, 105);
+
+                game.Press("KP_6");
+
+                Vector3 moved = game.Invoke(() => drawn);
+                Assert.True(moved.X > start.X + 5);
+                Assert.Equal(new Vector2(start.Y, start.Z), new Vector2(moved.Y, moved.Z));
+            }
+            finally
+            {
+                game.Invoke(() =>
+                {
+                    TomahawkEngine.Instance.OnBeforeUpdate -= record;
+                    return TomahawkEngine.Instance.Components.Remove(freeCam);
+                });
+            }
+        }
+
+        [Fact]
+        public void ConsoleRunsACommandTypedDuringPlay()
+        {
+            play(Second, 0);
+            // As Console/Enabled turns it on, with the engine's own handler for typed lines.
+            XEngineConfiguration.ConsoleParameters on = new XEngineConfiguration.ConsoleParameters { enabled = true };
+            MethodInfo handler = typeof(TomahawkEngine).GetMethod("HandleConsoleInput", BindingFlags.NonPublic | BindingFlags.Instance);
+            ConsoleComponent console = game.Invoke(() =>
+            {
+                ConsoleComponent.Register(TomahawkEngine.Instance, ref on);
+                ConsoleComponent.Prompt(">> ", (InputHandler)handler.CreateDelegate(typeof(InputHandler), TomahawkEngine.Instance));
+                return ConsoleComponent.Instance;
+            });
+            try
+            {
+                foreach (string key in new string[] { "grave", "h", "e", "l", "p", "Return" })
+                    game.Press(key);
+
+                string path = Path.Combine(game.Storage, "console-test.log");
+                game.Invoke(() => { using (FileStream stream = File.Create(path)) console.WriteToFile(stream); return true; });
+                string log = File.ReadAllText(path);
+                Assert.Contains(">> help", log);
+                Assert.Contains("Available commands", log);
+            }
+            finally
+            {
+                // The other tests run with the console the game's configuration asks for (none).
+                game.Invoke(() =>
+                {
+                    TomahawkEngine.Instance.Components.Remove(console);
+                    typeof(ConsoleComponent).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                    return true;
+                });
+            }
         }
     }
 
