@@ -97,7 +97,11 @@ namespace Tomahawk.Serialization.SerialBoost
                     objectSerializer.SerializeInner(innerObj, writer);
                 }
                 else
+                {
+                    // An empty type name tells the reader that no payload follows.
+                    writer.Write("");
                     Console.Error.WriteLine("The class " + innerObj.GetType().FullName + " has no boost serializer. It won't be serialized. ");
+                }
             }
         }
 
@@ -123,12 +127,11 @@ namespace Tomahawk.Serialization.SerialBoost
                     // same stream are read from the wrong position.
                     if (objectSerializer != null)
                     {
-                        // The cast throws InvalidCastException when the named type does not
-                        // convert to T.
-                        result =(T) objectSerializer.CreateInstance();
-                        // For a value-type T, result is a boxed copy, so changes made by
-                        // DeserializeInner do not reach the returned value.
-                        objectSerializer.DeserializeInner(reader, result);
+                        // Filled before the cast, so a value-type T gets the filled box. The cast
+                        // throws InvalidCastException when the named type does not convert to T.
+                        object instance = objectSerializer.CreateInstance();
+                        objectSerializer.DeserializeInner(reader, instance);
+                        result = (T)instance;
                     }
                     else
                     {

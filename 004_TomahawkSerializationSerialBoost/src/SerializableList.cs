@@ -73,7 +73,8 @@ namespace Tomahawk.Serialization.SerialBoost
         {
             while (xmlR.NodeType != XmlNodeType.Element)
             {
-                xmlR.Read();
+                if (!xmlR.Read())
+                    throw new XmlException("No list element to read");
             }
         }
         private void readUsingXmlSerialize(XmlReader reader, Type tType)
@@ -106,7 +107,8 @@ namespace Tomahawk.Serialization.SerialBoost
 
             Type elementType = null;
             // A missing or empty type attribute, or a name no loaded assembly resolves, falls back
-            // to T, so unknown items load as the base type.
+            // to T, so unknown items load as the base type. A type that is not a T is refused
+            // before anything is made of it.
             if (elementName == null || elementName == "")
                 elementType = typeof(T);
             else
@@ -114,6 +116,8 @@ namespace Tomahawk.Serialization.SerialBoost
                 elementType = Tomahawk.Serialization.Reflection.AssemblyIndexer.Instance.GetTypeFromAssemblies(elementName);
                 if (elementType == null)
                     elementType = typeof(T);
+                else if (!typeof(T).IsAssignableFrom(elementType))
+                    throw new InvalidCastException("The list item type " + elementName + " is not a " + typeof(T).FullName);
             }
             return elementType;//Get all the info needed to serialize this item
         }

@@ -6,6 +6,7 @@ using MelmeVan.Logic.Map;
 using MelmeVan.Logic.Map.Components;
 using MelmeVan.Logic.Map.MapElements;
 using MelmeVan.Logic.Pawns;
+using Tomahawk.Runtime.Logic;
 using Tomahawk.Serialization.Reflection;
 using Tomahawk.Serialization.SerialBoost;
 using Tomahawk.Serialization.SerialBoost.IO;
@@ -47,6 +48,8 @@ namespace MelmeVan.Tests.GameLogic
             endPoint.EndMovementDirection = PlayerPawn.AutoMovementDirections.Die;
             endPoint.Anchor = 2;
             endPoint.DefaultLocation.Z = 5;
+            // A component with no boost serializer is written as an empty type name and read as null.
+            endPoint.Components.Add(new XAudioListenerComponent());
             endPoint.Components.Add(new MovementComponent { MovingSpeed = 90 });
 
             IBoostSerializer serializer = SerialBoost.Instance.getBoostSerializer(typeof(EndPointME));
@@ -66,7 +69,8 @@ namespace MelmeVan.Tests.GameLogic
             Assert.Equal(PlayerPawn.AutoMovementDirections.Die, read.EndMovementDirection);
             Assert.Equal(2, read.Anchor);
             Assert.Equal(5, read.DefaultLocation.Z);
-            Assert.Equal(90, Assert.IsType<MovementComponent>(Assert.Single(read.Components)).MovingSpeed);
+            Assert.Null(read.Components[0]);
+            Assert.Equal(90, Assert.IsType<MovementComponent>(read.Components[1]).MovingSpeed);
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
+using System.Xml;
 using MelmeVan.Logic.Map.MapElements;
 using Tomahawk.Serialization.SerialBoost;
 using Tomahawk.Serialization.SerialBoost.IO;
@@ -39,6 +41,16 @@ namespace MelmeVan.Tests.Serialization
             SerialBoost.Instance.UsePackages = false;
             Assert.Equal(1, ((SoundME)SerialBoost.Instance.Deserialize(false, typeof(SoundME), archetype)).PlayTime);
             Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public void AListFailsOnInputWithNoElementLeft()
+        {
+            XmlReader reader = XmlReader.Create(new StringReader(""), new XmlReaderSettings { ConformanceLevel = ConformanceLevel.Fragment });
+            Task read = Task.Run(() => new SerializableList<string>().ReadXml(reader));
+
+            Assert.True(((IAsyncResult)read).AsyncWaitHandle.WaitOne(5000), "ReadXml did not return");
+            Assert.IsType<XmlException>(read.Exception.InnerException);
         }
     }
 }
