@@ -187,9 +187,10 @@ namespace MelmeVan.Logic.LoadingScreens
             this.spriteBatch.Dispose();
             this.spriteBatch = null;
 
-            this.Busy = false;
-
+            // Killed while Busy still holds the caller, so the field still names this run's thread.
             this.thread.KillImmediately();
+
+            this.Busy = false;
         }
 
         public void Destroy()
