@@ -195,6 +195,7 @@ namespace MelmeVan.Logic.LoadingScreens
 
         public void Destroy()
         {
+            this.backBufferTexture.Dispose();
             this.contentManager.Unload();
             this.contentManager.Dispose();
         }
