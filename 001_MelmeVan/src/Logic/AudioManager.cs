@@ -83,9 +83,9 @@ namespace MelmeVan.Logic
 
                 case SoundDefinition.Pause: createdCue = gameManager.PlayCommonFx("TipPopUp@Common"); break;
 
-                case SoundDefinition.OpenTip: createdCue = gameManager.PlayCommonFx("TipClose@Common"); break;
+                case SoundDefinition.OpenTip: createdCue = gameManager.PlayCommonFx("TipPopUp@Common"); break;
 
-                case SoundDefinition.CloseTip: createdCue = gameManager.PlayCommonFx("TipPopUp@Common"); break;
+                case SoundDefinition.CloseTip: createdCue = gameManager.PlayCommonFx("TipClose@Common"); break;
 
                 case SoundDefinition.OpenAudioTool: createdCue = gameManager.PlayCommonFx("AudioBoxPopUp@Common"); break;
 
