@@ -208,7 +208,7 @@ namespace MelmeVan.Logic.LoadingScreens
                     indicatorsAlpha = MathHelper.Clamp(indicatorsAlpha - speed * elapsedTime, 0.0f, 1.0f);
                     
                     if(Mode == LoadingModes.Interactive)
-                        hintAlpha = MathHelper.Clamp(bgImageAlpha - speed * elapsedTime, 0.0f, 1.0f);
+                        hintAlpha = MathHelper.Clamp(hintAlpha - speed * elapsedTime, 0.0f, 1.0f);
                     
                     siluetheAlpha = MathHelper.Clamp(siluetheAlpha - speed * elapsedTime, 0.0f, 1.0f);
                     break;
