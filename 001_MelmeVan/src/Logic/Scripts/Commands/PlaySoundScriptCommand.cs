@@ -31,6 +31,12 @@ namespace MelmeVan.Logic.Scripts.Commands
 
         }
 
+        public override void OnTrigger()
+        {
+            base.OnTrigger();
+            cue = null;
+        }
+
         public override bool OnUpdate(float elapsedTime)
         {
             if (this.audioManager != null)
@@ -39,13 +45,13 @@ namespace MelmeVan.Logic.Scripts.Commands
                 {
                     this.audioManager.PlayScore((MelmeVanManager.MusicScores)Enum.Parse(typeof(MelmeVanManager.MusicScores),Song,true));
                 }
-                // The cue is kept, so a given command instance starts its sound only once.
+                // The cue is cleared on each trigger, so the sound starts once each time the command runs.
                 if (Sound != null && Sound != "" && cue == null)
                 {
                     cue = this.audioManager.PlaySound((SoundDefinition)Enum.Parse(typeof(SoundDefinition), Sound, true));
                 }
                 //we want to stop any music
-                if ((Song == null && Sound == null) || (Song == "" && Sound == ""))
+                if (string.IsNullOrEmpty(Song) && string.IsNullOrEmpty(Sound))
                 {
                     this.audioManager.StopScore();
                     
