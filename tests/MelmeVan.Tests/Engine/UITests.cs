@@ -2,6 +2,7 @@ using System.IO;
 using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
+using Tomahawk.Runtime.Logic.UI;
 using Tomahawk.Runtime.Timeline;
 using Tomahawk.Serialization.SerialBoost;
 using Xunit;
@@ -9,7 +10,8 @@ using Xunit;
 namespace MelmeVan.Tests.Engine
 {
     /// <summary>
-    /// The UI part of the engine (003): a timeline, which the UI scenes and loading screens run.
+    /// The UI part of the engine (003): a timeline, which the UI scenes and loading screens run, and
+    /// a UI scene's index of its controls.
     /// </summary>
     public class UITests
     {
@@ -44,6 +46,24 @@ namespace MelmeVan.Tests.Engine
             Assert.Equal(5.0f, dial.Angle, 3);
             timeline.Update(0.5f);
             Assert.Equal(10.0f, dial.Angle, 3);
+        }
+
+        /// <summary>
+        /// A panel taken out of a scene takes its children out of the scene's index too, so it can
+        /// be put back.
+        /// </summary>
+        [Fact]
+        public void APanelTakenOutOfASceneWithItsChildrenCanBePutBack()
+        {
+            XUIScene scene = new XUIScene();
+            XUIControl panel = new XUIControl { UIName = "panel" };
+            XUIControl label = new XUIControl { UIName = "label" };
+            panel.ChildControls.Add(label);
+            scene.AddChildControl(panel);
+
+            scene.RemoveChildControl(panel);
+            scene.AddChildControl(panel);
+            Assert.Same(label, scene.GetControlByName("label"));
         }
     }
 }

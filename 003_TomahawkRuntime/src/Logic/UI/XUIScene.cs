@@ -111,11 +111,14 @@ namespace Tomahawk.Runtime.Logic.UI
         }
 
         /// <summary>
-        /// Only the control itself is removed; entries for its descendants stay in the index.
+        /// Removes a control and its whole subtree from the index, as addToControlDictionary adds
+        /// them.
         /// </summary>
         private void removeFromControlDictionary(XUIControl control)
         {
             this.controlDictionary.Remove(control.UIName);
+            foreach (XUIControl child in control.ChildControls)
+                this.removeFromControlDictionary(child);
         }
 
         #region Control Name Dictionary
