@@ -170,11 +170,15 @@ namespace Tomahawk.Runtime.Storage
                     {
                         StorageContainer deviceContainer = saveDevice.Device.OpenContainer(folderName);
                         string filePath = Path.Combine(deviceContainer.Path, destinationFileName);
-                        // FileMode.Create overwrites an existing file of the same name.
-                        FileStream outputStream = File.Open(filePath, FileMode.Create, FileAccess.Write);
-                        saveObject.WriteToFile(outputStream);
+                        // The object is written to a file beside the earlier one, which it replaces
+                        // only once the whole object is written, so a failed write leaves the earlier
+                        // file as it was.
+                        using (FileStream outputStream = File.Open(filePath + ".tmp", FileMode.Create, FileAccess.Write))
+                        {
+                            saveObject.WriteToFile(outputStream);
+                        }
+                        File.Move(filePath + ".tmp", filePath, true);
                         Engine.Instance.DebugConsole.Warn("Object succesfully save to file: " + filePath);
-                        outputStream.Close();
                         deviceContainer.Dispose();
                     }
                 }
@@ -195,14 +199,17 @@ namespace Tomahawk.Runtime.Storage
                     {
                         StorageContainer deviceContainer = saveDevice.Device.OpenContainer(folderName);
                         string filePath = Path.Combine(deviceContainer.Path, destinationFileName);
-                        FileStream outputStream = File.Open(filePath, FileMode.Create, FileAccess.Write);
+                        // Serialized before the file is opened, because FileMode.Create empties an
+                        // earlier file of the same name.
                         MemoryStream saveData = SerialBoost.Instance.Serialize(saveObject);
-                        // GetBuffer returns the whole backing array, which can be longer than the
-                        // data, so only Length bytes are written.
-                        outputStream.Write(saveData.GetBuffer(), 0, (int)saveData.Length);
+                        using (FileStream outputStream = File.Open(filePath, FileMode.Create, FileAccess.Write))
+                        {
+                            // GetBuffer returns the whole backing array, which can be longer than the
+                            // data, so only Length bytes are written.
+                            outputStream.Write(saveData.GetBuffer(), 0, (int)saveData.Length);
+                        }
                         Engine.Instance.DebugConsole.Warn("Object succesfully save to file: " + filePath);
                         saveData.Close();
-                        outputStream.Close();
                         deviceContainer.Dispose();
                     }
                 }
@@ -228,10 +235,11 @@ namespace Tomahawk.Runtime.Storage
                         string filePath = Path.Combine(deviceContainer.Path, sourceFileName);
                         if (File.Exists(filePath))
                         {
-                            FileStream inputStream = File.Open(filePath, FileMode.Open, FileAccess.Read);
-                            loadObject.ReadFromFile(inputStream);
+                            using (FileStream inputStream = File.Open(filePath, FileMode.Open, FileAccess.Read))
+                            {
+                                loadObject.ReadFromFile(inputStream);
+                            }
                             Engine.Instance.DebugConsole.Warn("Object succesfully loaded from file: " + filePath);
-                            inputStream.Close();
                         }
                         deviceContainer.Dispose();
                     }

@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Tomahawk.Runtime.Logic;
 using Tomahawk.Runtime.Logic.UI;
+using Tomahawk.Runtime.Storage;
 using Xunit;
 using TomahawkEngine = Tomahawk.Runtime.Engine;
 
@@ -96,6 +97,26 @@ namespace MelmeVan.Tests.GameLogic
 
             Assert.Null(game.Invoke(() => manager.GetLastPlayedLevel()));
             Assert.Contains(@"version=""2""", File.ReadAllText(savegamePath));
+        }
+
+        private class BrokenLog : ISerializable
+        {
+            public void WriteToFile(FileStream stream) { stream.WriteByte(1); throw new IOException("the log could not be written"); }
+            public void ReadFromFile(FileStream stream) { }
+        }
+
+        /// <summary>
+        /// A save whose object fails while writing leaves the earlier file of that name as it was.
+        /// </summary>
+        [Fact]
+        public void AFailedSaveKeepsTheEarlierFile()
+        {
+            string log = Path.Combine(game.Storage, "Console", "console.log");
+            Directory.CreateDirectory(Path.GetDirectoryName(log));
+            File.WriteAllText(log, "earlier log");
+
+            game.Invoke(() => { TomahawkEngine.Instance.StorageManager.Save(new BrokenLog(), "Console", "console.log"); return true; });
+            Assert.Equal("earlier log", File.ReadAllText(log));
         }
 
         [Fact]
