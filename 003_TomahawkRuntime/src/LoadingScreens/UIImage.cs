@@ -59,7 +59,8 @@ namespace Tomahawk.Runtime.LoadingScreens
 				// current texture instead of reloading it.
 				if(String.Compare(oldString, localizedTextureName, true) != 0)
 				{
-					texture.Dispose();
+					// The content manager owns the old texture and gives it back if the language
+					// returns, so it is left to the manager rather than disposed here.
 					texture = contentManager.Load<Texture2D>(localizedTextureName);
 				}
 			}
@@ -68,8 +69,6 @@ namespace Tomahawk.Runtime.LoadingScreens
 
 		internal override void Render(UICanvas canvas, SpriteBatch spriteBatch)
 		{
-			// Localize disposes the old texture before loading its replacement, so a disposed
-			// texture is skipped here rather than drawn.
 			if(!texture.IsDisposed)
 			{
 				Color tint = Color.White;
