@@ -11,10 +11,10 @@ using Tomahawk.Runtime.Logic.UI.Components;
 namespace Tomahawk.Runtime.Logic.UI.Components
 {
 	/// <summary>
-	/// A struct, so the language-change handler is bound to the copy that called Initialize, and
-	/// Destroy must be called on that same copy to unsubscribe.
+	/// A class, so the language-change handler is bound to this component: the sprite it makes on
+	/// a language change is the one Destroy removes, and Destroy unsubscribes it.
 	/// </summary>
-	public struct VideoComponent
+	public class VideoComponent
 	{
         /// <summary>
         /// Video asset name
