@@ -132,7 +132,7 @@ namespace Tomahawk.Runtime.Canvas.Sprite
             , this.Color
             , this.rotation
             , this.origin
-            , SpriteEffects.None
+            , this.Effect
             , this.Depth);
             }
         }

@@ -393,9 +393,7 @@ namespace Tomahawk.Runtime.Logic.UI
             valueTextRect.Width = renderRect.Width - textRect.Width - (int)(ButtonSize.Width * 2);
             valueTextRect.X = textRect.X + textRect.Width + (int)(ButtonSize.Width);
 
-            // The left arrow is square, sized by ButtonSize.Height, while the right arrow uses
-            // Width by Height; they match only when the two are equal.
-            leftIndicatorRect.Width = (int)ButtonSize.Height;
+            leftIndicatorRect.Width = (int)ButtonSize.Width;
             leftIndicatorRect.Height = (int)ButtonSize.Height;
             leftIndicatorRect.X = valueTextRect.X - (int)ButtonSize.Width;
             leftIndicatorRect.Y = valueTextRect.Y;
