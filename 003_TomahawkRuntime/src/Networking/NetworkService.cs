@@ -164,13 +164,16 @@ namespace Tomahawk.Runtime.Networking
                     if (createdNetSession != null) currentNetSession = createdNetSession;
                     if (joinedNetSession != null) currentNetSession = joinedNetSession;
 
-                    //! register events.
-                    currentNetSession.GameStarted += currentNetSession_GameStarted;
-                    currentNetSession.SessionEnded += currentNetSession_SessionEnded;
-                    currentNetSession.HostChanged += currentNetSession_HostChanged;
-                    currentNetSession.GamerLeft += currentNetSession_GamerLeft;
-                    currentNetSession.GamerJoined += currentNetSession_GamerJoined;
-                    currentNetSession.GameEnded += currentNetSession_GameEnded;
+                    //! register events, once per session: the end of a game comes back here.
+                    if (currentState != NetServiceStates.Playing)
+                    {
+                        currentNetSession.GameStarted += currentNetSession_GameStarted;
+                        currentNetSession.SessionEnded += currentNetSession_SessionEnded;
+                        currentNetSession.HostChanged += currentNetSession_HostChanged;
+                        currentNetSession.GamerLeft += currentNetSession_GamerLeft;
+                        currentNetSession.GamerJoined += currentNetSession_GamerJoined;
+                        currentNetSession.GameEnded += currentNetSession_GameEnded;
+                    }
 
 
                     OnSessionCreated();

@@ -41,7 +41,7 @@ namespace Tomahawk.Runtime.Networking.FileTransfer
                 Type t = AssemblyIndexer.Instance.GetTypeFromAssemblies(classType);
 
                 XmlSerializer mSerializer = new XmlSerializer(t);
-                reader.ReadToDescendant(t.Name);
+                reader.ReadStartElement();
                 FileData = mSerializer.Deserialize(reader);
                 reader.ReadEndElement();
 

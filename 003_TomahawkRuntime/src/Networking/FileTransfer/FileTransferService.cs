@@ -278,7 +278,7 @@ namespace Tomahawk.Runtime.Networking.FileTransfer
         /// <summary>
         /// Signals if the package of the requested files is ready.
         /// </summary>
-        private bool preparedPackageDone;
+        private volatile bool preparedPackageDone;
 
         private ManagedThread packageThread;
 
@@ -1051,7 +1051,7 @@ namespace Tomahawk.Runtime.Networking.FileTransfer
                     }
                 }
 
-                if (isLocalAvailable == false)
+                if (isLocalAvailable == false && OnFileOffered != null)
                     wanted = OnFileOffered(remoteFile);
 
                 if (wanted == true)
@@ -1074,6 +1074,9 @@ namespace Tomahawk.Runtime.Networking.FileTransfer
             if (remoteWatedFileList.Files.Count == 0)
             {
                 Engine.Instance.DebugConsole.Warn("The other party want none of our files");
+                // The host's list goes last, so the host has nothing left to do.
+                if (currentNetSession.IsHost == true)
+                    changeFileTransferState(FileTransferStates.Finishing);
                 return;
             }
 
