@@ -130,8 +130,7 @@ namespace Tomahawk.Runtime.Debug
 
         /// <summary>
         /// Splits text into pieces that fit the window width by trimming one character at a time. A
-        /// single character wider than the window would be trimmed to "" and the loop would stop
-        /// with the rest left unwritten.
+        /// single character wider than the window is written on a line of its own.
         /// </summary>
         public void Write(string text, Color color)
         {
@@ -142,7 +141,7 @@ namespace Tomahawk.Runtime.Debug
             while (next.Length > 0)
             {
 
-                while (font.MeasureString(next).X > Engine.Instance.Window.ClientBounds.Width)
+                while (next.Length > 1 && font.MeasureString(next).X > Engine.Instance.Window.ClientBounds.Width)
                 {
                     next = next.Substring(0, next.Length - 1); ;
                 }
