@@ -60,7 +60,7 @@ namespace MelmeVan.Tests.Engine
 
                 EngineSetup.WriteFile("RenderTests/Particles.xml",
                     "<ParticleSettingsCollection><Collection><ParticleSettings><name>Spark</name><TextureName>white</TextureName>"
-                    + "<Count>100</Count><Duration>0.5</Duration></ParticleSettings></Collection></ParticleSettingsCollection>");
+                    + "<Count>100</Count><Duration>0.5</Duration><Emitter /></ParticleSettings></Collection></ParticleSettingsCollection>");
                 string archetype = EngineSetup.WriteFile("RenderTests/Emitter.xml",
                     "<XParticleEmitterComponent xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"><Emitters>"
                     + "<ParticleEmitter pool=\"GameState\"><Settings>Spark@renderTESTS\\particles.xml</Settings>"
@@ -68,8 +68,15 @@ namespace MelmeVan.Tests.Engine
                     + "<Enabled>true</Enabled></ParticleEmitter></Emitters></XParticleEmitterComponent>");
 
                 XParticleEmitterComponent emitter = (XParticleEmitterComponent)XWorld.Instance.CreateObject(typeof(XParticleEmitterComponent), "RenderTestsEmitter", archetype);
-                resources.LoadPendantResources(new WhiteTextureContent());
+                WhiteTextureContent content = new WhiteTextureContent();
+                resources.LoadPendantResources(content);
                 ParticleSystem particles = emitter.emitters[0].ParticleSystem;
+
+                // Each particle system made from the settings has an emitter of its own.
+                ParticleSettings first = TomahawkEngine.Instance.ParticlesManager.Load("Spark@renderTESTS\\particles.xml", content).Settings;
+                ParticleSettings second = TomahawkEngine.Instance.ParticlesManager.Load("Spark@renderTESTS\\particles.xml", content).Settings;
+                Assert.NotNull(first.Emitter);
+                Assert.NotSame(first.Emitter, second.Emitter);
 
                 // 2 s at 20 a second start 40 particles, and each lives 0.5 s.
                 for (int frame = 0; frame < 40; frame++)

@@ -298,15 +298,15 @@ namespace Tomahawk.Runtime.Rendering.Particles
 
         /// <summary>
         /// MemberwiseClone copies every field shallowly: value types and strings are copied as they
-        /// stand, and the Emitter reference is shared. The assignment below keeps that same
-        /// reference, so the original and the clone point at one emitter instance.
+        /// stand. The clone gets an emitter of its own (an emitter holds no state), as each particle
+        /// system has its own.
         /// </summary>
         public object Clone()
         {            
             ParticleSettings newSettings = (ParticleSettings)this.MemberwiseClone();
             if (Emitter != null)
             {
-                newSettings.Emitter = Emitter;
+                newSettings.Emitter = new SASParticleEmitter();
             }
             return newSettings;
         }

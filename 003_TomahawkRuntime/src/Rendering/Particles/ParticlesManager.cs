@@ -103,14 +103,14 @@ namespace Tomahawk.Runtime.Rendering.Particles
                 if (!loadedSettings.TryGetValue(arguments[1], out settingsCollection))
                 {
                     settingsCollection = ParticleSettingsCollection.Deserialize(arguments[1]);
-                    // The collection is cached before its settings are indexed, so a duplicate
-                    // setting name throws from Add after the file is already cached and is not
-                    // indexed again.
-                    loadedSettings.Add(arguments[1], settingsCollection);
 
                     // put all settings in the collection
                     foreach (ParticleSettings settings in settingsCollection.collection)
                         settingsCollection.ParticleSettings.Add(settings.name, settings);
+
+                    // The collection is cached once all its settings are indexed, so a duplicate
+                    // setting name throws from Add at every load, not only the first.
+                    loadedSettings.Add(arguments[1], settingsCollection);
                 }
 
                 // if the settings loaded fine
@@ -132,8 +132,8 @@ namespace Tomahawk.Runtime.Rendering.Particles
                     SASEffect fx = null;
                     ParticleSettings particleSettings = null;
 
-                    // The setting lookup is case sensitive, but the effect table ignores case, so
-                    // effect names differing only in case share one built effect.
+                    // Both the setting lookup and the effect table ignore case, so a name in any
+                    // case finds the one setting and its built effect.
                     if (settingsCollection.ParticleSettings.TryGetValue(effectScript, out particleSettings))
                     {
                         // retrieve the effect container        

@@ -32,7 +32,7 @@ namespace Tomahawk.Runtime.Rendering.Particles
             : base(effect)
         {
             // The settings are cloned so that later edits to the caller's instance do not reach
-            // this material. The clone is shallow, so the Emitter reference is shared.
+            // this material. The clone gets its own Emitter.
             this.settings = (ParticleSettings)settings.Clone();
         }
         #endregion
