@@ -137,10 +137,10 @@ namespace Tomahawk.Runtime
             Engine.Instance.RenderManager.ClearRenderCommandPool();
             Engine.Instance.RenderManager.ClearCommands();
 
-            // The manager is released and nulled; after Unload this state cannot load content
-            // again and ContentManager returns null.
+            // The manager is released and a new one takes its place, so this state can be loaded
+            // again.
             contentManager.Unload();
-            contentManager = null;
+            contentManager = new ContentManager(Engine.Instance.Services);
             // Cleared after content unload so no cached scene node refers to freed assets.
             Engine.Instance.RenderManager.ClearSceneNodeCache();
 

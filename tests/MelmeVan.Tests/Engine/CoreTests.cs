@@ -2,8 +2,13 @@ using System;
 using System.Reflection;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using Tomahawk.Runtime;
 using Tomahawk.Runtime.Localization;
 using Tomahawk.Runtime.Logic;
+using Tomahawk.Runtime.Rendering;
+using Tomahawk.Runtime.Rendering.LightningBolts;
+using Tomahawk.Runtime.Rendering.Materials;
+using Tomahawk.Runtime.Rendering.Particles;
 using Tomahawk.Runtime.Resources;
 using Xunit;
 using TomahawkEngine = Tomahawk.Runtime.Engine;
@@ -11,9 +16,9 @@ using TomahawkEngine = Tomahawk.Runtime.Engine;
 namespace MelmeVan.Tests.Engine
 {
     /// <summary>
-    /// The engine core (003): resource pools, localization and the configuration check.
-    /// Engine.Instance is one per process, so engine tests share a collection and do not run side
-    /// by side.
+    /// The engine core (003): resource pools, game states, localization and the configuration
+    /// check. Engine.Instance is one per process, so engine tests share a collection and do not
+    /// run side by side.
     /// </summary>
     [Collection("Engine")]
     public class CoreTests
@@ -23,6 +28,22 @@ namespace MelmeVan.Tests.Engine
             public ContentManager LoadedWith;
             public PoolResource(ResourceManager.ResourcePool pool) { resourcePool = pool; }
             protected override bool OnLoad(GraphicsDevice graphics, ContentManager contentManager) { LoadedWith = contentManager; return true; }
+        }
+
+        /// <summary>
+        /// Loads a resource of its own into its content manager, as the game's states do.
+        /// </summary>
+        private class ResourceState : GameState
+        {
+            public PoolResource Loaded;
+            protected override void OnInitialize() { }
+            protected override void OnLoad()
+            {
+                Loaded = new PoolResource(ResourceManager.ResourcePool.GameState);
+                TomahawkEngine.Instance.ResourceManager.LoadPendantResources(ContentManager);
+            }
+            protected override void OnUnload() { }
+            protected override void OnDestroy() { }
         }
 
         private static string config(int canvasWidth, int canvasHeight)
@@ -51,6 +72,28 @@ namespace MelmeVan.Tests.Engine
             Assert.Same(resources.GlobalContentManager, global.LoadedWith);
             Assert.Same(resources.CoreContentManager, core.LoadedWith);
             Assert.Equal(0, resources.TotalPendantResources);
+        }
+
+        [Fact]
+        public void AGameStateLoadedAgainLoadsIntoAContentManager()
+        {
+            EngineSetup.SetManager("resourceManager", new ResourceManager(null));
+            EngineSetup.SetManager("materialManager", new MaterialManager());
+            EngineSetup.SetManager("particlesManager", new ParticlesManager());
+            EngineSetup.SetManager("lightningBoltManager", new LightningManager());
+            EngineSetup.SetManager("renderManager", new RenderManager());
+            ResourceState state = new ResourceState();
+            try
+            {
+                state.Load();
+                state.Load();
+
+                Assert.NotNull(state.Loaded.LoadedWith);
+            }
+            finally
+            {
+                EngineSetup.SetManager("currentGameState", null);
+            }
         }
 
         [Fact]
