@@ -577,8 +577,7 @@ namespace Tomahawk.Runtime
 
         private void SetupShadowMap( GraphicsDevice device )
         {
-            // The 512x512 shadow target is created only here, so RenderShadows must not run before
-            // SetupShadowMap.
+            // The 512x512 shadow target is created here, on the first RenderShadows.
             rtShadowMap = new RenderTarget2D( device, 512, 512, false, SurfaceFormat.Color, DepthFormat.Depth24 );
         }
 
@@ -586,6 +585,8 @@ namespace Tomahawk.Runtime
         {
             device.BlendState = BlendState.Opaque;
             device.DepthStencilState = DepthStencilState.Default;
+
+            if( rtShadowMap == null ) SetupShadowMap( device );
 
             // The target is only cleared to white and then unbound; it is read as the texture
             // after the unbind.

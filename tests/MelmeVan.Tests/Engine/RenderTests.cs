@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -12,8 +13,8 @@ using TomahawkEngine = Tomahawk.Runtime.Engine;
 namespace MelmeVan.Tests.Engine
 {
     /// <summary>
-    /// The engine's rendering (003): particle emitters. Needs a display (xvfb) for the graphics
-    /// device and the placeholder effects (tools/ContentGen) in the output folder.
+    /// The engine's rendering (003): particle emitters and the shadow map. Needs a display (xvfb)
+    /// for the graphics device and the placeholder effects (tools/ContentGen) in the output folder.
     /// </summary>
     [Collection("Engine")]
     public class RenderTests
@@ -36,6 +37,18 @@ namespace MelmeVan.Tests.Engine
         }
 
         /// <summary>
+        /// The engine's device manager with its device (Engine.Run makes one in the game).
+        /// </summary>
+        private static GraphicsDeviceManager graphicsDeviceManager()
+        {
+            GraphicsDeviceManager graphics = (GraphicsDeviceManager)TomahawkEngine.Instance.Services.GetService(typeof(IGraphicsDeviceManager))
+                ?? new GraphicsDeviceManager(TomahawkEngine.Instance);
+            if (graphics.GraphicsDevice == null)
+                ((IGraphicsDeviceManager)graphics).CreateDevice();
+            return graphics;
+        }
+
+        /// <summary>
         /// One frame of the world's update (XObject.Update is internal).
         /// </summary>
         private static void updateWorld(float elapsedTime)
@@ -46,10 +59,7 @@ namespace MelmeVan.Tests.Engine
         [Fact]
         public void AnEmitterArchetypeMakesParticlesThatAgeAndDie()
         {
-            GraphicsDeviceManager graphics = (GraphicsDeviceManager)TomahawkEngine.Instance.Services.GetService(typeof(IGraphicsDeviceManager))
-                ?? new GraphicsDeviceManager(TomahawkEngine.Instance);
-            if (graphics.GraphicsDevice == null)
-                ((IGraphicsDeviceManager)graphics).CreateDevice();
+            GraphicsDeviceManager graphics = graphicsDeviceManager();
             try
             {
                 if (TomahawkEngine.Instance.SceneManager == null)
@@ -96,5 +106,29 @@ namespace MelmeVan.Tests.Engine
                 typeof(SceneNode).GetField("rootSceneNodeCreated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             }
         }
+
+        [Fact]
+        public void RenderShadowsGivesAShadowMapClearedToWhite()
+        {
+            GraphicsDeviceManager graphics = graphicsDeviceManager();
+            try
+            {
+                EngineSetup.SetManager("graphicsDeviceManager", graphics);
+
+                TomahawkEngine.Instance.RenderShadows(graphics.GraphicsDevice);
+
+                Color[] texels = new Color[512 * 512];
+                TomahawkEngine.Instance.ShadowMapTexture.GetData(texels);
+                Assert.True(texels.All(texel => texel == Color.White));
+            }
+            finally
+            {
+                EngineSetup.SetManager("rtShadowMap", null);
+                EngineSetup.SetManager("graphicsDeviceManager", null);
+                EngineSetup.RemoveGraphicsDeviceManager();
+                graphics.Dispose();
+            }
+        }
+
     }
 }
