@@ -532,9 +532,9 @@ namespace Tomahawk.Runtime.Scene
             // updates all children with the new world transform
             for (int i = 0, childCount = childSceneNodes.Count; i < childCount; i++)
             {
-                // Children are forced to recompute when this node's local matrix changed even if
-                // the parent was clean.
-                childSceneNodes[i].Update(ref worldMatrix, dirtyLocal ? true : dirtyParent);
+                // Children are forced to recompute when this node's local matrix changed, or it is
+                // a billboard (rebuilt every frame), even if the parent was clean.
+                childSceneNodes[i].Update(ref worldMatrix, dirtyLocal || isBillboard ? true : dirtyParent);
             }
         }
 

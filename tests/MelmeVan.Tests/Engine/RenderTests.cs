@@ -13,8 +13,9 @@ using TomahawkEngine = Tomahawk.Runtime.Engine;
 namespace MelmeVan.Tests.Engine
 {
     /// <summary>
-    /// The engine's rendering (003): particle emitters and the shadow map. Needs a display (xvfb)
-    /// for the graphics device and the placeholder effects (tools/ContentGen) in the output folder.
+    /// The engine's rendering (003): particle emitters, billboards and the shadow map. Needs a
+    /// display (xvfb) for the graphics device and the placeholder effects (tools/ContentGen) in the
+    /// output folder.
     /// </summary>
     [Collection("Engine")]
     public class RenderTests
@@ -34,6 +35,19 @@ namespace MelmeVan.Tests.Engine
                 white.SetData(new Color[] { Color.White });
                 return (T)(object)white;
             }
+        }
+
+        /// <summary>
+        /// Puts in a camera manager with one camera, the active one, and gives that camera.
+        /// </summary>
+        private static Camera activeCamera()
+        {
+            CameraManager cameras = new CameraManager();
+            Camera camera = new Camera();
+            cameras.AddCamera(camera, "default");
+            cameras.SetActiveCamera("default");
+            EngineSetup.SetManager("cameraManager", cameras);
+            return camera;
         }
 
         /// <summary>
@@ -103,6 +117,33 @@ namespace MelmeVan.Tests.Engine
                 EngineSetup.RemoveGraphicsDeviceManager();
                 graphics.Dispose();
                 // Its scene manager makes the one root node allowed; the game's makes its own.
+                typeof(SceneNode).GetField("rootSceneNodeCreated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            }
+        }
+
+        [Fact]
+        public void ABillboardsChildrenFollowItWhenOnlyTheCameraMoves()
+        {
+            if (TomahawkEngine.Instance.SceneManager == null)
+                EngineSetup.SetManager("sceneManager", new SceneManager());
+            Camera camera = activeCamera();
+            SceneNode billboard = TomahawkEngine.Instance.SceneManager.RootNode.CreateChildSceneNode();
+            try
+            {
+                billboard.IsBillBoard = true;
+                billboard.Position = new Vector3(0, 0, -10);
+                SceneNode child = billboard.CreateChildSceneNode();
+                child.Position = Vector3.Right;
+                TomahawkEngine.Instance.SceneManager.Update();
+
+                camera.LookAt(new Vector3(10, 0, 0), billboard.Position, Vector3.Up);
+                TomahawkEngine.Instance.SceneManager.Update();
+
+                Assert.Equal(child.LocalMatrix * billboard.WorldMatrix, child.WorldMatrix);
+            }
+            finally
+            {
+                billboard.SetParent(null);
                 typeof(SceneNode).GetField("rootSceneNodeCreated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             }
         }
