@@ -89,7 +89,8 @@ namespace Tomahawk.Runtime.Components
 			origin[2] = new VertexPositionColor(Vector3.Transform(size * Vector3.Forward, worldMatrix), Color.Blue);
 			origin[3] = new VertexPositionColor(Vector3.Transform(size * Vector3.Backward, worldMatrix), Color.Blue);
 
-			basicEffect.World = worldMatrix;
+			// The vertices are already transformed by worldMatrix.
+			basicEffect.World = Matrix.Identity;
 			basicEffect.View = Engine.Instance.CameraManager.ActiveCamera.ViewMatrix;
 			basicEffect.Projection = Engine.Instance.CameraManager.ActiveCamera.ProjectionMatrix;
 			basicEffect.VertexColorEnabled = true;

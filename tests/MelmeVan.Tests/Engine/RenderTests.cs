@@ -3,6 +3,7 @@ using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using Tomahawk.Runtime.Components;
 using Tomahawk.Runtime.Logic;
 using Tomahawk.Runtime.Rendering.Particles;
 using Tomahawk.Runtime.Resources;
@@ -13,9 +14,9 @@ using TomahawkEngine = Tomahawk.Runtime.Engine;
 namespace MelmeVan.Tests.Engine
 {
     /// <summary>
-    /// The engine's rendering (003): particle emitters, billboards and the shadow map. Needs a
-    /// display (xvfb) for the graphics device and the placeholder effects (tools/ContentGen) in the
-    /// output folder.
+    /// The engine's rendering (003): particle emitters, billboards, the shadow map and the overlay
+    /// grid. Needs a display (xvfb) for the graphics device and the placeholder effects
+    /// (tools/ContentGen) in the output folder.
     /// </summary>
     [Collection("Engine")]
     public class RenderTests
@@ -35,6 +36,17 @@ namespace MelmeVan.Tests.Engine
                 white.SetData(new Color[] { Color.White });
                 return (T)(object)white;
             }
+        }
+
+        /// <summary>
+        /// An overlay with nothing of its own to draw, for DrawGrid.
+        /// </summary>
+        private class GridOverlay : OverlayComponent
+        {
+            public GridOverlay() : base(Vector2.Zero, TomahawkEngine.Instance) { }
+            protected override void OnUpdate(GameTime gameTime) { }
+            protected override void OnDraw2D(GameTime gameTime) { }
+            protected override void OnDraw3D(GameTime gameTime) { }
         }
 
         /// <summary>
@@ -171,5 +183,36 @@ namespace MelmeVan.Tests.Engine
             }
         }
 
+        [Fact]
+        public void DrawGridDrawsTheGridWhereTheWorldMatrixPutsIt()
+        {
+            GraphicsDeviceManager graphics = graphicsDeviceManager();
+            try
+            {
+                Camera camera = activeCamera();
+                camera.LookAt(new Vector3(0, 10, 0), Vector3.Zero, Vector3.Forward);
+                GridOverlay overlay = new GridOverlay();
+                overlay.Initialize();
+                RenderTarget2D target = new RenderTarget2D(graphics.GraphicsDevice, 64, 64);
+                graphics.GraphicsDevice.SetRenderTarget(target);
+                graphics.GraphicsDevice.Clear(Color.Black);
+
+                // One division: the grid's edges and its red and blue axes through the centre.
+                Matrix world = Matrix.CreateTranslation(2, 0, 0);
+                overlay.DrawGrid(world, 1, 1);
+                Vector3 centre = graphics.GraphicsDevice.Viewport.Project(world.Translation, camera.ProjectionMatrix, camera.ViewMatrix, Matrix.Identity);
+                graphics.GraphicsDevice.SetRenderTarget(null);
+
+                Color[] pixels = new Color[64 * 64];
+                target.GetData(pixels);
+                double redColumn = Enumerable.Range(0, pixels.Length).Where(i => pixels[i] == Color.Red).Average(i => i % 64);
+                Assert.InRange(redColumn, centre.X - 2, centre.X + 2);
+            }
+            finally
+            {
+                EngineSetup.RemoveGraphicsDeviceManager();
+                graphics.Dispose();
+            }
+        }
     }
 }
