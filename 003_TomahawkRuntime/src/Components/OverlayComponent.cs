@@ -49,7 +49,7 @@ namespace Tomahawk.Runtime.Components
 			// 10 vertices per axis and 20 in the lines array.
 			int nbVertices = 2 * divisions + 1;
 
-			VertexPositionColor[] lines = new VertexPositionColor[4 * nbVertices];
+			VertexPositionColor[] lines = new VertexPositionColor[2 * (nbVertices + 1)];
 			Vector3 start = size * (Vector3.Left + Vector3.Forward);
 			Vector3 end = size * (Vector3.Left + Vector3.Backward);
 			Vector3 offset = size * 2 * Vector3.Right / divisions;
@@ -70,8 +70,8 @@ namespace Tomahawk.Runtime.Components
 			end = size * (Vector3.Right + Vector3.Forward);
 			offset = size * 2 * Vector3.Backward / divisions;
 
-			// The second axis begins one slot past nbVertices, so it fills the odd-aligned half of
-			// the array.
+			// The second axis begins one slot past nbVertices, so it fills the second half of the
+			// array.
 			for (i = nbVertices + 1; i <= 2 * nbVertices; i += 2)
 			{
 				lines[i] = new VertexPositionColor(Vector3.Transform(start, worldMatrix), Color.LightGray);
@@ -98,13 +98,13 @@ namespace Tomahawk.Runtime.Components
 			foreach (EffectPass pass in basicEffect.CurrentTechnique.Passes)
 			{
 				pass.Apply();
-				// Primitive count is a line count, so 2 * nbVertices lines need 4 * nbVertices
+				// Primitive count is a line count, so nbVertices + 1 lines need 2 * (nbVertices + 1)
 				// vertices.
 				GraphicsDevice.DrawUserPrimitives(
 					PrimitiveType.LineList,
 					lines,
 					0,
-					2 * nbVertices);
+					nbVertices + 1);
 
 				GraphicsDevice.DrawUserPrimitives(                              
 					PrimitiveType.LineList,
