@@ -121,16 +121,16 @@ namespace Tomahawk.Runtime.Physics
 				XActor targetActor = elem.Key.Owner;
 				IPhysicsActor targetPhysActor = elem.Value;
 
-				// Dynamic and kinematic bodies are moved to the scene node pose. Static bodies
+				// Kinematic bodies are moved to the scene node pose. Dynamic and static bodies
 				// copy their physics pose back onto the actor.
 				switch (targetPhysActor.PhysicsType)
 				{
-					case PhysicsActorType.Dynamic:
 					case PhysicsActorType.KINEMATIC:
 						Vector3 position = targetActor.SceneComponent.SceneNode.Position;
 						Quaternion rotation = targetActor.SceneComponent.SceneNode.Rotation;
 						targetPhysActor.MoveTo("root", position, rotation);
 						break;
+					case PhysicsActorType.Dynamic:
 					case PhysicsActorType.Static:
 						Vector3 currentPos = targetPhysActor.GetLocation("root");
 						Quaternion currentRotation = targetPhysActor.GetRotation("root");
