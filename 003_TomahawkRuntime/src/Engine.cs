@@ -539,7 +539,7 @@ namespace Tomahawk.Runtime
             else
             {
                 // Clear the backbuffer
-                graphicsDeviceManager.GraphicsDevice.Clear( ClearOptions.Target | ClearOptions.DepthBuffer, ClearColor, 1.0f, 0 );
+                graphicsDeviceManager.GraphicsDevice.Clear( ClearOptions.Target | ClearOptions.DepthBuffer, ClearColor, ClearDepth, 0 );
 
                 SASEffect.currentRenderGroup = SASEffect.RenderGroup.Color;
                 SceneManager.PreRender(gd);
