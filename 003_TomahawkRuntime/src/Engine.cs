@@ -249,9 +249,8 @@ namespace Tomahawk.Runtime
 
             graphicsDeviceManager.SynchronizeWithVerticalRetrace = engineConfiguration._Video.vsync;
 
-            // The arguments are ignored: InitGraphicsMode always applies a 1280x720 window,
-            // whatever the configured screen size.
-            InitGraphicsMode( graphicsDeviceManager, 1280, 720, true );
+            // The back buffer takes the configured screen size, in a window.
+            InitGraphicsMode( graphicsDeviceManager, engineConfiguration._Video.screenWidth, engineConfiguration._Video.screenHeight, true );
 
             // Scale maps virtual canvas units to screen pixels, e.g. a 1280x720 screen over a
             // 640x360 canvas gives 2.0 on both axes. A zero canvas width or height gives infinity
@@ -392,8 +391,8 @@ namespace Tomahawk.Runtime
         /// </summary>
         private bool InitGraphicsMode( GraphicsDeviceManager graphics, int iWidth, int iHeight, bool bFullScreen )
         {
-            graphics.PreferredBackBufferWidth = 1280;
-            graphics.PreferredBackBufferHeight = 720;
+            graphics.PreferredBackBufferWidth = iWidth;
+            graphics.PreferredBackBufferHeight = iHeight;
             // Windowed on the desktop: a fullscreen window keeps its first size where no window
             // manager runs (Xvfb), and the frame would not fit it.
             graphics.IsFullScreen = false;
