@@ -342,15 +342,18 @@ namespace Tomahawk.Runtime.Rendering
             {
                 // unload old
                 if (sceneShader != null)
+                {
                     sceneShader.Effect.UnloadSurfaces(Engine.Instance.GraphicsDevice);
+                    sceneShader.Effect.OnDrawGeometry -= OnDrawGeometry;
+                    sceneShader.Effect.OnDrawCanvas -= OnDrawCanvas;
+                }
 
                 // set new
                 sceneShader = value;
 
                 // hook-up material
                 sceneShader.Effect.LoadSurfaces(Engine.Instance.GraphicsDevice);
-                // The handlers are added each time this is set and are not removed from the
-                // previous shader.
+                // The handlers are removed from the previous shader above, so each is added once.
                 sceneShader.Effect.OnDrawGeometry += OnDrawGeometry;
                 sceneShader.Effect.OnDrawCanvas += OnDrawCanvas;
             }
