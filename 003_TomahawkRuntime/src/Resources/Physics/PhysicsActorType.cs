@@ -1,7 +1,7 @@
 namespace Tomahawk.Resources.Physics
 {
     /// <summary>
-    /// How a physics actor moves: static bodies drive their actor, dynamic and kinematic bodies
+    /// How a physics actor moves: static and dynamic bodies drive their actor, kinematic bodies
     /// follow it.
     /// </summary>
     public enum PhysicsActorType
