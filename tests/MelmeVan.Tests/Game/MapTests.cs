@@ -264,6 +264,19 @@ namespace MelmeVan.Tests.GameLogic
                 });
             }
         }
+
+        [Fact]
+        public void StencilDrawsTheSpriteItsMapNames()
+        {
+            GameMap map = play(Second, 0);
+            StencilME stencil = game.Invoke(() => (StencilME)map.GetMapElement("Stencil"));
+
+            Assert.True(game.Invoke(() =>
+            {
+                stencil.SetVisibility(true);
+                return stencil.Components.OfType<XMaterialPlaneComponent>().Single().SceneNode.Visible;
+            }));
+        }
     }
 
     /// <summary>

@@ -42,6 +42,8 @@ namespace MelmeVan.Logic.Map.MapElements
 			UpdateRequired = true;
             parentMap = (Map)parent;
             visibility = false;
+            if (spriteId != null)
+                EditorUpdateSprite();
 		}
 
         private void createPlaneComponent()
@@ -123,7 +125,7 @@ namespace MelmeVan.Logic.Map.MapElements
 
         /// <summary>
         /// Rebuilds the sprite and plane from SpriteId. Before initialization the setter only
-        /// stores the id, so OnInitialize-time setup is not repeated.
+        /// stores the id, and OnInitialize builds them from it.
         /// </summary>
         public void EditorUpdateSprite()
         {
