@@ -6,6 +6,7 @@ using MelmeVan.Logic;
 using MelmeVan.Logic.Map;
 using MelmeVan.Logic.Map.MapElements;
 using MelmeVan.Logic.Pawns;
+using MelmeVan.Logic.Scripts;
 using MelmeVan.Logic.Sprite;
 using Microsoft.Xna.Framework;
 using Tomahawk.Runtime.Attributes;
@@ -263,6 +264,36 @@ namespace MelmeVan.Tests.GameLogic
                     return true;
                 });
             }
+        }
+
+        [Fact]
+        public void TriggerEnabledDuringItsScriptPlaysItsRepeatsOnTheNextEntry()
+        {
+            GameMap map = play(Intro, 0);
+            TriggerME trigger = game.Invoke(() => (TriggerME)map.GetMapElement("TrigIntro"));
+            Script intro = game.Invoke(() => map.GetScript("Intro"));
+            game.Invoke(() => { trigger.RepeatTimes = 2; return true; });
+            moveTo(100, Standing);
+
+            // Enabled again in its first play (as EnableTriggerScriptCommand does) and left by the
+            // player (at most 40 further on his start walk), the trigger plays twice, waits for him
+            // to come in again, plays twice more, then stops.
+            for (int run = 0; run < 4; run++)
+            {
+                if (run == 2)
+                    moveTo(100, Standing);
+                game.WaitUntil(() => RunningGame.Shown("DialogPanel"), "the intro's dialog, play " + (run + 1), 20);
+                if (run == 0)
+                {
+                    game.Invoke(() => { trigger.SetEnabled(true); return true; });
+                    moveTo(20, Standing);
+                }
+                game.Press("Return");
+                game.WaitUntil(() => !RunningGame.Shown("DialogPanel"), "the dialog closed");
+            }
+            game.WaitUntil(() => !intro.IsPlaying, "the intro script's end", 20);
+            game.Frames(30);
+            Assert.False(game.Invoke(() => intro.IsPlaying));
         }
 
         [Fact]

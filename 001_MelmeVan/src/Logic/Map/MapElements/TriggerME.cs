@@ -175,6 +175,8 @@ namespace MelmeVan.Logic.Map.MapElements
         private void initializeWaitingState()
         {
             script.Stop();
+            repeatNumber = 0;
+            shouldReenable = false;
         }
 
         private void initializeExecutingState()
