@@ -297,6 +297,21 @@ namespace MelmeVan.Tests.GameLogic
         }
 
         [Fact]
+        public void DelayableOnomShowsAfterItsStartupDelay()
+        {
+            GameMap map = play(Intro, 0);
+            MapElement onom = game.Invoke(() => map.GetMapElement("Onom2"));
+            moveTo(560, Standing);
+            game.WaitUntil(() => onom.IsActive, "Onom2 in view");
+
+            // As the audiogram tool raises the map's frequency to the onom's (startup delay: 1 s).
+            game.Invoke(() => { map.FrecuencyLevel = 2; return true; });
+            game.Frames(20);
+            Assert.False(game.Invoke(() => onom.SceneComponent.SceneNode.Visible));
+            game.WaitUntil(() => onom.SceneComponent.SceneNode.Visible, "Onom2 shown", 5);
+        }
+
+        [Fact]
         public void StencilDrawsTheSpriteItsMapNames()
         {
             GameMap map = play(Second, 0);

@@ -74,6 +74,7 @@ namespace MelmeVan.Logic.Map.MapElements
             this.collisionLayer = MapLayers.Platform;
             precalcTextureAndSizes();
             createCollisionBox();
+            changeOnomatopeiaState(OnomatopeiaStates.StartUp);
 
             currentMap = (Map)XWorld.Instance.GetObject("Map");
         }
