@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using MelmeVan.Logic;
 using MelmeVan.Logic.Map;
+using MelmeVan.Logic.Map.Components;
 using MelmeVan.Logic.Map.MapElements;
 using MelmeVan.Logic.Pawns;
 using MelmeVan.Logic.Scripts;
@@ -309,6 +310,21 @@ namespace MelmeVan.Tests.GameLogic
             game.Frames(20);
             Assert.False(game.Invoke(() => onom.SceneComponent.SceneNode.Visible));
             game.WaitUntil(() => onom.SceneComponent.SceneNode.Visible, "Onom2 shown", 5);
+        }
+
+        [Fact]
+        public void OnomLeavingTheViewTakesItsColliderAway()
+        {
+            GameMap map = play(Intro, 0);
+            MapElement onom = game.Invoke(() => map.GetMapElement("Onom1"));
+            StaticCollisionBoxComponent box = game.Invoke(() => onom.Components.OfType<StaticCollisionBoxComponent>().Single());
+            game.Invoke(() => { map.FrecuencyLevel = 1; return true; });
+            moveTo(480, Standing);
+            game.WaitUntil(() => onom.SceneComponent.SceneNode.Visible && box.Enabled, "Onom1 and its collider");
+
+            moveTo(1100, Standing);
+            game.WaitUntil(() => !onom.IsActive, "Onom1 out of view");
+            Assert.False(game.Invoke(() => onom.SceneComponent.SceneNode.Visible || box.Enabled));
         }
 
         [Fact]

@@ -348,6 +348,7 @@ namespace MelmeVan.Logic.Map.MapElements
             if (!activeBySceneManagement)
             {
                 SetOnomatopeiaVisible(false);
+                collisionComponent.Enable(false);
             }
             else if (this.currentOnomatopeiaState == OnomatopeiaStates.Visible)
             {
