@@ -141,10 +141,8 @@ namespace MelmeVan.Logic.Map.MapElements
 
         public override Vector2 GetAbsoluteDimensions()
         {
-            // Uses collisionLayer (always Platform) for scale, not Layer as the collider does, so
-            // the two sizes differ when Layer is another layer.
-            Vector2 collisionDimensions = new Vector2(MapSize * CollisionWidth * textureSizeX * GetScaleFromLayer(collisionLayer),
-                MapSize * CollisionHeight * textureSizeY * GetScaleFromLayer(collisionLayer));
+            Vector2 collisionDimensions = new Vector2(MapSize * CollisionWidth * textureSizeX * GetScaleFromLayer(Layer),
+                MapSize * CollisionHeight * textureSizeY * GetScaleFromLayer(Layer));
 
             return collisionDimensions;
         }
