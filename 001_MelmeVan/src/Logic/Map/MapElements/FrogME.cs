@@ -420,8 +420,6 @@ namespace MelmeVan.Logic.Map.MapElements
                         pPawn.MapPosition.y + posY,
                         newOffset,
                         tongueTravelSpeed);
-
-            audioManager.PlaySound(SoundDefinition.Slap);
         }
 
         private void startNonBlockPostScript()
