@@ -114,8 +114,8 @@ namespace MelmeVan.Logic.Map.MapElements
                             }
                         }
 
-                        // Clearing the flag makes this block run once per trigger; the timer is
-                        // not reset, so a second trigger ends on its next update.
+                        // Clearing the flag makes this block run once per trigger; each trigger
+                        // restarts the timer.
                         isTriggered = false;
                     }
                 }
@@ -130,6 +130,7 @@ namespace MelmeVan.Logic.Map.MapElements
         public void TriggerStartGameSequence()
         {
             isTriggered = true;
+            timer = 0.0f;
 
             Map curMap = parent as Map;
             // Releasing the camera first keeps it from tracking the player while the scripted walk
