@@ -187,6 +187,7 @@ namespace MelmeVan.Logic.Map.MapElements
             // created. refreshTextureSize makes the next update re-read the texture size.
             destroyPlaneComponent();
             createPlaneComponent();
+            createDynShaderParams(planeComponent);
             refreshTextureSize = true;
         }
 
@@ -198,6 +199,7 @@ namespace MelmeVan.Logic.Map.MapElements
             initializeSprite();
             destroyPlaneComponent();
             createPlaneComponent();
+            createDynShaderParams(planeComponent);
             refreshTextureSize = true;
         }
 

@@ -341,6 +341,7 @@ namespace MelmeVan.Logic.Map.MapElements
             destroyPlaneComponent();
 
             createPlaneComponent();
+            this.createDynShaderParams(this.planeComponent);
 
             refreshTextureSize = true;
 
@@ -357,6 +358,7 @@ namespace MelmeVan.Logic.Map.MapElements
             destroyPlaneComponent();
 
             createPlaneComponent();
+            this.createDynShaderParams(this.planeComponent);
 
             refreshTextureSize = true;
         }

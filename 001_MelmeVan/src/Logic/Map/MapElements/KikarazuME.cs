@@ -321,6 +321,7 @@ namespace MelmeVan.Logic.Map.MapElements
             destroyPlaneComponent();
 
             createPlaneComponent();
+            this.createDynShaderParams(this.planeComponent);
 
             refreshTextureSize = true;
 
@@ -337,6 +338,7 @@ namespace MelmeVan.Logic.Map.MapElements
             destroyPlaneComponent();
 
             createPlaneComponent();
+            this.createDynShaderParams(this.planeComponent);
 
             refreshTextureSize = true;
         }

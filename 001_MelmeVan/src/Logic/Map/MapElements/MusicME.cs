@@ -220,6 +220,8 @@ namespace MelmeVan.Logic.Map.MapElements
 
             destroyPlaneComponent();
             createPlaneComponent();
+            if (debugPlane != null)
+                createDynShaderParams(debugPlane);
 
             refreshTextureSize = true;
         }
@@ -231,6 +233,8 @@ namespace MelmeVan.Logic.Map.MapElements
             destroyPlaneComponent();
 
             createPlaneComponent();
+            if (debugPlane != null)
+                createDynShaderParams(debugPlane);
 
             refreshTextureSize = true;
         }

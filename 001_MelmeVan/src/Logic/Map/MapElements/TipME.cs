@@ -103,7 +103,7 @@ namespace MelmeVan.Logic.Map.MapElements {
             pCtrl = XWorld.Instance.GetControllers()[0] as MelmeVan.Logic.Pawns.PlayerController;
             getSpriteStatus();
             // Shader parameters attach to the current plane's quad; a plane rebuilt by the editor
-            // methods does not get new ones here.
+            // methods gets its own there.
             createDynShaderParams(planeComponent);
         }
 
@@ -239,6 +239,7 @@ namespace MelmeVan.Logic.Map.MapElements {
             base.EditorUpdateLayer();
             destroyPlaneComponent();
             createPlaneComponent();
+            createDynShaderParams(planeComponent);
             refreshTextureSize = true;
         }
         public void EditorUpdateSprite() {
@@ -248,6 +249,7 @@ namespace MelmeVan.Logic.Map.MapElements {
             initializeSprite();
             destroyPlaneComponent();
             createPlaneComponent();
+            createDynShaderParams(planeComponent);
             refreshTextureSize = true;
         }
         private void destroyPlaneComponent() {
