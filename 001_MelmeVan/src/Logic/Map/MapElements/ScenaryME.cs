@@ -274,7 +274,6 @@ namespace MelmeVan.Logic.Map.MapElements
 
             destroyPlaneComponent();
             createPlaneComponent();
-            createDynShaderParams(planeComponent);
 
             recreateShaderUpdaters = true;
             refreshTextureSize = true;
