@@ -93,7 +93,7 @@ namespace MelmeVan.Logic.Map.MapElements
                 // get component and initialize
                 SpriteCatalog sc = (parent as Map).GetSpriteCatalog("Editor");
                 // Marker UV rectangle, read once. GetAbsoluteDimensions multiplies it by
-                // textureWidth and textureHeight, which are still -1 here.
+                // textureWidth and textureHeight, which setDebugPlanePosition sets.
                 sc.GetSprite("Stencil").GetSpriteCoords(-1, out spriteUvCoords.X, out spriteUvCoords.Y, out spriteUvCoords.Z, out spriteUvCoords.W);
                 debugPlane = Tomahawk.Runtime.Logic.XWorld.Instance.CreateObject(false, typeof(XMaterialPlaneComponent), this, "", "") as XMaterialPlaneComponent;
                 debugPlane.Material.MaterialName = "Map_Material@MelmeVan.Content\\Materials\\Game";
@@ -112,6 +112,7 @@ namespace MelmeVan.Logic.Map.MapElements
         {
             // get scale
             DEBUG_TEXTURE_SIZE = 128;
+            textureWidth = textureHeight = DEBUG_TEXTURE_SIZE;
             float scale = GetScaleFromLayer(Layer);
             // The marker is drawn four times the layer scale in X and Y, while Z keeps the plain
             // layer scale.
