@@ -193,6 +193,18 @@ namespace MelmeVan.Tests.GameLogic
         }
 
         [Fact]
+        public void MusicStartsWhenThePlayerComesNearIt()
+        {
+            // SecondMap's Music (Examen) is at x 100, y 40, ThreesholdDistance 50; Spawn0 at x 0.
+            play(Second, 0);
+            game.Frames(10);
+            Assert.NotEqual(MelmeVanManager.MusicScores.Examen, game.Invoke(() => manager.CurrentPlayingScore));
+
+            moveTo(80, Standing);
+            game.WaitUntil(() => manager.CurrentPlayingScore == MelmeVanManager.MusicScores.Examen, "the map's score");
+        }
+
+        [Fact]
         public void FreeCameraStartsAtEachNewMapsCameraAndTheKeypadMovesIt()
         {
             // As Overlay/FreeCam/Enabled turns it on; it starts at the main menu's camera (Z 0).

@@ -72,9 +72,7 @@ namespace MelmeVan.Logic.Map.MapElements
 
             if (!IsEditorMode)
             {
-                // start playing
-                audioManager.PlayScore(SoundID);
-
+                // The score starts here only if the player begins within ThreesholdDistance.
                 checkPlayerProximity(0);
             }
 
