@@ -205,6 +205,20 @@ namespace MelmeVan.Tests.GameLogic
         }
 
         [Fact]
+        public void CatWithAStillSpriteRunsOffWhenThePlayerComesNear()
+        {
+            GameMap map = play(Intro, 0);
+            KikarazuME cat = game.Invoke(() => (KikarazuME)map.GetMapElement("Cat"));
+            // The Cat (x 930, ThreesholdDistance 40, LifeTime 2) given a sprite with no animation.
+            game.Invoke(() => { cat.SpriteId = "scenery.Sign"; cat.EditorUpdateSprite(); return true; });
+            game.WaitUntil(() => player().AutoMovementDirection == PlayerPawn.AutoMovementDirections.None, "the spawn's walk");
+            moveTo(920, Standing);
+
+            game.WaitUntil(() => !cat.Active, "the cat's run", 20);
+            Assert.True(game.Invoke(() => cat.MapPosition.x) > 940);
+        }
+
+        [Fact]
         public void FreeCameraStartsAtEachNewMapsCameraAndTheKeypadMovesIt()
         {
             // As Overlay/FreeCam/Enabled turns it on; it starts at the main menu's camera (Z 0).

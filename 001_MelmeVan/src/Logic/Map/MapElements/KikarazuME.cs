@@ -217,7 +217,7 @@ namespace MelmeVan.Logic.Map.MapElements
                 // The timer restarts, so LifeTime is counted from the moment the player came
                 // close.
                 lifeTimer = 0.0F;
-                if(RunningSpeed >= 0)
+                if(RunningSpeed >= 0 && spriteAnimator != null)
                 {
                     // The running step below only moves the element while the current animation is
                     // "WalkR". It relies on the "UpR" animation moving on to "WalkR" by itself.
@@ -235,16 +235,18 @@ namespace MelmeVan.Logic.Map.MapElements
          private void startRunning(float elapsedTime)
         {
             //change position of kicara
-            if(spriteAnimator.GetCurrentAnim() == "WalkR")
+            if(spriteAnimator == null || spriteAnimator.GetCurrentAnim() == "WalkR")
             {
-                // The element moves, and the timer counts, only during "WalkR". Time spent in any
-                // other animation does not count toward LifeTime.
+                // The element moves, and the timer counts, only during "WalkR" (always, with a
+                // sprite that has no animation). Time spent in any other animation does not count
+                // toward LifeTime.
                 this.MapPosition.x += RunningSpeed;
                 this.ApplyMapPositioning();
                 lifeTimer += elapsedTime;
                 // This is the animator's second Update in the same frame, because OnUpdate already
                 // advances it. While running, the animation plays at double speed.
-                this.spriteAnimator.Update(elapsedTime);
+                if (this.spriteAnimator != null)
+                    this.spriteAnimator.Update(elapsedTime);
                 // Example: with LifeTime 3 and RunningSpeed 2 at 60 frames per second, the element
                 // moves about 360 map units before it stops.
                 if (lifeTimer > LifeTime)
