@@ -8,6 +8,7 @@ using MelmeVan.Logic.Map.Components;
 using MelmeVan.Logic.Map.MapElements;
 using MelmeVan.Logic.Pawns;
 using MelmeVan.Logic.Scripts;
+using MelmeVan.Logic.Scripts.Commands;
 using MelmeVan.Logic.Sprite;
 using Microsoft.Xna.Framework;
 using Tomahawk.Runtime.Attributes;
@@ -216,6 +217,34 @@ namespace MelmeVan.Tests.GameLogic
 
             game.WaitUntil(() => !cat.Active, "the cat's run", 20);
             Assert.True(game.Invoke(() => cat.MapPosition.x) > 940);
+        }
+
+        [Fact]
+        public void AudioBoxOpensTheAudiogramToolOnlyWhileEnabled()
+        {
+            play(Intro, 0);
+            // The AudioBox (x 450, ThreesholdDistance 15), turned off and on as a script's Enable
+            // command does.
+            Action<bool> enable = on => game.Invoke(() =>
+            {
+                EnableScriptCommand command = new EnableScriptCommand { MapElementID = "AudioBox", Enable = on };
+                command.Initialize();
+                command.OnTrigger();
+                return true;
+            });
+            enable(false);
+            game.WaitUntil(() => player().AutoMovementDirection == PlayerPawn.AutoMovementDirections.None, "the spawn's walk");
+            moveTo(450, Standing);
+            game.Frames(10);
+            game.Press("space");
+            game.Frames(5);
+            Assert.False(game.Invoke(() => RunningGame.Shown("AudiogramTool") || XWorld.Instance.IsGamePaused));
+
+            enable(true);
+            game.Press("space");
+            game.WaitUntil(() => RunningGame.Shown("AudiogramTool") && XWorld.Instance.IsGamePaused, "the audiogram tool");
+            game.Press("Return");
+            game.WaitUntil(() => !XWorld.Instance.IsGamePaused, "the tool closed");
         }
 
         [Fact]

@@ -328,10 +328,12 @@ namespace MelmeVan.Logic.Map.MapElements
 
             if (this.planeComponent != null)
             {
-                // Unlike KikarazuME, UpdateRequired is left on here, so an inactive box keeps
-                // running its proximity check and can still open the tool.
                 this.planeComponent.SetVisible(isActive, true);
             }
+
+            // As in KikarazuME, an inactive box stops updating, so it runs no proximity check and
+            // cannot open the tool.
+            this.UpdateRequired = isActive;
         }
 
         public override void EditorUpdateLayer()
