@@ -114,6 +114,21 @@ namespace MelmeVan.Tests.GameLogic
         }
 
         [Fact]
+        public void PlayerSlappedAgainMidSlapFallsBackToTheFloorAfterwards()
+        {
+            GameMap map = play(Intro, 0);
+            game.WaitUntil(() => player().AutoMovementDirection == PlayerPawn.AutoMovementDirections.None, "the start walk's end");
+            // Right of the frog (x 1200) its slap throws the player 70 to the left over 1.4 s; the
+            // tongue is back after 0.6 s with the player still in reach, and it slaps again. The
+            // frog speaks once its second tongue is back, after that slap.
+            moveTo(1220, Standing);
+            game.WaitUntil(() => RunningGame.Shown("DialogPanel"), "the frog's words");
+
+            moveTo(1150, Standing + 20);
+            game.WaitUntil(() => player().MovementComponent.TimeInAir < 0.1f && Math.Abs(player().MapPosition.y - Standing) < 0.01f, "the player back on the floor", 10);
+        }
+
+        [Fact]
         public void TriggerRunsItsScriptToTheEnd()
         {
             GameMap map = play(Intro, 0);

@@ -346,8 +346,10 @@ namespace MelmeVan.Logic.Map.Components
 
             frogSlapTimeLeft = time;
             frogSlapWaitTimeLeft = waitTime;
-            // The current state is restored when the slap finishes.
-            frogPrevState = currentState;
+            // The state before the slap is restored when it finishes; a slap started during
+            // another keeps the state from before the first.
+            if (currentState != MovementStates.FrogSlap)
+                frogPrevState = currentState;
 
             changeMovementState(MovementStates.FrogSlap);
         }
