@@ -178,9 +178,9 @@ namespace MelmeVan.Logic.Map.Components
         {
             base.OnUpdate(elapsedTime);
    
-            // Assumes the parent is a PlayerPawn with a PlayerController; other pawns throw an
-            // invalid cast.
-            if (((PlayerController)((PlayerPawn)parent).Controller).Frozen)
+            // Only a pawn driven by a PlayerController can be frozen.
+            PlayerController playerController = mapPawn.Controller as PlayerController;
+            if (playerController != null && playerController.Frozen)
                 return;
 
             _position.X = mapPawn.MapPosition.x;
