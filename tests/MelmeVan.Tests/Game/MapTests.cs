@@ -209,6 +209,59 @@ namespace MelmeVan.Tests.GameLogic
         }
 
         [Fact]
+        public void AnimalClimbsAVerticalChainAndComesBackDown()
+        {
+            GameMap map = play(Intro, 0);
+            MapElement dog = game.Invoke(() => map.GetMapElement("Dog"));
+            // WP2 and WP3 right above WP1: the dog climbs from (700, 16) to WP2 (700, 40), on to
+            // WP3 (700, 60) in a straight line despite WP2's Height, and back down to WP1.
+            game.Invoke(() =>
+            {
+                map.GetMapElement("WP2").MapPosition.x = 700;
+                map.GetMapElement("WP2").MapPosition.y = 40;
+                map.GetMapElement("WP3").MapPosition.x = 700;
+                map.GetMapElement("WP3").MapPosition.y = 60;
+                dog.WayPointComponent.Reboot();
+                return true;
+            });
+            float last = 16;
+            bool climbing = false;
+            game.WaitUntil(() =>
+            {
+                climbing |= dog.MapPosition.y > last && dog.MapPosition.y > 45 && dog.MapPosition.y < 55;
+                last = dog.MapPosition.y;
+                return dog.MapPosition.y > 59;
+            }, "the dog at WP3", 20);
+            game.WaitUntil(() => dog.MapPosition.y < 17, "the dog back at WP1", 20);
+
+            Assert.True(climbing);
+        }
+
+        [Fact]
+        public void AnimalArcsFromAsFarLeftOfZeroAsTheArcsTopIsRight()
+        {
+            GameMap map = play(Intro, 0);
+            MapElement dog = game.Invoke(() => map.GetMapElement("Dog"));
+            float top = 0;
+            // The arc of Height 20 from WP2 at x -60 to WP3 at 180 has its top at x 60.
+            game.Invoke(() =>
+            {
+                map.GetMapElement("WP2").MapPosition.x = -60;
+                map.GetMapElement("WP3").MapPosition.x = 180;
+                dog.WayPointComponent.SetInitialWayPoint("WP2");
+                return true;
+            });
+            game.WaitUntil(() => dog.MapPosition.x < 0, "the dog at WP2");
+            game.WaitUntil(() =>
+            {
+                top = Math.Max(top, dog.MapPosition.y);
+                return dog.MapPosition.x > 175;
+            }, "the dog at WP3", 20);
+
+            Assert.InRange(top, 35, 36.5);
+        }
+
+        [Fact]
         public void MusicStartsWhenThePlayerComesNearIt()
         {
             // SecondMap's Music (Examen) is at x 100, y 40, ThreesholdDistance 50; Spawn0 at x 0.

@@ -134,18 +134,19 @@ namespace MelmeVan.Logic.AI
             float auxDestBX = currentWayPointME.MapPosition.x;
             float auxDestCY = currentWayPointME.MapPosition.y;
 
-            // Solves the parabola through start, apex and end by elimination; if the start and
-            // apex squares are equal the factor stays 1 and a divides by zero.
+            // Solves the parabola through start, apex and end by eliminating b: the apex lies
+            // halfway, so the start and apex X differ on every segment that is not vertical (a
+            // vertical one is a straight line, see nextPoint).
             float determinant = 1;
-            if (auxMidAX - auxAX != 0)
+            if (auxMidBX - auxBX != 0)
             {
-                determinant = (auxDestAX - auxAX) / (auxMidAX - auxAX);
+                determinant = (auxDestBX - auxBX) / (auxMidBX - auxBX);
             }
 
-            b = (auxDestCY - auxCY - determinant * (auxMidCY - auxCY)) /
-                (auxDestBX - auxBX - determinant * (auxMidBX - auxBX));
+            a = (auxDestCY - auxCY - determinant * (auxMidCY - auxCY)) /
+                (auxDestAX - auxAX - determinant * (auxMidAX - auxAX));
 
-            a = (auxMidCY - auxCY - b * (auxMidBX - auxBX)) / (auxMidAX - auxAX);
+            b = (auxMidCY - auxCY - a * (auxMidAX - auxAX)) / (auxMidBX - auxBX);
 
             c = auxCY - a * auxAX - b * auxBX;
 
@@ -200,8 +201,8 @@ namespace MelmeVan.Logic.AI
                 {
                     
                     // The Height of the segment's start waypoint picks the mode: zero gives a
-                    // straight line, anything else an arc.
-                    if (lastWayPointME.Height == 0)
+                    // straight line, anything else an arc; a vertical segment has no arc.
+                    if (lastWayPointME.Height == 0 || lastWayPointME.MapPosition.x == currentWayPointME.MapPosition.x)
                     {
                         ChangeState(AIPathState.Linear);
                     }
@@ -385,6 +386,12 @@ namespace MelmeVan.Logic.AI
                 {
                     xNotValid = true;
                 }
+            }
+
+            // A vertical segment pins X, so its end is found on Y.
+            if (destinyX == this.lastWayPointME.MapPosition.x)
+            {
+                xNotValid = this.y != MathHelper.Clamp(this.y, Math.Min(destinyY, this.lastWayPointME.MapPosition.y), Math.Max(destinyY, this.lastWayPointME.MapPosition.y));
             }
 
             if (xNotValid)
