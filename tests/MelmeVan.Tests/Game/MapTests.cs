@@ -262,6 +262,25 @@ namespace MelmeVan.Tests.GameLogic
         }
 
         [Fact]
+        public void AnimalAtTheEndOfItsPathKeepsItsOrientation()
+        {
+            GameMap map = play(Intro, 0);
+            MapElement dog = game.Invoke(() => map.GetMapElement("Dog"));
+            moveTo(770, Standing);
+            game.WaitUntil(() => dog.IsActive, "the dog shown");
+            // A chain that ends at WP3: the path stops and the dog stands still.
+            game.Invoke(() =>
+            {
+                ((WayPointME)map.GetMapElement("WP3")).Next = "";
+                dog.WayPointComponent.SetInitialWayPoint("WP3");
+                return true;
+            });
+            game.WaitUntil(() => dog.WayPointComponent.IsStop, "the dog stopped");
+
+            Assert.False(float.IsNaN(game.Invoke(() => dog.MapOrientation)));
+        }
+
+        [Fact]
         public void MusicStartsWhenThePlayerComesNearIt()
         {
             // SecondMap's Music (Examen) is at x 100, y 40, ThreesholdDistance 50; Spawn0 at x 0.

@@ -85,8 +85,9 @@ namespace MelmeVan.Logic.Map.Components
                 float targetInclination = distance / height;
 
                 // Atan gives -pi/2 to pi/2, so orientation follows the slope but not left or
-                // right; if the element did not move at all, 0/0 gives NaN.
-                float newRotation = (float)Math.Atan((double)difY / (double)difX);
+                // right (the L and R animations face the way); an element that did not move
+                // keeps its orientation.
+                float newRotation = (difX == 0 && difY == 0) ? animalME.MapOrientation : (float)Math.Atan((double)difY / (double)difX);
 
                 animalME.MapOrientation = newRotation;
                 animalME.ApplyMapPositioning();
