@@ -281,6 +281,24 @@ namespace MelmeVan.Tests.GameLogic
         }
 
         [Fact]
+        public void WaypointSetBeforeTheComponentStartsIsTheOneFollowed()
+        {
+            GameMap map = play(Intro, 0);
+            MapElement sign = game.Invoke(() => map.GetMapElement("Sign"));
+            game.Invoke(() =>
+            {
+                WayPointComponent path = (WayPointComponent)XWorld.Instance.CreateObject(false, typeof(WayPointComponent), sign, "", "");
+                path.SetInitialWayPoint("WP2");
+                path.Initialize();
+                return true;
+            });
+            game.WaitUntil(() => sign.MapPosition.x != 180, "the sign moved");
+
+            // WP2 (780) arcs to WP3 (840).
+            Assert.InRange(game.Invoke(() => sign.MapPosition.x), 780, 840);
+        }
+
+        [Fact]
         public void MusicStartsWhenThePlayerComesNearIt()
         {
             // SecondMap's Music (Examen) is at x 100, y 40, ThreesholdDistance 50; Spawn0 at x 0.

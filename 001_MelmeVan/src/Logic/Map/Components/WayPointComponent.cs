@@ -21,7 +21,9 @@ namespace MelmeVan.Logic.Map.Components
 
             base.UpdateRequired = true;
 
-            init();
+            // SetInitialWayPoint may have built the path already.
+            if (aiPath == null)
+                init();
         }
 
         protected override void OnPreBeginPlay()
