@@ -543,5 +543,18 @@ namespace MelmeVan.Tests.GameLogic
             Assert.Equal(1, finished);
             Assert.Equal("StandL", animator.GetCurrentAnim());
         }
+
+        [Fact]
+        public void FinishHandlerStartsAnotherAnimationWithItsOwnEnd()
+        {
+            SpriteAnimator animator = new SpriteAnimator((AnimSpriteDefinition)catalog("Frog").GetSprite("Frog"));
+            animator.Initialize();
+            animator.SetCurrentAnimation("TongueL");
+            animator.AnimationFinished += () => animator.SetCurrentAnimation("DigGadgetL");
+
+            animator.Update(0.3f);
+            animator.Update(0.3f);
+            Assert.Equal("DigGadgetL", animator.GetCurrentAnim());
+        }
     }
 }

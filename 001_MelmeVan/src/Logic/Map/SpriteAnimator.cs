@@ -100,9 +100,12 @@ namespace MelmeVan.Logic.Map
             // end anim loop
             currentFrameIndex++;
             // AnimationFinished fires on every wrap, including for looping animations. The index
-            // is reset before switching, so a new animation starts at frame 0.
+            // is reset before switching, so a new animation starts at frame 0. An animation the
+            // handler sets is played as it is, not sent on to its end animation.
             if (currentFrameIndex >= currentSpriteAnim.FrameList.Count)
             {
+                SpriteAnim finishedAnim = currentSpriteAnim;
+
                 // trigger notification
                 if (AnimationFinished != null)
                     AnimationFinished();
@@ -110,7 +113,7 @@ namespace MelmeVan.Logic.Map
                 // go to first frame
                 currentFrameIndex = 0;
 
-                if (!currentSpriteAnim.Loop)
+                if (currentSpriteAnim == finishedAnim && !currentSpriteAnim.Loop)
                     // goto defined anim end
                     nextSpriteAnim();
             }
