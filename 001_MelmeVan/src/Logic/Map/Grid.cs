@@ -112,8 +112,8 @@ namespace MelmeVan.Logic.Map
             }
 
             /// <summary>
-            /// Only elements already active are tested, so after a hide-all pass this overload does
-            /// nothing by itself.
+            /// Only elements whose Active flag is set in the map are tested; the hide-all pass
+            /// changes their visibility, not that flag.
             /// </summary>
             public void SetVisibility(bool visibility, float xMin, float xMax, float yMin, float yMax)
             {
@@ -314,16 +314,16 @@ namespace MelmeVan.Logic.Map
                 currentRow = 0;
                 
                 // Advances while the camera lies beyond the running edge and records the index
-                // before it. With cells at 0 and 800 and camera X = 900, the loop stops after one
-                // step with column 0.
-                for (int cols = 1; cols < width && cameraPosition.X > tmpX; cols++)
+                // before it. With cells at 0 and 800 and camera X = 900, the loop stops after two
+                // steps with column 1.
+                for (int cols = 1; cols <= width && cameraPosition.X > tmpX; cols++)
                 {
                     currentColumn = cols - 1;
                     tmpX += GridSizeX;
                 }
 
                 //busqueda de la celda de las columnas en la que se encuentra la camara
-                for (int rows = 1; rows < height && cameraPosition.Y > tmpY; rows++)
+                for (int rows = 1; rows <= height && cameraPosition.Y > tmpY; rows++)
                 {
                     currentRow = rows - 1;
                     tmpY += GridSizeY;
