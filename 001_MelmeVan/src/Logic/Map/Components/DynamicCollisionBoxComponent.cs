@@ -182,6 +182,7 @@ namespace MelmeVan.Logic.Map.Components
         public override void OnBeforeDestroy()
         {
             base.OnBeforeDestroy();
+            Engine.Instance.Physics2DManager.OnAfterUpdate -= Physics2DManager_OnAfterUpdate;
             // The joint and geom depend on the body, so they are disposed before it.
             jointBody.Dispose();
             geomBody.Dispose();
