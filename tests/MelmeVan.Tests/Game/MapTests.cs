@@ -299,60 +299,6 @@ namespace MelmeVan.Tests.GameLogic
         }
 
         [Fact]
-        public void MusicStartsWhenThePlayerComesNearIt()
-        {
-            // SecondMap's Music (Examen) is at x 100, y 40, ThreesholdDistance 50; Spawn0 at x 0.
-            play(Second, 0);
-            game.Frames(10);
-            Assert.NotEqual(MelmeVanManager.MusicScores.Examen, game.Invoke(() => manager.CurrentPlayingScore));
-
-            moveTo(80, Standing);
-            game.WaitUntil(() => manager.CurrentPlayingScore == MelmeVanManager.MusicScores.Examen, "the map's score");
-        }
-
-        [Fact]
-        public void CatWithAStillSpriteRunsOffWhenThePlayerComesNear()
-        {
-            GameMap map = play(Intro, 0);
-            KikarazuME cat = game.Invoke(() => (KikarazuME)map.GetMapElement("Cat"));
-            // The Cat (x 930, ThreesholdDistance 40, LifeTime 2) given a sprite with no animation.
-            game.Invoke(() => { cat.SpriteId = "scenery.Sign"; cat.EditorUpdateSprite(); return true; });
-            game.WaitUntil(() => player().AutoMovementDirection == PlayerPawn.AutoMovementDirections.None, "the spawn's walk");
-            moveTo(920, Standing);
-
-            game.WaitUntil(() => !cat.Active, "the cat's run", 20);
-            Assert.True(game.Invoke(() => cat.MapPosition.x) > 940);
-        }
-
-        [Fact]
-        public void AudioBoxOpensTheAudiogramToolOnlyWhileEnabled()
-        {
-            play(Intro, 0);
-            // The AudioBox (x 450, ThreesholdDistance 15), turned off and on as a script's Enable
-            // command does.
-            Action<bool> enable = on => game.Invoke(() =>
-            {
-                EnableScriptCommand command = new EnableScriptCommand { MapElementID = "AudioBox", Enable = on };
-                command.Initialize();
-                command.OnTrigger();
-                return true;
-            });
-            enable(false);
-            game.WaitUntil(() => player().AutoMovementDirection == PlayerPawn.AutoMovementDirections.None, "the spawn's walk");
-            moveTo(450, Standing);
-            game.Frames(10);
-            game.Press("space");
-            game.Frames(5);
-            Assert.False(game.Invoke(() => RunningGame.Shown("AudiogramTool") || XWorld.Instance.IsGamePaused));
-
-            enable(true);
-            game.Press("space");
-            game.WaitUntil(() => RunningGame.Shown("AudiogramTool") && XWorld.Instance.IsGamePaused, "the audiogram tool");
-            game.Press("Return");
-            game.WaitUntil(() => !XWorld.Instance.IsGamePaused, "the tool closed");
-        }
-
-        [Fact]
         public void FreeCameraStartsAtEachNewMapsCameraAndTheKeypadMovesIt()
         {
             // As Overlay/FreeCam/Enabled turns it on; it starts at the main menu's camera (Z 0).
@@ -425,6 +371,60 @@ namespace MelmeVan.Tests.GameLogic
                     return true;
                 });
             }
+        }
+
+        [Fact]
+        public void MusicStartsWhenThePlayerComesNearIt()
+        {
+            // SecondMap's Music (Examen) is at x 100, y 40, ThreesholdDistance 50; Spawn0 at x 0.
+            play(Second, 0);
+            game.Frames(10);
+            Assert.NotEqual(MelmeVanManager.MusicScores.Examen, game.Invoke(() => manager.CurrentPlayingScore));
+
+            moveTo(80, Standing);
+            game.WaitUntil(() => manager.CurrentPlayingScore == MelmeVanManager.MusicScores.Examen, "the map's score");
+        }
+
+        [Fact]
+        public void CatWithAStillSpriteRunsOffWhenThePlayerComesNear()
+        {
+            GameMap map = play(Intro, 0);
+            KikarazuME cat = game.Invoke(() => (KikarazuME)map.GetMapElement("Cat"));
+            // The Cat (x 930, ThreesholdDistance 40, LifeTime 2) given a sprite with no animation.
+            game.Invoke(() => { cat.SpriteId = "scenery.Sign"; cat.EditorUpdateSprite(); return true; });
+            game.WaitUntil(() => player().AutoMovementDirection == PlayerPawn.AutoMovementDirections.None, "the spawn's walk");
+            moveTo(920, Standing);
+
+            game.WaitUntil(() => !cat.Active, "the cat's run", 20);
+            Assert.True(game.Invoke(() => cat.MapPosition.x) > 940);
+        }
+
+        [Fact]
+        public void AudioBoxOpensTheAudiogramToolOnlyWhileEnabled()
+        {
+            play(Intro, 0);
+            // The AudioBox (x 450, ThreesholdDistance 15), turned off and on as a script's Enable
+            // command does.
+            Action<bool> enable = on => game.Invoke(() =>
+            {
+                EnableScriptCommand command = new EnableScriptCommand { MapElementID = "AudioBox", Enable = on };
+                command.Initialize();
+                command.OnTrigger();
+                return true;
+            });
+            enable(false);
+            game.WaitUntil(() => player().AutoMovementDirection == PlayerPawn.AutoMovementDirections.None, "the spawn's walk");
+            moveTo(450, Standing);
+            game.Frames(10);
+            game.Press("space");
+            game.Frames(5);
+            Assert.False(game.Invoke(() => RunningGame.Shown("AudiogramTool") || XWorld.Instance.IsGamePaused));
+
+            enable(true);
+            game.Press("space");
+            game.WaitUntil(() => RunningGame.Shown("AudiogramTool") && XWorld.Instance.IsGamePaused, "the audiogram tool");
+            game.Press("Return");
+            game.WaitUntil(() => !XWorld.Instance.IsGamePaused, "the tool closed");
         }
 
         [Fact]
