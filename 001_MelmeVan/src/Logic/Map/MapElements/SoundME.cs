@@ -129,6 +129,7 @@ namespace MelmeVan.Logic.Map.MapElements
         {
 
             DEBUG_TEXTURE_SIZE = 128;
+            textureWidth = textureHeight = DEBUG_TEXTURE_SIZE;
 
             float scale = GetScaleFromLayer(Layer);
             // Marker is drawn four times larger on X and Y.
@@ -253,7 +254,7 @@ namespace MelmeVan.Logic.Map.MapElements
         }
 
         /// <summary>
-        /// Sprite size stays -1 here, so the result is negative unless the sizes are set elsewhere.
+        /// The sprite size is the marker's, set with its plane.
         /// </summary>
         public override Vector2 GetAbsoluteDimensions()
         {
@@ -292,6 +293,8 @@ namespace MelmeVan.Logic.Map.MapElements
             base.EditorUpdateLayer();
             destroyPlaneComponent();
             createPlaneComponent();
+            if (debugPlane != null)
+                createDynShaderParams(debugPlane);
             refreshTextureSize = true;
         }
 
@@ -300,6 +303,8 @@ namespace MelmeVan.Logic.Map.MapElements
             destroySprite();
             destroyPlaneComponent();
             createPlaneComponent();
+            if (debugPlane != null)
+                createDynShaderParams(debugPlane);
             refreshTextureSize = true;
         }
 
