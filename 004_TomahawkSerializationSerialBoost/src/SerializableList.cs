@@ -82,16 +82,16 @@ namespace Tomahawk.Serialization.SerialBoost
             // Reading builds a fresh XmlSerializer per item, while writing goes through
             // SerialBoost.Instance.GetXmlSerializer.
             XmlSerializer itemSerializer = new XmlSerializer(tType);
-            T newBodypart = (T)itemSerializer.Deserialize(reader);
-            this.Add(newBodypart);
+            T newItem = (T)itemSerializer.Deserialize(reader);
+            this.Add(newItem);
         }
 
         private static Type getItemType(XmlReader reader, out bool skipEndElement)
         {
-            String elementName = "";
+            String typeName = "";
             if (reader.Name == "SerialBoostListItem")
             {
-                elementName = reader.GetAttribute("type");
+                typeName = reader.GetAttribute("type");
                 reader.Read();//Goto the actual element
                 // A second Read steps over whitespace between the wrapper and the item element;
                 // more than one intervening node is not skipped.
@@ -101,7 +101,7 @@ namespace Tomahawk.Serialization.SerialBoost
             }
             else
             {
-                elementName = reader.GetAttribute("type");
+                typeName = reader.GetAttribute("type");
                 skipEndElement = false;
             }
 
@@ -109,15 +109,15 @@ namespace Tomahawk.Serialization.SerialBoost
             // A missing or empty type attribute, or a name no loaded assembly resolves, falls back
             // to T, so unknown items load as the base type. A type that is not a T is refused
             // before anything is made of it.
-            if (elementName == null || elementName == "")
+            if (typeName == null || typeName == "")
                 elementType = typeof(T);
             else
             {
-                elementType = Tomahawk.Serialization.Reflection.AssemblyIndexer.Instance.GetTypeFromAssemblies(elementName);
+                elementType = Tomahawk.Serialization.Reflection.AssemblyIndexer.Instance.GetTypeFromAssemblies(typeName);
                 if (elementType == null)
                     elementType = typeof(T);
                 else if (!typeof(T).IsAssignableFrom(elementType))
-                    throw new InvalidCastException("The list item type " + elementName + " is not a " + typeof(T).FullName);
+                    throw new InvalidCastException("The list item type " + typeName + " is not a " + typeof(T).FullName);
             }
             return elementType;//Get all the info needed to serialize this item
         }
