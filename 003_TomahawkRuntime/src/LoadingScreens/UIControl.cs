@@ -164,8 +164,8 @@ namespace Tomahawk.Runtime.LoadingScreens
             RenderRectangle.Y = (int)Math.Round(parentRectangle.Y + rPos.Y * cos + rPos.X * sin);
 
             // Size uses the combined scale of all ancestors times this control's own scale.
-            RenderRectangle.Width = (int)((float)RenderScale.X * Width);
-            RenderRectangle.Height = (int)((float)RenderScale.Y * Height);
+            RenderRectangle.Width = (int)(RenderScale.X * Width);
+            RenderRectangle.Height = (int)(RenderScale.Y * Height);
             RenderOrigin = Origin;
 
             // Every child is visited even after a dirty one is found, so all of them get layout

@@ -173,12 +173,12 @@ namespace Tomahawk.Runtime.Logic
 		
 		public XObject CreateObject(Type objectType)
         {
-            return CreateObject(false, true, objectType, (XObject)null, "", "");
+            return CreateObject(false, true, objectType, null, "", "");
 		}
 
         public XObject CreateObject(bool autoInitialize, Type objectType)
         {
-            return CreateObject(false, autoInitialize, objectType, (XObject)null, "", "");
+            return CreateObject(false, autoInitialize, objectType, null, "", "");
 		}
 
 		public XObject CreateObject(Type objectType, XObject parentObj)

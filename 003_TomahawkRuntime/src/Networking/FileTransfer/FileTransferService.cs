@@ -799,7 +799,7 @@ namespace Tomahawk.Runtime.Networking.FileTransfer
 
             copyStream(inStream, compressStream);
 
-            String rawString = Encoding.UTF8.GetString((outStream.GetBuffer() as Byte[]), 0, (int)outStream.Length);
+            String rawString = Encoding.UTF8.GetString(outStream.GetBuffer(), 0, (int)outStream.Length);
 
             compressStream.Close();
             compressStream = null;
