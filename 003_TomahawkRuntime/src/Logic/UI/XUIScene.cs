@@ -176,14 +176,14 @@ namespace Tomahawk.Runtime.Logic.UI
             {
                 if (placeableControl.FocusReferences.Down != null && placeableControl.FocusReferences.Down != "")
                 {
-                    XUIControl lloock = null;
-                    if (!controlDictionary.TryGetValue(placeableControl.FocusReferences.Down, out lloock))
+                    XUIControl referencedControl = null;
+                    if (!controlDictionary.TryGetValue(placeableControl.FocusReferences.Down, out referencedControl))
                     {
-                        string moot = string.Format("Control '{0}' not found, on focus references in control '{1}', on scene '{2}'",
+                        string message = string.Format("Control '{0}' not found, on focus references in control '{1}', on scene '{2}'",
                             placeableControl.FocusReferences.Down, 
                             placeableControl.UIName,
                             UIName);
-                        Engine.Instance.DebugConsole.Warn (moot);
+                        Engine.Instance.DebugConsole.Warn (message);
 
                         placeableControl.FocusReferences.Down = "";
                     }
@@ -191,14 +191,14 @@ namespace Tomahawk.Runtime.Logic.UI
 
                 if (placeableControl.FocusReferences.Up != null && placeableControl.FocusReferences.Up != "")
                 {
-                    XUIControl lloock = null;
-                    if (!controlDictionary.TryGetValue(placeableControl.FocusReferences.Up, out lloock))
+                    XUIControl referencedControl = null;
+                    if (!controlDictionary.TryGetValue(placeableControl.FocusReferences.Up, out referencedControl))
                     {
-                        string moot = string.Format("Control '{0}' not found, on focus references in control '{1}', on scene '{2}'",
+                        string message = string.Format("Control '{0}' not found, on focus references in control '{1}', on scene '{2}'",
                             placeableControl.FocusReferences.Up,
                             placeableControl.UIName,
                             UIName);
-                        Engine.Instance.DebugConsole.Warn(moot);
+                        Engine.Instance.DebugConsole.Warn(message);
 
                         placeableControl.FocusReferences.Up = "";
                     }
@@ -206,14 +206,14 @@ namespace Tomahawk.Runtime.Logic.UI
 
                 if (placeableControl.FocusReferences.Left != null && placeableControl.FocusReferences.Left != "")
                 {
-                    XUIControl lloock = null;
-                    if (!controlDictionary.TryGetValue(placeableControl.FocusReferences.Left, out lloock))
+                    XUIControl referencedControl = null;
+                    if (!controlDictionary.TryGetValue(placeableControl.FocusReferences.Left, out referencedControl))
                     {
-                        string moot = string.Format("Control '{0}' not found, on focus references in control '{1}', on scene '{2}'",
+                        string message = string.Format("Control '{0}' not found, on focus references in control '{1}', on scene '{2}'",
                             placeableControl.FocusReferences.Left,
                             placeableControl.UIName,
                             UIName);
-                        Engine.Instance.DebugConsole.Warn(moot);
+                        Engine.Instance.DebugConsole.Warn(message);
 
                         placeableControl.FocusReferences.Left = "";
                     }
@@ -221,14 +221,14 @@ namespace Tomahawk.Runtime.Logic.UI
 
                 if (placeableControl.FocusReferences.Right != null && placeableControl.FocusReferences.Right != "")
                 {
-                    XUIControl lloock = null;
-                    if (!controlDictionary.TryGetValue(placeableControl.FocusReferences.Right, out lloock))
+                    XUIControl referencedControl = null;
+                    if (!controlDictionary.TryGetValue(placeableControl.FocusReferences.Right, out referencedControl))
                     {
-                        string moot = string.Format("Control '{0}' not found, on focus references in control '{1}', on scene '{2}'",
+                        string message = string.Format("Control '{0}' not found, on focus references in control '{1}', on scene '{2}'",
                             placeableControl.FocusReferences.Right,
                             placeableControl.UIName,
                             UIName);
-                        Engine.Instance.DebugConsole.Warn(moot);
+                        Engine.Instance.DebugConsole.Warn(message);
 
                         placeableControl.FocusReferences.Right = "";
                     }
