@@ -117,13 +117,13 @@ namespace Tomahawk.Runtime.Player
                 // The next index is one past the highest in use. For example, with One and Two
                 // logged in, the next player gets Three. PlayerIndex has four named values, so a
                 // fifth player gets a value past Four.
-                PlayerIndex first = PlayerIndex.One;
+                PlayerIndex highest = PlayerIndex.One;
                 foreach (Player p in logedPlayers.Values)
                 {
-                    if (p.LogicIndex > first)
-                        first = p.LogicIndex;
+                    if (p.LogicIndex > highest)
+                        highest = p.LogicIndex;
                 }
-                logicIndex = first + 1;
+                logicIndex = highest + 1;
             }
 
             player.Gamer = gamer;
