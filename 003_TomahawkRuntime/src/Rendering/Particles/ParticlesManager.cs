@@ -46,11 +46,11 @@ namespace Tomahawk.Runtime.Rendering.Particles
             Vector4 vGravity = new Vector4(settings.Gravity, 0.0f);
             Vector4 minColor = settings.MinColor.ToVector4();
             Vector4 maxColor = settings.MaxColor.ToVector4();
-            Vector4 minRotateSpeed = new Vector4(
+            Vector4 rotateSpeed = new Vector4(
                 settings.MinRotateSpeed, settings.MaxRotateSpeed, 0.0f, 0.0f);
-            Vector4 minStartSize = new Vector4(
+            Vector4 startSize = new Vector4(
                 settings.MinStartSize, settings.MaxStartSize, 0.0f, 0.0f);
-            Vector4 minEndSize = new Vector4(
+            Vector4 endSize = new Vector4(
                 settings.MinEndSize, settings.MaxEndSize, 0.0f, 0.0f);
 
             parameters["Duration"].SetFloatValue(ref settings.Duration);
@@ -59,9 +59,9 @@ namespace Tomahawk.Runtime.Rendering.Particles
             parameters["EndVelocity"].SetFloatValue(ref settings.EndVelocity);
             parameters["MinColor"].SetVector4Value(ref minColor);
             parameters["MaxColor"].SetVector4Value(ref maxColor);
-            parameters["RotateSpeed"].SetVectorValue(ref minRotateSpeed);
-            parameters["StartSize"].SetVectorValue(ref minStartSize);
-            parameters["EndSize"].SetVectorValue(ref minEndSize);
+            parameters["RotateSpeed"].SetVectorValue(ref rotateSpeed);
+            parameters["StartSize"].SetVectorValue(ref startSize);
+            parameters["EndSize"].SetVectorValue(ref endSize);
             Texture texture = contentManager.Load<Texture2D>(settings.TextureName);
             parameters["ColorTexture"].SetTextureValue(ref texture);
 
