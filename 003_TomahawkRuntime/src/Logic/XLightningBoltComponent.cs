@@ -175,9 +175,9 @@ namespace Tomahawk.Runtime.Logic
         /// Once it fires it stays at zero or less, so re-enabling later is not undone.
         /// </summary>
         protected float timeout = -1;
-        public void SetTimeout(float elapsedTime)
+        public void SetTimeout(float seconds)
         {
-            timeout = elapsedTime;
+            timeout = seconds;
         }
 
         /// <summary>

@@ -192,9 +192,9 @@ namespace Tomahawk.Runtime.Logic
             UpdateRequired = true;
         }
 
-        public void SetTimeout(float elapsedTime)
+        public void SetTimeout(float seconds)
         {
-            timeout = elapsedTime;
+            timeout = seconds;
         }
 
         /// <summary>
