@@ -58,10 +58,10 @@ namespace Tomahawk.Runtime.Logic
 			// Velocity comes from the displacement since the last update. For example, moving 2
 			// units in 0.5 s gives 4 units/s, and zero elapsed time gives zero. The old position
 			// must be read before it is overwritten below.
-			Vector3 altVelocity = Owner.SceneComponent.SceneNode.Position - audioListener.Position;
+			Vector3 displacement = Owner.SceneComponent.SceneNode.Position - audioListener.Position;
 
 			audioListener.Velocity = elapsedTime > 0 ?
-				altVelocity / elapsedTime : Vector3.Zero;
+				displacement / elapsedTime : Vector3.Zero;
 
 			audioListener.Position = Owner.SceneComponent.SceneNode.Position;
 			audioListener.Forward = Owner.SceneComponent.SceneNode.WorldMatrix.Forward;

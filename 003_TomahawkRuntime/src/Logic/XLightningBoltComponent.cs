@@ -157,10 +157,10 @@ namespace Tomahawk.Runtime.Logic
             get
             {
                 // True only when every emitter is enabled. With no emitters it returns true.
-                bool flag = true;
+                bool result = true;
                 for (int i = 0; i < emitters.Count; i++)
-                    flag &= emitters[i].enabled;
-                return flag;
+                    result &= emitters[i].enabled;
+                return result;
             }
             set
             {
@@ -188,14 +188,14 @@ namespace Tomahawk.Runtime.Logic
         protected override bool checkResourcesReady()
         {
             // Ready only when every emitter and the base component are ready.
-            bool flag = true;
+            bool emittersReady = true;
             for (int i = 0; i < emitters.Count; i++)
-                flag &= emitters[i].IsReady;
+                emittersReady &= emitters[i].IsReady;
 
             if (base.checkResourcesReady() == false)
                 return false;
             else
-                return flag;
+                return emittersReady;
         }
         protected override void OnInitialize()
         {

@@ -56,10 +56,10 @@ namespace Tomahawk.Runtime.Physics
 		{
 			// Unlinking an unknown component does nothing. Clearing Data makes later results
 			// involving this body fail the type checks and be skipped.
-			IPhysicsActor a = null;
-			if (linkedActors.TryGetValue(actor, out a))
+			IPhysicsActor physActor = null;
+			if (linkedActors.TryGetValue(actor, out physActor))
 			{
-				a.Data = null;
+				physActor.Data = null;
 			}
 			linkedActors.Remove(actor);
 

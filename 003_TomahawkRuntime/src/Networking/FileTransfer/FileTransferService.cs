@@ -421,10 +421,10 @@ namespace Tomahawk.Runtime.Networking.FileTransfer
         /// <returns></returns>
         public FileDescriptor GetLocalFile(String Category, String Id)
         {
-            FileDescriptor fileDescriptorS = null;
-            localFileList.FileDictionary.TryGetValue(Category + "@" + Id, out fileDescriptorS);
+            FileDescriptor localFile = null;
+            localFileList.FileDictionary.TryGetValue(Category + "@" + Id, out localFile);
 
-            return fileDescriptorS;
+            return localFile;
         }
 
         public override void OnUpdateSend(float elapsedTime)
