@@ -289,9 +289,7 @@ namespace Tomahawk.Runtime
             PresentationParameters param = e.GraphicsDeviceInformation.PresentationParameters;
             // Reads through the static instance rather than this, so it assumes this object is
             // Engine.Instance.
-            int mt = Engine.Instance.EngineConfiguration._Video.multisampling;
-            
-            param.MultiSampleCount = mt;
+            param.MultiSampleCount = Engine.Instance.EngineConfiguration._Video.multisampling;
         }
 
         private void OnDeviceReset( object sender, EventArgs e )

@@ -102,11 +102,8 @@ namespace Tomahawk.Runtime.Scene
             // An active camera must exist.
             SASRenderEnvironment environment = Engine.Instance.RenderManager.Environment;
             Camera camera = Engine.Instance.CameraManager.ActiveCamera;
-            Matrix view = camera.ViewMatrix;
-            Matrix projection = camera.ProjectionMatrix;
-            Vector3 eyePosition = camera.EyePosition;
-            environment.projection = projection;
-            environment.view = view;
+            environment.projection = camera.ProjectionMatrix;
+            environment.view = camera.ViewMatrix;
         }
 
         /// <summary>

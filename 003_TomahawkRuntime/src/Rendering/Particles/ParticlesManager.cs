@@ -91,8 +91,7 @@ namespace Tomahawk.Runtime.Rendering.Particles
             SASParticles returnValue = null;
 
             // found the content tag
-            string resourceArgs = name;
-            string[] arguments = resourceArgs.Split('@');
+            string[] arguments = name.Split('@');
 
             if (arguments.Count() == 2)
             {
