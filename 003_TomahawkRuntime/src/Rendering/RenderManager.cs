@@ -369,9 +369,9 @@ namespace Tomahawk.Runtime.Rendering
             renderCommands = new CommandListPerLayerPerEffect();
 
             // build list of visible nodes
-            int scenechunkcnt = 16;
-            // 16 groups; PostRender and ClearSceneNodeCache loop over the same literal count, so
-            // all three must change together.
+            int scenechunkcnt = (int)SASEffect.RenderGroup.RenderGroupCount;
+            // One list per render group; PostRender and ClearSceneNodeCache loop over the same
+            // count.
             renderNodes = new RenderSceneNodeList[scenechunkcnt];
 
             for (int i = 0; i < scenechunkcnt; i++)
@@ -597,7 +597,7 @@ namespace Tomahawk.Runtime.Rendering
         internal bool PostRender(GraphicsDevice device)
         {
             // reset visited scene nodes
-            int scenechunkcnt = 16;
+            int scenechunkcnt = (int)SASEffect.RenderGroup.RenderGroupCount;
             for (int i = 0; i < scenechunkcnt; i++)
                 renderNodes[i].Reset();
 
@@ -609,7 +609,7 @@ namespace Tomahawk.Runtime.Rendering
 
         public void ClearSceneNodeCache()
         {
-            int scenechunkcnt = 16;
+            int scenechunkcnt = (int)SASEffect.RenderGroup.RenderGroupCount;
             for (int i = 0; i < scenechunkcnt; i++)
                 renderNodes[i].Clear();
         }

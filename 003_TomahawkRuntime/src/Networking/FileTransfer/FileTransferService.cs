@@ -171,7 +171,7 @@ namespace Tomahawk.Runtime.Networking.FileTransfer
         {
             NetworkSessionProperties properties = new NetworkSessionProperties();
 
-            properties[0] = (int)Tomahawk.Runtime.Networking.FileTransfer.FileTransferService.GameTypes.FileTransfer;
+            properties[(int)DefaultSessionPropertiesSections.GameType] = (int)Tomahawk.Runtime.Networking.FileTransfer.FileTransferService.GameTypes.FileTransfer;
 
             return properties;
 

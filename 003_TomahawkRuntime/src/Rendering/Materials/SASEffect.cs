@@ -24,8 +24,8 @@ namespace Tomahawk.Runtime.Rendering.Materials
         public static RenderGroup currentRenderGroup = RenderGroup.Color;
 
         /// <summary>
-        /// Values index preferredTechniques, so Color must stay 0 and Depth 2; SelectTechniques
-        /// writes slots 0 and 2 directly. None is -1 and must never be used as an index.
+        /// Values index preferredTechniques, with Color (0) the fallback slot. None is -1 and must
+        /// never be used as an index.
         /// </summary>
         public enum RenderGroup : int
         {
@@ -209,7 +209,7 @@ namespace Tomahawk.Runtime.Rendering.Materials
                     if (pTechnique == null)
                     {
                         techniqueTable.TryGetValue(effect.CurrentTechnique.Name, out pTechnique);
-                        preferredTechniques[0] = pTechnique;
+                        preferredTechniques[(int)RenderGroup.Color] = pTechnique;
                     }
                 }
                 else
@@ -221,7 +221,7 @@ namespace Tomahawk.Runtime.Rendering.Materials
                         SASTechnique sasTechnique = null;
                         if (techniqueTable.TryGetValue(technique.Name, out sasTechnique) && sasTechnique.Valid)
                         {
-                            preferredTechniques[0] = sasTechnique;
+                            preferredTechniques[(int)RenderGroup.Color] = sasTechnique;
                             break;
                         }
                     }
@@ -268,7 +268,7 @@ namespace Tomahawk.Runtime.Rendering.Materials
             sasTechnique = preferredTechniques[(int)group];
             if (sasTechnique == null)
             {
-                sasTechnique = preferredTechniques[0];
+                sasTechnique = preferredTechniques[(int)RenderGroup.Color];
             }
             return sasTechnique;
         }
@@ -298,11 +298,11 @@ namespace Tomahawk.Runtime.Rendering.Materials
             if (String.Compare(group, "TECHNIQUE", true) == 0 || String.Compare(group, "COLOR", true) == 0)
             {
                 // Can write null when no candidate is valid, which clears the existing choice.
-                preferredTechniques[0] = GetFirstValidTechnique(name);
+                preferredTechniques[(int)RenderGroup.Color] = GetFirstValidTechnique(name);
             }
             else if (String.Compare(group, "DEPTH", true) == 0)
             {
-                preferredTechniques[2] = GetFirstValidTechnique(name);
+                preferredTechniques[(int)RenderGroup.Depth] = GetFirstValidTechnique(name);
             }
             else
             {
