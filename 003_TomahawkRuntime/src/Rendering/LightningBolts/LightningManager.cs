@@ -69,7 +69,7 @@ namespace Tomahawk.Runtime.Rendering.LightningBolts
             {
                 lightningEffect = new SASEffect();
                 // Every effect uses the same shader asset; only the descriptor differs.
-                lightningEffect.Initialize("Tomahawk.Content\\Materials\\HLSL\\LightningBolt", contentManager);
+                lightningEffect.Initialize(SASLightningBolt.EffectFile, contentManager);
                 loadedEffects.Add(descriptor, lightningEffect);
             }
 

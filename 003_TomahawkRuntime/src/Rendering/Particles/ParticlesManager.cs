@@ -41,7 +41,7 @@ namespace Tomahawk.Runtime.Rendering.Particles
         {
             // construc actual effect
             SASEffect effect = new SASEffect();
-            effect.Initialize("Tomahawk.Content\\Materials\\HLSL\\Particles", contentManager);
+            effect.Initialize(SASParticles.EffectFile, contentManager);
             SASEffect.SASEffectParametersCollection parameters = effect.Parameters;
             Vector4 vGravity = new Vector4(settings.Gravity, 0.0f);
             Vector4 minColor = settings.MinColor.ToVector4();
