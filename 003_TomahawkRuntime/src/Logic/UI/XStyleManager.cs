@@ -24,7 +24,7 @@ namespace Tomahawk.Runtime.Logic.UI
 			public string Name;
 
 			/// <summary>
-			/// Path to the XUIFont asset (relative path)
+			/// Path to the SpriteFont asset (relative path)
 			/// </summary>
 			[XmlElement("Font")]
 			public string FontAsset;
