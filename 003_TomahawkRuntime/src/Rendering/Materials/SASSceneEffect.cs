@@ -120,8 +120,8 @@ namespace Tomahawk.Runtime.Rendering.Materials
             string oldName = null;
             if (currentRenderTarget.TryGetValue(index, out oldName))
             {
-                // Only a name that is not a parameter at all drops the entry, and line 675 adds it
-                // again right away.
+                // Only a name that is not a parameter at all drops the entry, and the assignment after
+                // this block adds it again right away.
                 if (parameterNew == null)
                 {
                     //If the render-target has currently no new target bound, remove it from the table.
