@@ -19,22 +19,22 @@ namespace BoostSerializers
 
 		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
 		{
-			var b2 = obj2Serialize as MelmeVan.Logic.Scripts.Commands.PlaySoundScriptCommand;
+			var command = obj2Serialize as MelmeVan.Logic.Scripts.Commands.PlaySoundScriptCommand;
 			// A null string is written as empty, so after a round trip MapElementID, Song and
 			// Sound are never null, only empty.
-			writer.Write(b2.MapElementID != null ? b2.MapElementID : "");
-			writer.Write(b2.Song != null ? b2.Song : "");
-			writer.Write(b2.Sound != null ? b2.Sound : "");
+			writer.Write(command.MapElementID != null ? command.MapElementID : "");
+			writer.Write(command.Song != null ? command.Song : "");
+			writer.Write(command.Sound != null ? command.Sound : "");
 		}
 
 		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
 		{
-			var b2 = targetObj as MelmeVan.Logic.Scripts.Commands.PlaySoundScriptCommand;
+			var command = targetObj as MelmeVan.Logic.Scripts.Commands.PlaySoundScriptCommand;
 			// Reads must follow the write order exactly; swapping Song and Sound here would
 			// silently exchange their values.
-			b2.MapElementID = reader.ReadString ();
-			b2.Song = reader.ReadString ();
-			b2.Sound = reader.ReadString ();
+			command.MapElementID = reader.ReadString ();
+			command.Song = reader.ReadString ();
+			command.Sound = reader.ReadString ();
 		}
 	}
 }

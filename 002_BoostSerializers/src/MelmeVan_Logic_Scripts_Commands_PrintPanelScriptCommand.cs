@@ -19,26 +19,26 @@ namespace BoostSerializers
 
 		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
 		{
-			var b2 = obj2Serialize as MelmeVan.Logic.Scripts.Commands.PrintPanelScriptCommand;
+			var command = obj2Serialize as MelmeVan.Logic.Scripts.Commands.PrintPanelScriptCommand;
 			// Null strings become empty, so a deserialized panel never has null MapElementID, Text
 			// or Name.
-			writer.Write(b2.MapElementID != null ? b2.MapElementID : "");
-			writer.Write(b2.Text != null ? b2.Text : "");
-			writer.Write(b2.Name != null ? b2.Name : "");
+			writer.Write(command.MapElementID != null ? command.MapElementID : "");
+			writer.Write(command.Text != null ? command.Text : "");
+			writer.Write(command.Name != null ? command.Name : "");
 			// The enum is stored by its numeric value, so reordering or renumbering
 			// CharacterBubles members changes the meaning of existing data.
-			writer.Write((Int32)b2.Character);
+			writer.Write((Int32)command.Character);
 		}
 
 		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
 		{
-			var b2 = targetObj as MelmeVan.Logic.Scripts.Commands.PrintPanelScriptCommand;
-			b2.MapElementID = reader.ReadString ();
-			b2.Text = reader.ReadString ();
-			b2.Name = reader.ReadString ();
+			var command = targetObj as MelmeVan.Logic.Scripts.Commands.PrintPanelScriptCommand;
+			command.MapElementID = reader.ReadString ();
+			command.Text = reader.ReadString ();
+			command.Name = reader.ReadString ();
 			// The integer is cast back without a range check; a value with no matching member
 			// still becomes that enum value.
-			b2.Character = (MelmeVan.Logic.UI.DialogPanelScene.CharacterBubles)reader.ReadInt32 ();
+			command.Character = (MelmeVan.Logic.UI.DialogPanelScene.CharacterBubles)reader.ReadInt32 ();
 		}
 	}
 }

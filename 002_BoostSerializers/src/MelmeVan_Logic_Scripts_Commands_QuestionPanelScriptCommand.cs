@@ -20,17 +20,17 @@ namespace BoostSerializers
 
 		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
 		{
-			var b2 = obj2Serialize as MelmeVan.Logic.Scripts.Commands.QuestionPanelScriptCommand;
-			writer.Write(b2.MapElementID != null ? b2.MapElementID : "");
-			writer.Write(b2.QuestionText != null ? b2.QuestionText : "");
-			writer.Write(b2.QuestionTitle != null ? b2.QuestionTitle : "");
+			var command = obj2Serialize as MelmeVan.Logic.Scripts.Commands.QuestionPanelScriptCommand;
+			writer.Write(command.MapElementID != null ? command.MapElementID : "");
+			writer.Write(command.QuestionText != null ? command.QuestionText : "");
+			writer.Write(command.QuestionTitle != null ? command.QuestionTitle : "");
 			// A presence flag precedes the list so that null and empty lists stay distinct: null
 			// writes false only, empty writes true then a count of 0.
-			writer.Write(b2.Answers != null);
-			if (b2.Answers != null) { 
-				writer.Write (b2.Answers.Count);
+			writer.Write(command.Answers != null);
+			if (command.Answers != null) { 
+				writer.Write (command.Answers.Count);
 
-				foreach( var i in b2.Answers)
+				foreach( var i in command.Answers)
 				{
 					// Each answer is three fields in this order; the reader must consume them in
 					// the same order.
@@ -41,18 +41,18 @@ namespace BoostSerializers
 			}
 			// Character is written after the answers, so its position depends on how many answers
 			// came before.
-			writer.Write((Int32)b2.Character);
+			writer.Write((Int32)command.Character);
 		}
 
 		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
 		{
-			var b2 = targetObj as MelmeVan.Logic.Scripts.Commands.QuestionPanelScriptCommand;
-			b2.MapElementID = reader.ReadString ();
-			b2.QuestionText = reader.ReadString ();
-			b2.QuestionTitle = reader.ReadString ();
+			var command = targetObj as MelmeVan.Logic.Scripts.Commands.QuestionPanelScriptCommand;
+			command.MapElementID = reader.ReadString ();
+			command.QuestionText = reader.ReadString ();
+			command.QuestionTitle = reader.ReadString ();
 			// When the flag is false no count follows and Answers is set to null.
 			if (reader.ReadBoolean ()) {
-				b2.Answers = new SerializableList<MelmeVan.Logic.Scripts.Commands.QuestionPanelScriptCommand.Answer>();
+				command.Answers = new SerializableList<MelmeVan.Logic.Scripts.Commands.QuestionPanelScriptCommand.Answer>();
 
 				var iCount = reader.ReadInt32 ();
 				// A zero or negative count yields an empty list rather than an error.
@@ -61,15 +61,15 @@ namespace BoostSerializers
 					temp.AnswerText = reader.ReadString ();
 					temp.AnswerResultText = reader.ReadString ();
 					temp.IsRightOne = reader.ReadBoolean ();
-					b2.Answers.Add (temp);
+					command.Answers.Add (temp);
 					iCount--;
 				}
 			} else {
-				b2.Answers = null;
+				command.Answers = null;
 			}
 			// This casts to the QuestionPanelScene enum, not the DialogPanelScene one used by
 			// PrintPanelScriptCommand.
-			b2.Character = (MelmeVan.Logic.UI.QuestionPanelScene.CharacterBubles)reader.ReadInt32 ();
+			command.Character = (MelmeVan.Logic.UI.QuestionPanelScene.CharacterBubles)reader.ReadInt32 ();
 		}
 	}
 }

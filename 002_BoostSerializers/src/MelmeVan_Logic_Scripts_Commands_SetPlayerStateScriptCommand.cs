@@ -18,19 +18,19 @@ namespace BoostSerializers
 
 		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
 		{
-			var b2 = obj2Serialize as MelmeVan.Logic.Scripts.Commands.SetPlayerStateScriptCommand;
-			writer.Write(b2.MapElementID != null ? b2.MapElementID : "");
+			var command = obj2Serialize as MelmeVan.Logic.Scripts.Commands.SetPlayerStateScriptCommand;
+			writer.Write(command.MapElementID != null ? command.MapElementID : "");
 			// The state is stored as a string name, so renaming an animation state breaks existing
 			// data.
-			writer.Write(b2.AnimationPlayerState != null ? b2.AnimationPlayerState : "");
+			writer.Write(command.AnimationPlayerState != null ? command.AnimationPlayerState : "");
 		}
 
 		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
 		{
-			var b2 = targetObj as MelmeVan.Logic.Scripts.Commands.SetPlayerStateScriptCommand;
+			var command = targetObj as MelmeVan.Logic.Scripts.Commands.SetPlayerStateScriptCommand;
 			// Reads in write order; both strings come back non-null.
-			b2.MapElementID = reader.ReadString ();
-			b2.AnimationPlayerState = reader.ReadString ();
+			command.MapElementID = reader.ReadString ();
+			command.AnimationPlayerState = reader.ReadString ();
 		}
 	}
 }

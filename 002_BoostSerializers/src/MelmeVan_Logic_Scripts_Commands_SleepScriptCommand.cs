@@ -18,19 +18,19 @@ namespace BoostSerializers
 
 		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
 		{
-			var b2 = obj2Serialize as MelmeVan.Logic.Scripts.Commands.SleepScriptCommand;
-			writer.Write(b2.MapElementID != null ? b2.MapElementID : "");
+			var command = obj2Serialize as MelmeVan.Logic.Scripts.Commands.SleepScriptCommand;
+			writer.Write(command.MapElementID != null ? command.MapElementID : "");
 			// Time must stay a float; the reader uses ReadSingle, so changing its type here
 			// misaligns every following read.
-			writer.Write(b2.Time);
+			writer.Write(command.Time);
 		}
 
 		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
 		{
-			var b2 = targetObj as MelmeVan.Logic.Scripts.Commands.SleepScriptCommand;
-			b2.MapElementID = reader.ReadString ();
+			var command = targetObj as MelmeVan.Logic.Scripts.Commands.SleepScriptCommand;
+			command.MapElementID = reader.ReadString ();
 			// No range check is made, so negative or NaN values pass through unchanged.
-			b2.Time = reader.ReadSingle ();
+			command.Time = reader.ReadSingle ();
 		}
 	}
 }

@@ -19,15 +19,15 @@ namespace BoostSerializers
 
 		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
 		{
-			var b2 = obj2Serialize as MelmeVan.Logic.Scripts.Script;
-			writer.Write(b2.ID != null ? b2.ID : "");
+			var script = obj2Serialize as MelmeVan.Logic.Scripts.Script;
+			writer.Write(script.ID != null ? script.ID : "");
 			// The flag keeps a null list distinct from an empty one; the count follows only when
 			// the flag is true.
-			writer.Write(b2.indexScriptCommand != null);
-			if (b2.indexScriptCommand != null) { 
-				writer.Write (b2.indexScriptCommand.Count);
+			writer.Write(script.indexScriptCommand != null);
+			if (script.indexScriptCommand != null) { 
+				writer.Write (script.indexScriptCommand.Count);
 
-				foreach( var i in b2.indexScriptCommand )
+				foreach( var i in script.indexScriptCommand )
 				{
 					// Commands are written through the base object-field path, so each can be a
 					// ScriptCommand subclass and be handled by that subclass's serializer.
@@ -38,21 +38,21 @@ namespace BoostSerializers
 
 		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
 		{
-			var b2 = targetObj as MelmeVan.Logic.Scripts.Script;
-			b2.ID = reader.ReadString ();
+			var script = targetObj as MelmeVan.Logic.Scripts.Script;
+			script.ID = reader.ReadString ();
 			if (reader.ReadBoolean ()) {
-				b2.indexScriptCommand = new SerializableList<MelmeVan.Logic.Scripts.ScriptCommand>();
+				script.indexScriptCommand = new SerializableList<MelmeVan.Logic.Scripts.ScriptCommand>();
 
 				var iCount = reader.ReadInt32 ();
 				while (iCount > 0) {
 					// The read must go through the same base path so that the subclass written for
 					// each element is restored.
 					var temp = base.DeserializeObjectField<MelmeVan.Logic.Scripts.ScriptCommand>(reader);
-					b2.indexScriptCommand.Add (temp);
+					script.indexScriptCommand.Add (temp);
 					iCount--;
 				}
 			} else {
-				b2.indexScriptCommand = null;
+				script.indexScriptCommand = null;
 			}
 		}
 	}

@@ -18,15 +18,15 @@ namespace BoostSerializers
 
 		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
 		{
-			var b2 = obj2Serialize as MelmeVan.Logic.Scripts.ScriptCommand;
+			var command = obj2Serialize as MelmeVan.Logic.Scripts.ScriptCommand;
 			// Null is written as an empty string, so the field is never null after reading.
-			writer.Write(b2.MapElementID != null ? b2.MapElementID : "");
+			writer.Write(command.MapElementID != null ? command.MapElementID : "");
 		}
 
 		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
 		{
-			var b2 = targetObj as MelmeVan.Logic.Scripts.ScriptCommand;
-			b2.MapElementID = reader.ReadString ();
+			var command = targetObj as MelmeVan.Logic.Scripts.ScriptCommand;
+			command.MapElementID = reader.ReadString ();
 		}
 	}
 }

@@ -20,19 +20,19 @@ namespace BoostSerializers
 
 		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
 		{
-			var b2 = obj2Serialize as MelmeVan.Logic.Sprite.AnimSpriteDefinition;
-			writer.Write(b2.ID != null ? b2.ID : "");
-			writer.Write(b2.Effect != null ? b2.Effect : "");
+			var definition = obj2Serialize as MelmeVan.Logic.Sprite.AnimSpriteDefinition;
+			writer.Write(definition.ID != null ? definition.ID : "");
+			writer.Write(definition.Effect != null ? definition.Effect : "");
 			// DefaultAnim is stored as an ID string; nothing here checks that it names an entry in
 			// AnimList.
-			writer.Write(b2.DefaultAnim != null ? b2.DefaultAnim : "");
+			writer.Write(definition.DefaultAnim != null ? definition.DefaultAnim : "");
 			// A presence flag comes before the count, so a null AnimList round-trips as null
 			// rather than empty.
-			writer.Write(b2.AnimList != null);
-			if (b2.AnimList != null) { 
-				writer.Write (b2.AnimList.Count);
+			writer.Write(definition.AnimList != null);
+			if (definition.AnimList != null) { 
+				writer.Write (definition.AnimList.Count);
 
-				foreach( var i in b2.AnimList )
+				foreach( var i in definition.AnimList )
 				{
 					// Each SpriteAnim goes through the base object-field path and so through its
 					// own serializer.
@@ -43,22 +43,22 @@ namespace BoostSerializers
 
 		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
 		{
-			var b2 = targetObj as MelmeVan.Logic.Sprite.AnimSpriteDefinition;
-			b2.ID = reader.ReadString ();
-			b2.Effect = reader.ReadString ();
-			b2.DefaultAnim = reader.ReadString ();
+			var definition = targetObj as MelmeVan.Logic.Sprite.AnimSpriteDefinition;
+			definition.ID = reader.ReadString ();
+			definition.Effect = reader.ReadString ();
+			definition.DefaultAnim = reader.ReadString ();
 			if (reader.ReadBoolean ()) {
-				b2.AnimList = new SerializableList<MelmeVan.Logic.Sprite.SpriteAnim>();
+				definition.AnimList = new SerializableList<MelmeVan.Logic.Sprite.SpriteAnim>();
 
 				// A zero or negative count produces an empty list.
 				var iCount = reader.ReadInt32 ();
 				while (iCount > 0) {
 					var temp = base.DeserializeObjectField<MelmeVan.Logic.Sprite.SpriteAnim>(reader);
-					b2.AnimList.Add (temp);
+					definition.AnimList.Add (temp);
 					iCount--;
 				}
 			} else {
-				b2.AnimList = null;
+				definition.AnimList = null;
 			}
 		}
 	}

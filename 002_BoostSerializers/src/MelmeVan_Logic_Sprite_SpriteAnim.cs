@@ -19,19 +19,19 @@ namespace BoostSerializers
 
 		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
 		{
-			var b2 = obj2Serialize as MelmeVan.Logic.Sprite.SpriteAnim;
-			writer.Write(b2.ID != null ? b2.ID : "");
-			writer.Write(b2.Loop);
+			var anim = obj2Serialize as MelmeVan.Logic.Sprite.SpriteAnim;
+			writer.Write(anim.ID != null ? anim.ID : "");
+			writer.Write(anim.Loop);
 			// EndAnim is written as a string ID, with null becoming empty; it is not resolved
 			// against other animations here.
-			writer.Write(b2.EndAnim != null ? b2.EndAnim : "");
+			writer.Write(anim.EndAnim != null ? anim.EndAnim : "");
 			// The flag keeps null and empty frame lists distinct; the count is written only when
 			// the list is present.
-			writer.Write(b2.FrameList != null);
-			if (b2.FrameList != null) { 
-				writer.Write (b2.FrameList.Count);
+			writer.Write(anim.FrameList != null);
+			if (anim.FrameList != null) { 
+				writer.Write (anim.FrameList.Count);
 
-				foreach( var i in b2.FrameList )
+				foreach( var i in anim.FrameList )
 				{
 					base.SerializeObjectField(writer, i);
 				}
@@ -40,23 +40,23 @@ namespace BoostSerializers
 
 		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
 		{
-			var b2 = targetObj as MelmeVan.Logic.Sprite.SpriteAnim;
-			b2.ID = reader.ReadString ();
+			var anim = targetObj as MelmeVan.Logic.Sprite.SpriteAnim;
+			anim.ID = reader.ReadString ();
 			// Loop is read between the two strings, matching the write order; moving either side
 			// alone misaligns the data.
-			b2.Loop = reader.ReadBoolean ();
-			b2.EndAnim = reader.ReadString ();
+			anim.Loop = reader.ReadBoolean ();
+			anim.EndAnim = reader.ReadString ();
 			if (reader.ReadBoolean ()) {
-				b2.FrameList = new SerializableList<MelmeVan.Logic.Sprite.SpriteAnim.SpriteAnimFrame>();
+				anim.FrameList = new SerializableList<MelmeVan.Logic.Sprite.SpriteAnim.SpriteAnimFrame>();
 
 				var iCount = reader.ReadInt32 ();
 				while (iCount > 0) {
 					var temp = base.DeserializeObjectField<MelmeVan.Logic.Sprite.SpriteAnim.SpriteAnimFrame>(reader);
-					b2.FrameList.Add (temp);
+					anim.FrameList.Add (temp);
 					iCount--;
 				}
 			} else {
-				b2.FrameList = null;
+				anim.FrameList = null;
 			}
 		}
 	}

@@ -18,20 +18,20 @@ namespace BoostSerializers
 
 		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
 		{
-			var b2 = obj2Serialize as MelmeVan.Logic.Sprite.SpriteAnim.SpriteAnimFrame;
-			writer.Write(b2.Time);
+			var frame = obj2Serialize as MelmeVan.Logic.Sprite.SpriteAnim.SpriteAnimFrame;
+			writer.Write(frame.Time);
 			// The index is stored as a raw number; nothing here checks that it matches a
 			// TextureCell in the catalog.
-			writer.Write(b2.TextureCellIndex);
+			writer.Write(frame.TextureCellIndex);
 		}
 
 		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
 		{
-			var b2 = targetObj as MelmeVan.Logic.Sprite.SpriteAnim.SpriteAnimFrame;
+			var frame = targetObj as MelmeVan.Logic.Sprite.SpriteAnim.SpriteAnimFrame;
 			// The field types must match on both sides: 4-byte float, then 4-byte int, 8 bytes per
 			// frame in total.
-			b2.Time = reader.ReadSingle ();
-			b2.TextureCellIndex = reader.ReadInt32 ();
+			frame.Time = reader.ReadSingle ();
+			frame.TextureCellIndex = reader.ReadInt32 ();
 		}
 	}
 }

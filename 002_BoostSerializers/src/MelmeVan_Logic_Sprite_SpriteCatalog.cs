@@ -19,70 +19,70 @@ namespace BoostSerializers
 
 		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
 		{
-			var b2 = obj2Serialize as MelmeVan.Logic.Sprite.SpriteCatalog;
-			writer.Write(b2.ID != null ? b2.ID : "");
-			writer.Write(b2.Texture != null ? b2.Texture : "");
+			var catalog = obj2Serialize as MelmeVan.Logic.Sprite.SpriteCatalog;
+			writer.Write(catalog.ID != null ? catalog.ID : "");
+			writer.Write(catalog.Texture != null ? catalog.Texture : "");
 			// Each list has its own presence flag and count, and both lists are written before the
 			// size fields.
-			writer.Write(b2.CellList != null);
-			if (b2.CellList != null) { 
-				writer.Write (b2.CellList.Count);
+			writer.Write(catalog.CellList != null);
+			if (catalog.CellList != null) { 
+				writer.Write (catalog.CellList.Count);
 
-				foreach( var i in b2.CellList )
+				foreach( var i in catalog.CellList )
 				{
 					base.SerializeObjectField(writer, i);
 				}
 			}
-			writer.Write(b2.SpriteList != null);
-			if (b2.SpriteList != null) { 
-				writer.Write (b2.SpriteList.Count);
+			writer.Write(catalog.SpriteList != null);
+			if (catalog.SpriteList != null) { 
+				writer.Write (catalog.SpriteList.Count);
 
-				foreach( var i in b2.SpriteList )
+				foreach( var i in catalog.SpriteList )
 				{
 					base.SerializeObjectField(writer, i);
 				}
 			}
 			// The size comes last, so any length error in either list shifts where it is read.
-			writer.Write(b2.TextureSizeX);
-			writer.Write(b2.TextureSizeY);
+			writer.Write(catalog.TextureSizeX);
+			writer.Write(catalog.TextureSizeY);
 		}
 
 		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
 		{
-			var b2 = targetObj as MelmeVan.Logic.Sprite.SpriteCatalog;
-			b2.ID = reader.ReadString ();
-			b2.Texture = reader.ReadString ();
+			var catalog = targetObj as MelmeVan.Logic.Sprite.SpriteCatalog;
+			catalog.ID = reader.ReadString ();
+			catalog.Texture = reader.ReadString ();
 			// The order of cells then sprites is fixed; reading them in the opposite order would
 			// misread the stream.
 			if (reader.ReadBoolean ()) {
-				b2.CellList = new SerializableList<MelmeVan.Logic.Sprite.SpriteCatalog.TextureCell>();
+				catalog.CellList = new SerializableList<MelmeVan.Logic.Sprite.SpriteCatalog.TextureCell>();
 
 				var iCount = reader.ReadInt32 ();
 				while (iCount > 0) {
 					var temp = base.DeserializeObjectField<MelmeVan.Logic.Sprite.SpriteCatalog.TextureCell>(reader);
-					b2.CellList.Add (temp);
+					catalog.CellList.Add (temp);
 					iCount--;
 				}
 			} else {
-				b2.CellList = null;
+				catalog.CellList = null;
 			}
 			if (reader.ReadBoolean ()) {
-				b2.SpriteList = new SerializableList<MelmeVan.Logic.Sprite.SpriteDefinition>();
+				catalog.SpriteList = new SerializableList<MelmeVan.Logic.Sprite.SpriteDefinition>();
 
 				// This iCount sits in its own block scope and does not clash with the one used for
 				// the cell list.
 				var iCount = reader.ReadInt32 ();
 				while (iCount > 0) {
 					var temp = base.DeserializeObjectField<MelmeVan.Logic.Sprite.SpriteDefinition>(reader);
-					b2.SpriteList.Add (temp);
+					catalog.SpriteList.Add (temp);
 					iCount--;
 				}
 			} else {
-				b2.SpriteList = null;
+				catalog.SpriteList = null;
 			}
 			// Width and height are read as two 32-bit integers in X then Y order.
-			b2.TextureSizeX = reader.ReadInt32 ();
-			b2.TextureSizeY = reader.ReadInt32 ();
+			catalog.TextureSizeX = reader.ReadInt32 ();
+			catalog.TextureSizeY = reader.ReadInt32 ();
 		}
 	}
 }

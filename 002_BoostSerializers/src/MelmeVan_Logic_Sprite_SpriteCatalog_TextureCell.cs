@@ -19,25 +19,25 @@ namespace BoostSerializers
 
 		public override void SerializeInner (object obj2Serialize, EndianBinaryWriter writer)
 		{
-			var b2 = obj2Serialize as MelmeVan.Logic.Sprite.SpriteCatalog.TextureCell;
+			var cell = obj2Serialize as MelmeVan.Logic.Sprite.SpriteCatalog.TextureCell;
 			// Order is Index, Left, Top, Right, Bottom; the reader depends on that exact sequence.
-			writer.Write(b2.Index);
-			writer.Write(b2.Left);
-			writer.Write(b2.Top);
-			writer.Write(b2.Right);
-			writer.Write(b2.Bottom);
+			writer.Write(cell.Index);
+			writer.Write(cell.Left);
+			writer.Write(cell.Top);
+			writer.Write(cell.Right);
+			writer.Write(cell.Bottom);
 		}
 
 		public override void DeserializeInner(EndianBinaryReader reader, Object targetObj)
 		{
-			var b2 = targetObj as MelmeVan.Logic.Sprite.SpriteCatalog.TextureCell;
+			var cell = targetObj as MelmeVan.Logic.Sprite.SpriteCatalog.TextureCell;
 			// No check is made that Left is at most Right or Top at most Bottom; values are stored
 			// as given.
-			b2.Index = reader.ReadInt32 ();
-			b2.Left = reader.ReadInt32 ();
-			b2.Top = reader.ReadInt32 ();
-			b2.Right = reader.ReadInt32 ();
-			b2.Bottom = reader.ReadInt32 ();
+			cell.Index = reader.ReadInt32 ();
+			cell.Left = reader.ReadInt32 ();
+			cell.Top = reader.ReadInt32 ();
+			cell.Right = reader.ReadInt32 ();
+			cell.Bottom = reader.ReadInt32 ();
 		}
 	}
 }
