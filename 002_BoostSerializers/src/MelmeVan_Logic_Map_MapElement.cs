@@ -42,23 +42,23 @@ public class MelmeVan_Logic_Map_MapElement : BoostSerializer
     MapElement targetObj2Serialize = obj2Serialize as MapElement;
     
     
-    writer.Write(((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultLocation.X);
-    writer.Write(((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultLocation.Y);
-    writer.Write(((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultLocation.Z);
-    writer.Write(((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultScale.X);
-    writer.Write(((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultScale.Y);
-    writer.Write(((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultScale.Z);
-    writer.Write(((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultRotation.X);
-    writer.Write(((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultRotation.Y);
-    writer.Write(((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultRotation.Z);
-    writer.Write(((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultRotation.W);
+    writer.Write(targetObj2Serialize.DefaultLocation.X);
+    writer.Write(targetObj2Serialize.DefaultLocation.Y);
+    writer.Write(targetObj2Serialize.DefaultLocation.Z);
+    writer.Write(targetObj2Serialize.DefaultScale.X);
+    writer.Write(targetObj2Serialize.DefaultScale.Y);
+    writer.Write(targetObj2Serialize.DefaultScale.Z);
+    writer.Write(targetObj2Serialize.DefaultRotation.X);
+    writer.Write(targetObj2Serialize.DefaultRotation.Y);
+    writer.Write(targetObj2Serialize.DefaultRotation.Z);
+    writer.Write(targetObj2Serialize.DefaultRotation.W);
     // Components uses the same flag, count and items layout as the other lists, so null and empty
     // stay distinct.
-    writer.Write (((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).Components!=null);
-    if (((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).Components!=null) {
+    writer.Write (targetObj2Serialize.Components!=null);
+    if (targetObj2Serialize.Components!=null) {
      
-    writer.Write (((System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>)((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).Components).Count);
-    foreach (Tomahawk.Runtime.Logic.XComponent item_Components in (System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>)((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).Components)
+    writer.Write (targetObj2Serialize.Components.Count);
+    foreach (Tomahawk.Runtime.Logic.XComponent item_Components in targetObj2Serialize.Components)
       base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, item_Components);
     }     
     // A null ID or InitialWayPoint is saved as "", so both load back as empty strings, never null.
@@ -80,12 +80,12 @@ public class MelmeVan_Logic_Map_MapElement : BoostSerializer
    MapElement targetObj2Serialize = targetObj as MapElement;
     
     
-    ((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultLocation.X = reader.ReadSingle();
-    ((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultLocation.Y = reader.ReadSingle();
-    ((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultLocation.Z = reader.ReadSingle();
-    ((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultScale.X = reader.ReadSingle();
-    ((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultScale.Y = reader.ReadSingle();
-    ((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultScale.Z = reader.ReadSingle();
+    targetObj2Serialize.DefaultLocation.X = reader.ReadSingle();
+    targetObj2Serialize.DefaultLocation.Y = reader.ReadSingle();
+    targetObj2Serialize.DefaultLocation.Z = reader.ReadSingle();
+    targetObj2Serialize.DefaultScale.X = reader.ReadSingle();
+    targetObj2Serialize.DefaultScale.Y = reader.ReadSingle();
+    targetObj2Serialize.DefaultScale.Z = reader.ReadSingle();
     
     // Quaternion is a struct, so it is filled in a local and assigned once. The four reads must
     // stay in X, Y, Z, W order to match the writes.
@@ -94,21 +94,21 @@ public class MelmeVan_Logic_Map_MapElement : BoostSerializer
     FakeFilled_DefaultRotation.Y = reader.ReadSingle();
     FakeFilled_DefaultRotation.Z = reader.ReadSingle();
     FakeFilled_DefaultRotation.W = reader.ReadSingle();
-    ((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).DefaultRotation = FakeFilled_DefaultRotation;
+    targetObj2Serialize.DefaultRotation = FakeFilled_DefaultRotation;
     if (reader.ReadBoolean())
     {
-    ((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
+    targetObj2Serialize.Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
     int count_Components = reader.ReadInt32();
     // A count of zero or less leaves Components as an empty list.
     while (count_Components-->0)
     {
       Tomahawk.Runtime.Logic.XComponent child_Components = base.DeserializeObjectField<Tomahawk.Runtime.Logic.XComponent>(reader);
-      ((System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>)((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).Components).Add(child_Components);
+      targetObj2Serialize.Components.Add(child_Components);
     }
     }
     else
     {
-    ((Tomahawk.Runtime.Logic.XActor)targetObj2Serialize).Components = (SerializableList<Tomahawk.Runtime.Logic.XComponent>) null;
+    targetObj2Serialize.Components = null;
     }
     targetObj2Serialize.ID = reader.ReadString();
     targetObj2Serialize.Layer = (MelmeVan.Logic.Map.MapElement.MapLayers)reader.ReadInt32();

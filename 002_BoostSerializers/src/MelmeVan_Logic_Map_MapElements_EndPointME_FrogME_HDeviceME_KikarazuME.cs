@@ -49,22 +49,22 @@ namespace BoostSerializers
         {
             var instance_cast = obj2Serialize as MelmeVan.Logic.Map.MapElements.EndPointME;
 
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.X); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Y); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Z); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.X); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Y); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Z); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.X); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.Y); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.Z); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.W); //Single
+			writer.Write(instance_cast.DefaultLocation.X); //Single
+			writer.Write(instance_cast.DefaultLocation.Y); //Single
+			writer.Write(instance_cast.DefaultLocation.Z); //Single
+			writer.Write(instance_cast.DefaultScale.X); //Single
+			writer.Write(instance_cast.DefaultScale.Y); //Single
+			writer.Write(instance_cast.DefaultScale.Z); //Single
+			writer.Write(instance_cast.DefaultRotation.X); //Single
+			writer.Write(instance_cast.DefaultRotation.Y); //Single
+			writer.Write(instance_cast.DefaultRotation.Z); //Single
+			writer.Write(instance_cast.DefaultRotation.W); //Single
 
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).Components != null);
-			if (((Tomahawk.Runtime.Logic.XActor)instance_cast).Components != null) 
+			writer.Write(instance_cast.Components != null);
+			if (instance_cast.Components != null) 
 			{
-				writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).Components.Count);
-				foreach (var item in ((Tomahawk.Runtime.Logic.XActor)instance_cast).Components)
+				writer.Write(instance_cast.Components.Count);
+				foreach (var item in instance_cast.Components)
 				{
 					SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, item);
 				}
@@ -93,29 +93,29 @@ namespace BoostSerializers
         {
             var instance_cast = targetObj as MelmeVan.Logic.Map.MapElements.EndPointME;
 
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.X = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Y = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Z = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.X = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Y = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Z = reader.ReadSingle();  //Single
+			instance_cast.DefaultLocation.X = reader.ReadSingle();  //Single
+			instance_cast.DefaultLocation.Y = reader.ReadSingle();  //Single
+			instance_cast.DefaultLocation.Z = reader.ReadSingle();  //Single
+			instance_cast.DefaultScale.X = reader.ReadSingle();  //Single
+			instance_cast.DefaultScale.Y = reader.ReadSingle();  //Single
+			instance_cast.DefaultScale.Z = reader.ReadSingle();  //Single
 			Microsoft.Xna.Framework.Quaternion ccx159_4_8_q = new Microsoft.Xna.Framework.Quaternion();
 			ccx159_4_8_q.X = reader.ReadSingle();  //Single
 			ccx159_4_8_q.Y = reader.ReadSingle();  //Single
 			ccx159_4_8_q.Z = reader.ReadSingle();  //Single
 			ccx159_4_8_q.W = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation = ccx159_4_8_q;
+			instance_cast.DefaultRotation = ccx159_4_8_q;
 
 			if (reader.ReadBoolean()) 
 			{
-				((Tomahawk.Runtime.Logic.XActor)instance_cast).Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
+				instance_cast.Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
 				for (int i = reader.ReadInt32(); i > 0; i--)
 				{
 					Tomahawk.Runtime.Logic.XComponent item = DeserializeObjectField<Tomahawk.Runtime.Logic.XComponent>(reader);
-					((Tomahawk.Runtime.Logic.XActor)instance_cast).Components.Add(item);
+					instance_cast.Components.Add(item);
 				}
 			} else {
-                ((Tomahawk.Runtime.Logic.XActor)instance_cast).Components = null;
+                instance_cast.Components = null;
             }
 			instance_cast.ID = reader.ReadString();  //String
 			instance_cast.Layer = (MelmeVan.Logic.Map.MapElement.MapLayers)reader.ReadInt32();  // MapLayers 
@@ -179,22 +179,22 @@ namespace BoostSerializers
         {
             var instance_cast = obj2Serialize as MelmeVan.Logic.Map.MapElements.FrogME;
 
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.X); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Y); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Z); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.X); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Y); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Z); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.X); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.Y); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.Z); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.W); //Single
+			writer.Write(instance_cast.DefaultLocation.X); //Single
+			writer.Write(instance_cast.DefaultLocation.Y); //Single
+			writer.Write(instance_cast.DefaultLocation.Z); //Single
+			writer.Write(instance_cast.DefaultScale.X); //Single
+			writer.Write(instance_cast.DefaultScale.Y); //Single
+			writer.Write(instance_cast.DefaultScale.Z); //Single
+			writer.Write(instance_cast.DefaultRotation.X); //Single
+			writer.Write(instance_cast.DefaultRotation.Y); //Single
+			writer.Write(instance_cast.DefaultRotation.Z); //Single
+			writer.Write(instance_cast.DefaultRotation.W); //Single
 
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).Components != null);
-			if (((Tomahawk.Runtime.Logic.XActor)instance_cast).Components != null) 
+			writer.Write(instance_cast.Components != null);
+			if (instance_cast.Components != null) 
 			{
-				writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).Components.Count);
-				foreach (var item in ((Tomahawk.Runtime.Logic.XActor)instance_cast).Components)
+				writer.Write(instance_cast.Components.Count);
+				foreach (var item in instance_cast.Components)
 				{
 					SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, item);
 				}
@@ -218,29 +218,29 @@ namespace BoostSerializers
         {
             var instance_cast = targetObj as MelmeVan.Logic.Map.MapElements.FrogME;
 
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.X = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Y = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Z = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.X = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Y = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Z = reader.ReadSingle();  //Single
+			instance_cast.DefaultLocation.X = reader.ReadSingle();  //Single
+			instance_cast.DefaultLocation.Y = reader.ReadSingle();  //Single
+			instance_cast.DefaultLocation.Z = reader.ReadSingle();  //Single
+			instance_cast.DefaultScale.X = reader.ReadSingle();  //Single
+			instance_cast.DefaultScale.Y = reader.ReadSingle();  //Single
+			instance_cast.DefaultScale.Z = reader.ReadSingle();  //Single
 			Microsoft.Xna.Framework.Quaternion ccx101_4_8_q = new Microsoft.Xna.Framework.Quaternion();
 			ccx101_4_8_q.X = reader.ReadSingle();  //Single
 			ccx101_4_8_q.Y = reader.ReadSingle();  //Single
 			ccx101_4_8_q.Z = reader.ReadSingle();  //Single
 			ccx101_4_8_q.W = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation = ccx101_4_8_q;
+			instance_cast.DefaultRotation = ccx101_4_8_q;
 
 			if (reader.ReadBoolean()) 
 			{
-				((Tomahawk.Runtime.Logic.XActor)instance_cast).Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
+				instance_cast.Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
 				for (int i = reader.ReadInt32(); i > 0; i--)
 				{
 					Tomahawk.Runtime.Logic.XComponent item = DeserializeObjectField<Tomahawk.Runtime.Logic.XComponent>(reader);
-					((Tomahawk.Runtime.Logic.XActor)instance_cast).Components.Add(item);
+					instance_cast.Components.Add(item);
 				}
 			} else {
-                ((Tomahawk.Runtime.Logic.XActor)instance_cast).Components = null;
+                instance_cast.Components = null;
             }
 			instance_cast.ID = reader.ReadString();  //String
 			instance_cast.Layer = (MelmeVan.Logic.Map.MapElement.MapLayers)reader.ReadInt32();  // MapLayers 
@@ -299,22 +299,22 @@ namespace BoostSerializers
         {
             var instance_cast = obj2Serialize as MelmeVan.Logic.Map.MapElements.HDeviceME;
 
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.X); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Y); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Z); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.X); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Y); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Z); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.X); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.Y); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.Z); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.W); //Single
+			writer.Write(instance_cast.DefaultLocation.X); //Single
+			writer.Write(instance_cast.DefaultLocation.Y); //Single
+			writer.Write(instance_cast.DefaultLocation.Z); //Single
+			writer.Write(instance_cast.DefaultScale.X); //Single
+			writer.Write(instance_cast.DefaultScale.Y); //Single
+			writer.Write(instance_cast.DefaultScale.Z); //Single
+			writer.Write(instance_cast.DefaultRotation.X); //Single
+			writer.Write(instance_cast.DefaultRotation.Y); //Single
+			writer.Write(instance_cast.DefaultRotation.Z); //Single
+			writer.Write(instance_cast.DefaultRotation.W); //Single
 
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).Components != null);
-			if (((Tomahawk.Runtime.Logic.XActor)instance_cast).Components != null) 
+			writer.Write(instance_cast.Components != null);
+			if (instance_cast.Components != null) 
 			{
-				writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).Components.Count);
-				foreach (var item in ((Tomahawk.Runtime.Logic.XActor)instance_cast).Components)
+				writer.Write(instance_cast.Components.Count);
+				foreach (var item in instance_cast.Components)
 				{
 					SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, item);
 				}
@@ -340,29 +340,29 @@ namespace BoostSerializers
         {
             var instance_cast = targetObj as MelmeVan.Logic.Map.MapElements.HDeviceME;
 
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.X = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Y = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Z = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.X = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Y = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Z = reader.ReadSingle();  //Single
+			instance_cast.DefaultLocation.X = reader.ReadSingle();  //Single
+			instance_cast.DefaultLocation.Y = reader.ReadSingle();  //Single
+			instance_cast.DefaultLocation.Z = reader.ReadSingle();  //Single
+			instance_cast.DefaultScale.X = reader.ReadSingle();  //Single
+			instance_cast.DefaultScale.Y = reader.ReadSingle();  //Single
+			instance_cast.DefaultScale.Z = reader.ReadSingle();  //Single
 			Microsoft.Xna.Framework.Quaternion ccx141_4_8_q = new Microsoft.Xna.Framework.Quaternion();
 			ccx141_4_8_q.X = reader.ReadSingle();  //Single
 			ccx141_4_8_q.Y = reader.ReadSingle();  //Single
 			ccx141_4_8_q.Z = reader.ReadSingle();  //Single
 			ccx141_4_8_q.W = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation = ccx141_4_8_q;
+			instance_cast.DefaultRotation = ccx141_4_8_q;
 
 			if (reader.ReadBoolean()) 
 			{
-				((Tomahawk.Runtime.Logic.XActor)instance_cast).Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
+				instance_cast.Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
 				for (int i = reader.ReadInt32(); i > 0; i--)
 				{
 					Tomahawk.Runtime.Logic.XComponent item = DeserializeObjectField<Tomahawk.Runtime.Logic.XComponent>(reader);
-					((Tomahawk.Runtime.Logic.XActor)instance_cast).Components.Add(item);
+					instance_cast.Components.Add(item);
 				}
 			} else {
-                ((Tomahawk.Runtime.Logic.XActor)instance_cast).Components = null;
+                instance_cast.Components = null;
             }
 			instance_cast.ID = reader.ReadString();  //String
 			instance_cast.Layer = (MelmeVan.Logic.Map.MapElement.MapLayers)reader.ReadInt32();  // MapLayers 
@@ -423,22 +423,22 @@ namespace BoostSerializers
         {
             var instance_cast = obj2Serialize as MelmeVan.Logic.Map.MapElements.KikarazuME;
 
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.X); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Y); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Z); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.X); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Y); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Z); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.X); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.Y); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.Z); //Single
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation.W); //Single
+			writer.Write(instance_cast.DefaultLocation.X); //Single
+			writer.Write(instance_cast.DefaultLocation.Y); //Single
+			writer.Write(instance_cast.DefaultLocation.Z); //Single
+			writer.Write(instance_cast.DefaultScale.X); //Single
+			writer.Write(instance_cast.DefaultScale.Y); //Single
+			writer.Write(instance_cast.DefaultScale.Z); //Single
+			writer.Write(instance_cast.DefaultRotation.X); //Single
+			writer.Write(instance_cast.DefaultRotation.Y); //Single
+			writer.Write(instance_cast.DefaultRotation.Z); //Single
+			writer.Write(instance_cast.DefaultRotation.W); //Single
 
-			writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).Components != null);
-			if (((Tomahawk.Runtime.Logic.XActor)instance_cast).Components != null) 
+			writer.Write(instance_cast.Components != null);
+			if (instance_cast.Components != null) 
 			{
-				writer.Write(((Tomahawk.Runtime.Logic.XActor)instance_cast).Components.Count);
-				foreach (var item in ((Tomahawk.Runtime.Logic.XActor)instance_cast).Components)
+				writer.Write(instance_cast.Components.Count);
+				foreach (var item in instance_cast.Components)
 				{
 					SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, item);
 				}
@@ -468,29 +468,29 @@ namespace BoostSerializers
         {
             var instance_cast = targetObj as MelmeVan.Logic.Map.MapElements.KikarazuME;
 
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.X = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Y = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultLocation.Z = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.X = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Y = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultScale.Z = reader.ReadSingle();  //Single
+			instance_cast.DefaultLocation.X = reader.ReadSingle();  //Single
+			instance_cast.DefaultLocation.Y = reader.ReadSingle();  //Single
+			instance_cast.DefaultLocation.Z = reader.ReadSingle();  //Single
+			instance_cast.DefaultScale.X = reader.ReadSingle();  //Single
+			instance_cast.DefaultScale.Y = reader.ReadSingle();  //Single
+			instance_cast.DefaultScale.Z = reader.ReadSingle();  //Single
 			Microsoft.Xna.Framework.Quaternion ccx177_4_8_q = new Microsoft.Xna.Framework.Quaternion();
 			ccx177_4_8_q.X = reader.ReadSingle();  //Single
 			ccx177_4_8_q.Y = reader.ReadSingle();  //Single
 			ccx177_4_8_q.Z = reader.ReadSingle();  //Single
 			ccx177_4_8_q.W = reader.ReadSingle();  //Single
-			((Tomahawk.Runtime.Logic.XActor)instance_cast).DefaultRotation = ccx177_4_8_q;
+			instance_cast.DefaultRotation = ccx177_4_8_q;
 
 			if (reader.ReadBoolean()) 
 			{
-				((Tomahawk.Runtime.Logic.XActor)instance_cast).Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
+				instance_cast.Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
 				for (int i = reader.ReadInt32(); i > 0; i--)
 				{
 					Tomahawk.Runtime.Logic.XComponent item = DeserializeObjectField<Tomahawk.Runtime.Logic.XComponent>(reader);
-					((Tomahawk.Runtime.Logic.XActor)instance_cast).Components.Add(item);
+					instance_cast.Components.Add(item);
 				}
 			} else {
-                ((Tomahawk.Runtime.Logic.XActor)instance_cast).Components = null;
+                instance_cast.Components = null;
             }
 			instance_cast.ID = reader.ReadString();  //String
 			instance_cast.Layer = (MelmeVan.Logic.Map.MapElement.MapLayers)reader.ReadInt32();  // MapLayers 
