@@ -99,12 +99,12 @@ namespace BoostSerializers
 			instance_cast.DefaultScale.X = reader.ReadSingle();  //Single
 			instance_cast.DefaultScale.Y = reader.ReadSingle();  //Single
 			instance_cast.DefaultScale.Z = reader.ReadSingle();  //Single
-			Microsoft.Xna.Framework.Quaternion ccx159_4_8_q = new Microsoft.Xna.Framework.Quaternion();
-			ccx159_4_8_q.X = reader.ReadSingle();  //Single
-			ccx159_4_8_q.Y = reader.ReadSingle();  //Single
-			ccx159_4_8_q.Z = reader.ReadSingle();  //Single
-			ccx159_4_8_q.W = reader.ReadSingle();  //Single
-			instance_cast.DefaultRotation = ccx159_4_8_q;
+			Microsoft.Xna.Framework.Quaternion defaultRotation = new Microsoft.Xna.Framework.Quaternion();
+			defaultRotation.X = reader.ReadSingle();  //Single
+			defaultRotation.Y = reader.ReadSingle();  //Single
+			defaultRotation.Z = reader.ReadSingle();  //Single
+			defaultRotation.W = reader.ReadSingle();  //Single
+			instance_cast.DefaultRotation = defaultRotation;
 
 			if (reader.ReadBoolean()) 
 			{
@@ -121,10 +121,10 @@ namespace BoostSerializers
 			instance_cast.Layer = (MelmeVan.Logic.Map.MapElement.MapLayers)reader.ReadInt32();  // MapLayers 
 			instance_cast.MapOrientation = reader.ReadSingle();  //Single
 			instance_cast.MapSize = reader.ReadSingle();  //Single
-			MelmeVan.Logic.Map.MapElement.PositionStruct ccx182_4_8_q = new MelmeVan.Logic.Map.MapElement.PositionStruct();
-			ccx182_4_8_q.x = reader.ReadSingle();  //Single
-			ccx182_4_8_q.y = reader.ReadSingle();  //Single
-			instance_cast.MapPosition = ccx182_4_8_q;
+			MelmeVan.Logic.Map.MapElement.PositionStruct mapPosition = new MelmeVan.Logic.Map.MapElement.PositionStruct();
+			mapPosition.x = reader.ReadSingle();  //Single
+			mapPosition.y = reader.ReadSingle();  //Single
+			instance_cast.MapPosition = mapPosition;
 
 			instance_cast.InitialWayPoint = reader.ReadString();  //String
 			instance_cast.Active = reader.ReadBoolean();  //Boolean
@@ -224,12 +224,12 @@ namespace BoostSerializers
 			instance_cast.DefaultScale.X = reader.ReadSingle();  //Single
 			instance_cast.DefaultScale.Y = reader.ReadSingle();  //Single
 			instance_cast.DefaultScale.Z = reader.ReadSingle();  //Single
-			Microsoft.Xna.Framework.Quaternion ccx101_4_8_q = new Microsoft.Xna.Framework.Quaternion();
-			ccx101_4_8_q.X = reader.ReadSingle();  //Single
-			ccx101_4_8_q.Y = reader.ReadSingle();  //Single
-			ccx101_4_8_q.Z = reader.ReadSingle();  //Single
-			ccx101_4_8_q.W = reader.ReadSingle();  //Single
-			instance_cast.DefaultRotation = ccx101_4_8_q;
+			Microsoft.Xna.Framework.Quaternion defaultRotation = new Microsoft.Xna.Framework.Quaternion();
+			defaultRotation.X = reader.ReadSingle();  //Single
+			defaultRotation.Y = reader.ReadSingle();  //Single
+			defaultRotation.Z = reader.ReadSingle();  //Single
+			defaultRotation.W = reader.ReadSingle();  //Single
+			instance_cast.DefaultRotation = defaultRotation;
 
 			if (reader.ReadBoolean()) 
 			{
@@ -246,10 +246,10 @@ namespace BoostSerializers
 			instance_cast.Layer = (MelmeVan.Logic.Map.MapElement.MapLayers)reader.ReadInt32();  // MapLayers 
 			instance_cast.MapOrientation = reader.ReadSingle();  //Single
 			instance_cast.MapSize = reader.ReadSingle();  //Single
-			MelmeVan.Logic.Map.MapElement.PositionStruct ccx124_4_8_q = new MelmeVan.Logic.Map.MapElement.PositionStruct();
-			ccx124_4_8_q.x = reader.ReadSingle();  //Single
-			ccx124_4_8_q.y = reader.ReadSingle();  //Single
-			instance_cast.MapPosition = ccx124_4_8_q;
+			MelmeVan.Logic.Map.MapElement.PositionStruct mapPosition = new MelmeVan.Logic.Map.MapElement.PositionStruct();
+			mapPosition.x = reader.ReadSingle();  //Single
+			mapPosition.y = reader.ReadSingle();  //Single
+			instance_cast.MapPosition = mapPosition;
 
 			instance_cast.InitialWayPoint = reader.ReadString();  //String
 			instance_cast.Active = reader.ReadBoolean();  //Boolean
@@ -346,12 +346,12 @@ namespace BoostSerializers
 			instance_cast.DefaultScale.X = reader.ReadSingle();  //Single
 			instance_cast.DefaultScale.Y = reader.ReadSingle();  //Single
 			instance_cast.DefaultScale.Z = reader.ReadSingle();  //Single
-			Microsoft.Xna.Framework.Quaternion ccx141_4_8_q = new Microsoft.Xna.Framework.Quaternion();
-			ccx141_4_8_q.X = reader.ReadSingle();  //Single
-			ccx141_4_8_q.Y = reader.ReadSingle();  //Single
-			ccx141_4_8_q.Z = reader.ReadSingle();  //Single
-			ccx141_4_8_q.W = reader.ReadSingle();  //Single
-			instance_cast.DefaultRotation = ccx141_4_8_q;
+			Microsoft.Xna.Framework.Quaternion defaultRotation = new Microsoft.Xna.Framework.Quaternion();
+			defaultRotation.X = reader.ReadSingle();  //Single
+			defaultRotation.Y = reader.ReadSingle();  //Single
+			defaultRotation.Z = reader.ReadSingle();  //Single
+			defaultRotation.W = reader.ReadSingle();  //Single
+			instance_cast.DefaultRotation = defaultRotation;
 
 			if (reader.ReadBoolean()) 
 			{
@@ -368,10 +368,10 @@ namespace BoostSerializers
 			instance_cast.Layer = (MelmeVan.Logic.Map.MapElement.MapLayers)reader.ReadInt32();  // MapLayers 
 			instance_cast.MapOrientation = reader.ReadSingle();  //Single
 			instance_cast.MapSize = reader.ReadSingle();  //Single
-			MelmeVan.Logic.Map.MapElement.PositionStruct ccx164_4_8_q = new MelmeVan.Logic.Map.MapElement.PositionStruct();
-			ccx164_4_8_q.x = reader.ReadSingle();  //Single
-			ccx164_4_8_q.y = reader.ReadSingle();  //Single
-			instance_cast.MapPosition = ccx164_4_8_q;
+			MelmeVan.Logic.Map.MapElement.PositionStruct mapPosition = new MelmeVan.Logic.Map.MapElement.PositionStruct();
+			mapPosition.x = reader.ReadSingle();  //Single
+			mapPosition.y = reader.ReadSingle();  //Single
+			instance_cast.MapPosition = mapPosition;
 
 			instance_cast.InitialWayPoint = reader.ReadString();  //String
 			instance_cast.Active = reader.ReadBoolean();  //Boolean
@@ -474,12 +474,12 @@ namespace BoostSerializers
 			instance_cast.DefaultScale.X = reader.ReadSingle();  //Single
 			instance_cast.DefaultScale.Y = reader.ReadSingle();  //Single
 			instance_cast.DefaultScale.Z = reader.ReadSingle();  //Single
-			Microsoft.Xna.Framework.Quaternion ccx177_4_8_q = new Microsoft.Xna.Framework.Quaternion();
-			ccx177_4_8_q.X = reader.ReadSingle();  //Single
-			ccx177_4_8_q.Y = reader.ReadSingle();  //Single
-			ccx177_4_8_q.Z = reader.ReadSingle();  //Single
-			ccx177_4_8_q.W = reader.ReadSingle();  //Single
-			instance_cast.DefaultRotation = ccx177_4_8_q;
+			Microsoft.Xna.Framework.Quaternion defaultRotation = new Microsoft.Xna.Framework.Quaternion();
+			defaultRotation.X = reader.ReadSingle();  //Single
+			defaultRotation.Y = reader.ReadSingle();  //Single
+			defaultRotation.Z = reader.ReadSingle();  //Single
+			defaultRotation.W = reader.ReadSingle();  //Single
+			instance_cast.DefaultRotation = defaultRotation;
 
 			if (reader.ReadBoolean()) 
 			{
@@ -496,10 +496,10 @@ namespace BoostSerializers
 			instance_cast.Layer = (MelmeVan.Logic.Map.MapElement.MapLayers)reader.ReadInt32();  // MapLayers 
 			instance_cast.MapOrientation = reader.ReadSingle();  //Single
 			instance_cast.MapSize = reader.ReadSingle();  //Single
-			MelmeVan.Logic.Map.MapElement.PositionStruct ccx200_4_8_q = new MelmeVan.Logic.Map.MapElement.PositionStruct();
-			ccx200_4_8_q.x = reader.ReadSingle();  //Single
-			ccx200_4_8_q.y = reader.ReadSingle();  //Single
-			instance_cast.MapPosition = ccx200_4_8_q;
+			MelmeVan.Logic.Map.MapElement.PositionStruct mapPosition = new MelmeVan.Logic.Map.MapElement.PositionStruct();
+			mapPosition.x = reader.ReadSingle();  //Single
+			mapPosition.y = reader.ReadSingle();  //Single
+			instance_cast.MapPosition = mapPosition;
 
 			instance_cast.InitialWayPoint = reader.ReadString();  //String
 			instance_cast.Active = reader.ReadBoolean();  //Boolean
