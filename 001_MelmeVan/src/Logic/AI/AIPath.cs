@@ -250,7 +250,7 @@ namespace MelmeVan.Logic.AI
                 xInternal -= speed * elapsedTime;
             }
 
-            float xPowered = (float)Math.Pow((double)this.xInternal, 2);
+            float xPowered = (float)Math.Pow(this.xInternal, 2);
             yInternal = a * xPowered + b * xInternal + c;
 
             // Vertical segments pin X; xInternal then only drives Y.

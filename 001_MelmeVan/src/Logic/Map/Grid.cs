@@ -577,7 +577,7 @@ namespace MelmeVan.Logic.Map
             int auxY = GridSizeY / 10;
 
             // Fov is in degrees, so both angles are converted to radians.
-            double dist = (cameraPosition.Z - this.Depth) / Math.Cos(MathHelper.ToRadians((float)Engine.Instance.CameraManager.ActiveCamera.Fov / 2));
+            double dist = (cameraPosition.Z - this.Depth) / Math.Cos(MathHelper.ToRadians(Engine.Instance.CameraManager.ActiveCamera.Fov / 2));
     
             double lonE = Math.Abs(dist * Math.Sin(MathHelper.ToRadians(Engine.Instance.CameraManager.ActiveCamera.Fov)));
             

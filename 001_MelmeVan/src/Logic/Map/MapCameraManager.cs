@@ -274,7 +274,7 @@ namespace MelmeVan.Logic.Map
         {
             // First() throws when there is no local controller. The cast throws unless the pawn is
             // a MapPawn.
-            playerPawn = (MelmeVan.Logic.Pawns.MapPawn)((XController)Tomahawk.Runtime.Logic.XWorld.Instance.GetLocalControllers().First()).ControlledPawn;
+            playerPawn = (MelmeVan.Logic.Pawns.MapPawn)Tomahawk.Runtime.Logic.XWorld.Instance.GetLocalControllers().First().ControlledPawn;
 
             curveX.Keys.Clear();
             curveY.Keys.Clear();
@@ -310,7 +310,7 @@ namespace MelmeVan.Logic.Map
 
         private void initializationFixedPlayerPawnMode()
         {
-            playerPawn = (MelmeVan.Logic.Pawns.MapPawn)((XController)Tomahawk.Runtime.Logic.XWorld.Instance.GetLocalControllers().First()).ControlledPawn;
+            playerPawn = (MelmeVan.Logic.Pawns.MapPawn)Tomahawk.Runtime.Logic.XWorld.Instance.GetLocalControllers().First().ControlledPawn;
 
             velocity = Vector3.Zero;
             distanceX = playerPawn.MapPosition.x;

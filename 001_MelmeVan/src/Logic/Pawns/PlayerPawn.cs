@@ -183,8 +183,8 @@ namespace MelmeVan.Logic.Pawns
 
             planeComponent.SceneNode.Scale = new Vector3(PlatformScale);
 
-            textureHeight = (int)planeComponent.QuadModel.DiffuseMapHeight;
-            textureWidth = (int)planeComponent.QuadModel.DiffuseMapWidth;
+            textureHeight = planeComponent.QuadModel.DiffuseMapHeight;
+            textureWidth = planeComponent.QuadModel.DiffuseMapWidth;
         }
 
         /// <summary>
@@ -290,8 +290,8 @@ namespace MelmeVan.Logic.Pawns
             base.OnPreBeginPlay();
 
             getSpriteStatus();
-            textureHeight = (int)planeComponent.QuadModel.DiffuseMapHeight;
-            textureWidth = (int)planeComponent.QuadModel.DiffuseMapWidth;
+            textureHeight = planeComponent.QuadModel.DiffuseMapHeight;
+            textureWidth = planeComponent.QuadModel.DiffuseMapWidth;
 
             createCollisionBox();
             createDynShaderParams(planeComponent);

@@ -68,10 +68,10 @@ namespace MelmeVan.Logic.Sprite
 			/// </summary>
 			public void PrecalUvSpaceCoords(int textureWidth, int textureHeight)
 			{
-				XLeft = (float)Left / (float)textureWidth;
-				XRight = (float)Right / (float)textureWidth;
-				XTop = (float)Top / (float)textureHeight;
-				XBottom = (float)Bottom / (float)textureHeight;
+				XLeft = (float)Left / textureWidth;
+				XRight = (float)Right / textureWidth;
+				XTop = (float)Top / textureHeight;
+				XBottom = (float)Bottom / textureHeight;
 			}
 		}
 

@@ -172,7 +172,7 @@ namespace MelmeVan.Logic.UI
                 case PanelStates.RightAnswer:
                     
                     showAnswers(false);                    
-                    showAnswerResult(true, param as string);
+                    showAnswerResult(true, param);
                     // Arms the edge detection so that an A or Enter still held from choosing the
                     // answer does not skip the result at once.
                     prevAPress = true;
@@ -180,7 +180,7 @@ namespace MelmeVan.Logic.UI
                 case PanelStates.WrongAnswer:
                     
                     showAnswers(false);
-                    showAnswerResult(true, param as string);
+                    showAnswerResult(true, param);
                     prevAPress = true;
                     break;
             }

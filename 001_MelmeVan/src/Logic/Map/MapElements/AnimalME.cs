@@ -144,8 +144,8 @@ namespace MelmeVan.Logic.Map.MapElements
         /// </summary>
         private void getSizeFromTexture()
         {
-            textureHeight = (int)planeComponent.QuadModel.DiffuseMapHeight;
-            textureWidth = (int)planeComponent.QuadModel.DiffuseMapWidth;
+            textureHeight = planeComponent.QuadModel.DiffuseMapHeight;
+            textureWidth = planeComponent.QuadModel.DiffuseMapWidth;
             refreshTextureSize = false;
         }
 

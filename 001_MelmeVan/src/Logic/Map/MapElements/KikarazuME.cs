@@ -147,8 +147,8 @@ namespace MelmeVan.Logic.Map.MapElements
 
          private void getSizeFromTexture()
         {
-            this.textureHeight = (int)planeComponent.QuadModel.DiffuseMapHeight;
-            this.textureWidth = (int)planeComponent.QuadModel.DiffuseMapWidth;
+            this.textureHeight = planeComponent.QuadModel.DiffuseMapHeight;
+            this.textureWidth = planeComponent.QuadModel.DiffuseMapWidth;
             refreshTextureSize = false;
         }
 

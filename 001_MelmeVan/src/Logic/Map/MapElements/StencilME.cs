@@ -184,8 +184,8 @@ namespace MelmeVan.Logic.Map.MapElements
 
         private void getSizeFromTexture()
         {
-            textureHeight = (Int32)planeComponent.QuadModel.DiffuseMapHeight;
-            textureWidth = (Int32)planeComponent.QuadModel.DiffuseMapWidth;
+            textureHeight = planeComponent.QuadModel.DiffuseMapHeight;
+            textureWidth = planeComponent.QuadModel.DiffuseMapWidth;
             refreshTextureSize = false;
         }
 

@@ -108,8 +108,8 @@ namespace MelmeVan.Logic.Map.MapElements {
         }
 
         private void getSizeFromTexture() {
-            textureHeight = (int)planeComponent.QuadModel.DiffuseMapHeight;
-            textureWidth = (int)planeComponent.QuadModel.DiffuseMapWidth;
+            textureHeight = planeComponent.QuadModel.DiffuseMapHeight;
+            textureWidth = planeComponent.QuadModel.DiffuseMapWidth;
             refreshTextureSize = false;
         }
 
