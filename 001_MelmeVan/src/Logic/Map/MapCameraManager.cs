@@ -527,10 +527,10 @@ namespace MelmeVan.Logic.Map
 
             // The direction flags are read from the raw signed stick values before posX and posY
             // are overwritten below. The 0.1 threshold is a dead zone.
-            bool stickLeftRight = posX < -0.1;
-            bool stickDownRight = posX > 0.1;
-            bool stickDownLeft = posY > 0.1;
-            bool stickUpRight = posY < -0.1; 
+            bool stickLeft = posX < -0.1;
+            bool stickRight = posX > 0.1;
+            bool stickUp = posY > 0.1;
+            bool stickDown = posY < -0.1; 
             
             var triggers = Engine.Instance.InputManager.GetGamePadTriggers(playerIndex);
 
@@ -543,7 +543,7 @@ namespace MelmeVan.Logic.Map
             posX = stickCurve.XnaCurve.Evaluate(Math.Abs(posX));
             posY = stickCurve.XnaCurve.Evaluate(Math.Abs(posY));
 
-            if (stickLeftRight)
+            if (stickLeft)
             {
                 // The camera and cursor move by the same amount, so the right stick pans the view
                 // without moving the cursor on screen.
@@ -551,19 +551,19 @@ namespace MelmeVan.Logic.Map
                 cursorPosition.X -= cursorVelocity * elapsedTime * posX;
             }
 
-            if (stickDownRight)
+            if (stickRight)
             {
                 position.X += cursorVelocity * elapsedTime * posX;
                 cursorPosition.X += cursorVelocity * elapsedTime * posX;
             }
                 
-            if (stickDownLeft)
+            if (stickUp)
             {
                 position.Y += cursorVelocity * elapsedTime * posY;
                 cursorPosition.Y += cursorVelocity * elapsedTime * posY;
             }
 
-            if (stickUpRight)
+            if (stickDown)
             {
                 position.Y -= cursorVelocity * elapsedTime * posY;
                 cursorPosition.Y -= cursorVelocity * elapsedTime * posY;
@@ -606,7 +606,7 @@ namespace MelmeVan.Logic.Map
                 MarginYTop = position.Z * MarginYTop / lastZValue;
             }
 
-            if (stickLeftRight || stickUpRight || stickDownRight || stickDownLeft || triggerLeft || triggerRight)
+            if (stickLeft || stickDown || stickRight || stickUp || triggerLeft || triggerRight)
             {
                 if (OnMovingCursor != null)
                     OnMovingCursor();
