@@ -91,8 +91,8 @@ namespace MelmeVan.Logic.Map
         // Pawn reference for those modes that need to follow him
         private MelmeVan.Logic.Pawns.MapPawn playerPawn;
 
-        private float distanceX;
-        private float distanceY;
+        private float lastTrackedX;
+        private float lastTrackedY;
         private float cursorVelocity = 80f;
         private Vector3 cursorPosition = new Vector3();
         private XMaterialPlaneComponent planeComponent;
@@ -301,8 +301,8 @@ namespace MelmeVan.Logic.Map
             if (mapElement != null)
             {
                 velocity = Vector3.Zero;
-                distanceX = mapElement.MapPosition.x;
-                distanceY = mapElement.MapPosition.y;
+                lastTrackedX = mapElement.MapPosition.x;
+                lastTrackedY = mapElement.MapPosition.y;
                 position.X = mapElement.MapPosition.x;
                 position.Y = mapElement.MapPosition.y;
             }
@@ -313,8 +313,8 @@ namespace MelmeVan.Logic.Map
             playerPawn = (MelmeVan.Logic.Pawns.MapPawn)Tomahawk.Runtime.Logic.XWorld.Instance.GetLocalControllers().First().ControlledPawn;
 
             velocity = Vector3.Zero;
-            distanceX = playerPawn.MapPosition.x;
-            distanceY = playerPawn.MapPosition.y;
+            lastTrackedX = playerPawn.MapPosition.x;
+            lastTrackedY = playerPawn.MapPosition.y;
             position.X = playerPawn.MapPosition.x;
             // The camera sits YCameraDistance above the pawn. The fixed pawn mode keeps this
             // offset by moving with the pawn's deltas.
@@ -613,8 +613,8 @@ namespace MelmeVan.Logic.Map
 
                 // The reference is synced here because the camera already moved with the cursor.
                 // Without it, checkCursorLimits would scroll a second time by the same delta.
-                distanceY = cursorPosition.Y;
-                distanceX = cursorPosition.X;
+                lastTrackedY = cursorPosition.Y;
+                lastTrackedX = cursorPosition.X;
             }
         }
 
@@ -806,7 +806,7 @@ namespace MelmeVan.Logic.Map
             bool movingCamera = false;
             bool cursorMoved = false;
 
-            if (distanceX != cursorPosition.X)
+            if (lastTrackedX != cursorPosition.X)
             {
                 if (cursorPosition.X > position.X + MarginXRight)
                 {
@@ -822,13 +822,13 @@ namespace MelmeVan.Logic.Map
             {
                 // If the cursor moved 3 units right past the right margin, the camera also moves
                 // 3, keeping their offset unchanged.
-                position.X += (cursorPosition.X - distanceX);
+                position.X += (cursorPosition.X - lastTrackedX);
                 cursorMoved = true;
             }
 
             movingCamera = false;
 
-            if (distanceY != cursorPosition.Y)
+            if (lastTrackedY != cursorPosition.Y)
             {
                 if (cursorPosition.Y > position.Y + MarginYTop)
                 {
@@ -842,13 +842,13 @@ namespace MelmeVan.Logic.Map
 
             if (movingCamera)
             {
-                position.Y += (cursorPosition.Y - distanceY);
+                position.Y += (cursorPosition.Y - lastTrackedY);
                 cursorMoved = true;
             }
 
             // The reference is always updated, so the next frame measures only new movement.
-            distanceX = cursorPosition.X;
-            distanceY = cursorPosition.Y;
+            lastTrackedX = cursorPosition.X;
+            lastTrackedY = cursorPosition.Y;
 
             //If the camera moved, the reticle should be moved too
             if(cursorMoved && OnMovingCursor != null)
@@ -928,7 +928,7 @@ namespace MelmeVan.Logic.Map
 
             // X scrolls only when the pawn moved and is outside the margins. The camera then moves
             // by the pawn's delta, not to the pawn's position.
-            if (distanceX != playerPawn.MapPosition.x)
+            if (lastTrackedX != playerPawn.MapPosition.x)
             {
                 if(playerPawn.MapPosition.x > position.X + MarginXRight)
                 {
@@ -941,13 +941,13 @@ namespace MelmeVan.Logic.Map
 
                 if(movingCamera)
                 {
-                    position.X += (playerPawn.MapPosition.x - distanceX);
+                    position.X += (playerPawn.MapPosition.x - lastTrackedX);
                 }
 
                 movingCamera = false;
             }
 
-            if(distanceY != playerPawn.MapPosition.y)
+            if(lastTrackedY != playerPawn.MapPosition.y)
             {
                 // The band runs from the screen bottom edge plus MarginYBottom up to the camera
                 // centre plus MarginYTop. It is compared by absolute value, and the viewport
@@ -960,14 +960,14 @@ namespace MelmeVan.Logic.Map
                 {
                     // Outside the band the camera moves by the pawn's Y delta, keeping their
                     // relative offset.
-                    position.Y += (playerPawn.MapPosition.y - distanceY);
+                    position.Y += (playerPawn.MapPosition.y - lastTrackedY);
                 }
             }
 
             //We save the last position of the player pawn to be used next time
-            distanceX = playerPawn.MapPosition.x;
+            lastTrackedX = playerPawn.MapPosition.x;
             // Both references are stored every frame, even when no scroll happened.
-            distanceY = playerPawn.MapPosition.y;
+            lastTrackedY = playerPawn.MapPosition.y;
         }
 
         private void updateEditorMode(float elapsedTime)
@@ -1121,8 +1121,8 @@ namespace MelmeVan.Logic.Map
             position.Y = y;
             cursorPosition.X = x;
             cursorPosition.Y = y;
-            distanceX = x;
-            distanceY = y;
+            lastTrackedX = x;
+            lastTrackedY = y;
         }
 
         public void SetCursorVisibility(bool visible)
