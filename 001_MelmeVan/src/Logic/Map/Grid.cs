@@ -361,36 +361,36 @@ namespace MelmeVan.Logic.Map
         {
             if (newXPosition < 0 || newYPosition < 0)
             {
-                // Names are crossed: addRows counts new columns from X, addCols counts new rows
-                // from Y. E.g. X = -1700 with a cell width of 800 gives addRows = 2.
-                int addCols = Math.Abs(newYPosition / GridSizeY);//calculo necesario en caso de que la posiscion de la nueva celda este mas que 1 a la izquierda o arriba
-                int addRows = Math.Abs(newXPosition / GridSizeX);//calculo necesario en caso de que la posiscion de la nueva celda este mas que 1 a la izquierda o arriba
+                // addCols counts the new columns from X and addRows the new rows from Y; e.g. X =
+                // -1700 with a cell width of 800 gives addCols = 2.
+                int addRows = Math.Abs(newYPosition / GridSizeY);//calculo necesario en caso de que la posiscion de la nueva celda este mas que 1 a la izquierda o arriba
+                int addCols = Math.Abs(newXPosition / GridSizeX);//calculo necesario en caso de que la posiscion de la nueva celda este mas que 1 a la izquierda o arriba
 
-                if (addRows == 0 && newXPosition < gridMatrix[0, 0].X)
+                if (addCols == 0 && newXPosition < gridMatrix[0, 0].X)
                 {
                     //Esta es la celda del comienzo y aun no hemos generado una a la izquierda de esta;
                     // hay que tener en cuenta que este metodo puede añadir celdas a la izquierda y arriba y ello puede suponer que no se ajuste el metodo para este caso
-                    addRows = 1;
-                }
-                else if (newXPosition >= gridMatrix[0, 0].X)
-                {
-                    addRows = 0;
-                }
-
-                if (addCols == 0 && newYPosition < gridMatrix[0, 0].Y)
-                {
                     addCols = 1;
                 }
-                else if (newYPosition >= gridMatrix[0, 0].Y)
+                else if (newXPosition >= gridMatrix[0, 0].X)
                 {
                     addCols = 0;
                 }
 
-                width += addRows;
-                height += addCols;
+                if (addRows == 0 && newYPosition < gridMatrix[0, 0].Y)
+                {
+                    addRows = 1;
+                }
+                else if (newYPosition >= gridMatrix[0, 0].Y)
+                {
+                    addRows = 0;
+                }
 
-                int x = gridMatrix[0, 0].X - GridSizeX * addRows;
-                int y = gridMatrix[0, 0].Y - GridSizeY * addCols;
+                width += addCols;
+                height += addRows;
+
+                int x = gridMatrix[0, 0].X - GridSizeX * addCols;
+                int y = gridMatrix[0, 0].Y - GridSizeY * addRows;
 
                 // Old cells are copied and shifted by the number of prepended columns and rows;
                 // every slot with no old cell gets a new one.
@@ -402,15 +402,15 @@ namespace MelmeVan.Logic.Map
                     for (int rows = 0; rows < height; rows++)
                     {
                         GridCell gridCell = null;
-                        if (cols < addRows && rows < addCols)
+                        if (cols < addCols && rows < addRows)
                         {
                             gridCell = new GridCell(x, y);
                         }
-                        else if (cols >= addRows)
+                        else if (cols >= addCols)
                         {
-                            if (rows >= addCols)
+                            if (rows >= addRows)
                             {
-                                gridCell = auxMatrix[cols - addRows, rows - addCols];
+                                gridCell = auxMatrix[cols - addCols, rows - addRows];
                             }
                             else
                             {
@@ -435,35 +435,35 @@ namespace MelmeVan.Logic.Map
 
             if (newXPosition > 0 || newYPosition > 0)
             {
-                int addCols = Math.Abs(newYPosition / GridSizeY);
-                int addRows = Math.Abs(newXPosition / GridSizeX);
+                int addRows = Math.Abs(newYPosition / GridSizeY);
+                int addCols = Math.Abs(newXPosition / GridSizeX);
 
                 // Adds at most one column or row per call when the point lies just past the last
                 // cell; otherwise the quotient from the division is kept as the count.
-                if (addRows >= width && newXPosition < gridMatrix[width - 1, 0].X + GridSizeX)
-                {
-                    addRows = 1;
-                }
-                else if (newXPosition <= gridMatrix[width - 1, 0].X + GridSizeX)
-                {
-                    addRows = 0;
-                }
-
-                if (addCols >= height && newYPosition < gridMatrix[0, height - 1].Y + GridSizeY)
+                if (addCols >= width && newXPosition < gridMatrix[width - 1, 0].X + GridSizeX)
                 {
                     addCols = 1;
                 }
-                else if (newYPosition <= gridMatrix[0, height - 1].Y + GridSizeY)
+                else if (newXPosition <= gridMatrix[width - 1, 0].X + GridSizeX)
                 {
                     addCols = 0;
                 }
 
-                width += addRows;
-                height += addCols;
+                if (addRows >= height && newYPosition < gridMatrix[0, height - 1].Y + GridSizeY)
+                {
+                    addRows = 1;
+                }
+                else if (newYPosition <= gridMatrix[0, height - 1].Y + GridSizeY)
+                {
+                    addRows = 0;
+                }
+
+                width += addCols;
+                height += addRows;
 
                 // Old dimensions; cells at or beyond them are new, the rest are copied in place.
-                int auxWidth = width - addRows;
-                int auxHeight = height - addCols;
+                int auxWidth = width - addCols;
+                int auxHeight = height - addRows;
 
                 int x = gridMatrix[0, 0].X;
                 int y = gridMatrix[0, 0].Y;
