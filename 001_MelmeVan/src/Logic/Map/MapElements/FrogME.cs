@@ -407,19 +407,19 @@ namespace MelmeVan.Logic.Map.MapElements
             // Slap is computed from the horizontal offset alone, and the vertical push is always
             // zero.
             Single slapDistanceX = (MapPosition.x - pPawn.MapPosition.x);
-            Single tongueTravelSpeed = slapDistanceX / (TongueLenght / TongueTime);
+            Single tongueTravelTime = slapDistanceX / (TongueLenght / TongueTime);
             // Pushes the player to SlapDistance from the frog. A player 20 to the left, at -20
             // horizontally, moves left by 30.
             Single posX = SlapDistance - (MapPosition.x - pPawn.MapPosition.x);
             Single posY = 0.0f;
             Single factor = posX / SlapDistance;
             // Remaining slap time scales with how far the player must travel. With the defaults,
-            // tongueTravelSpeed = dx / 50.
-            Single newOffset = (SlapTime - tongueTravelSpeed) * factor;
+            // tongueTravelTime = dx / 50.
+            Single pushTime = (SlapTime - tongueTravelTime) * factor;
             pPawn.MovementComponent.StartFrogSlap(pPawn.MapPosition.x - posX,
                         pPawn.MapPosition.y + posY,
-                        newOffset,
-                        tongueTravelSpeed);
+                        pushTime,
+                        tongueTravelTime);
         }
 
         private void startNonBlockPostScript()
