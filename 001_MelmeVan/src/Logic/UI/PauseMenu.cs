@@ -65,15 +65,15 @@ namespace MelmeVan.Logic.UI
             btResume.ButtonPressed += this.btResume_ButtonPressed;
             // The same sound handler is attached to HasLostFocus, so moving focus off a button
             // plays the switch sound.
-            btResume.HasLostFocus += this.bt_ButtonHasGotFocus;
+            btResume.HasLostFocus += this.bt_ButtonHasLostFocus;
             btOptions.ButtonPressed += this.btOptions_ButtonPressed;
-            btOptions.HasLostFocus += this.bt_ButtonHasGotFocus;
+            btOptions.HasLostFocus += this.bt_ButtonHasLostFocus;
             btMenu.ButtonPressed += this.btMenu_ButtonPressed;
-            btMenu.HasLostFocus += this.bt_ButtonHasGotFocus;
+            btMenu.HasLostFocus += this.bt_ButtonHasLostFocus;
             btBuy.ButtonPressed += this.btBuy_ButtonPressed;
-            btBuy.HasLostFocus += this.bt_ButtonHasGotFocus;
+            btBuy.HasLostFocus += this.bt_ButtonHasLostFocus;
             btEdit.ButtonPressed += this.btEdit_ButtonPressed;
-            btEdit.HasLostFocus += this.bt_ButtonHasGotFocus;
+            btEdit.HasLostFocus += this.bt_ButtonHasLostFocus;
             
             // The order of this list sets the on-screen order of the buttons and the focus order.
             btList = new List<XUIButton>();
@@ -139,7 +139,7 @@ namespace MelmeVan.Logic.UI
             Notify("EDIT");
         }
 
-        private void bt_ButtonHasGotFocus(XUIControl sourceControl)
+        private void bt_ButtonHasLostFocus(XUIControl sourceControl)
         {
             audioManager.PlaySound(SoundDefinition.MenuSwitch);
         }
