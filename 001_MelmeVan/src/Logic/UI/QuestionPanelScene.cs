@@ -104,12 +104,12 @@ namespace MelmeVan.Logic.UI
         /// The button text is the answer, and UserData carries the response shown after it is
         /// chosen. Which handler is attached decides whether this answer counts as right.
         /// </summary>
-        public void AddAnwser(string Question, string Response, bool isRightOne)
+        public void AddAnwser(string Answer, string Response, bool isRightOne)
         {
             XUIButton btn = (XUIButton)Tomahawk.Runtime.Logic.XWorld.Instance.CreateObject(
                             false, typeof(XUIButton), this, "", "");
 
-            btn.TextComponent.Text = Question;
+            btn.TextComponent.Text = Answer;
             btn.TextComponent.StyleName = "ExamenQuestionFont";
             btn.TextComponent.bDoesWordWrap = true;
             btn.UserData = Response;
