@@ -211,9 +211,9 @@ namespace MelmeVan.Logic.Map.MapElements
                 _dT.X = MapPosition.x - ply.MapPosition.x;
                 _dT.Y = MapPosition.y - ply.MapPosition.y;
 
-                float dT = System.Math.Abs(_dT.Length());
+                float distance = System.Math.Abs(_dT.Length());
 
-                if ((dT) < ThreesholdDistance)
+                if ((distance) < ThreesholdDistance)
                 {
                     triggerEndGameSequence();
                 }

@@ -151,9 +151,9 @@ namespace MelmeVan.Logic.Map.MapElements
 
             // Vector2.Length is never negative, so Abs does not change it. The test is strict, so
             // exactly ThreesholdDistance does not trigger.
-            float dT = System.Math.Abs(_dT.Length());
+            float distance = System.Math.Abs(_dT.Length());
 
-            if ((dT) < ThreesholdDistance)
+            if ((distance) < ThreesholdDistance)
             {                
                 // Once Playing, there is no route back to Waiting, so the score is requested at
                 // most once from proximity.
