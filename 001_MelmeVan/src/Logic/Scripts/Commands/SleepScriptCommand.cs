@@ -13,19 +13,19 @@ namespace MelmeVan.Logic.Scripts.Commands
         [XmlElement("Time")]
         public float Time;
 
-        private float totalTime;
+        private float timeLeft;
 
         public override void OnTrigger()
         {
             base.OnTrigger();
             // Restarted on each trigger, so repeats of the script wait the full time again.
-            totalTime = Time;
+            timeLeft = Time;
         }
 
         public override bool OnUpdate(float elapsedTime)
         {
-            totalTime -= elapsedTime;
-            if (totalTime <= 0)
+            timeLeft -= elapsedTime;
+            if (timeLeft <= 0)
             {
                 return true;
             }
