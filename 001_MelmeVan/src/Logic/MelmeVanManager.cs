@@ -268,12 +268,12 @@ namespace MelmeVan.Logic
                         if (gameOptions == null)
                         {
                             loadGameOptions();
-                            bool anyCogido;
+                            bool requireSave;
                             // The save file name depends on the player name and comes from the
                             // options object. When the out flag is true, the options have changed
                             // and are written back before they are applied.
-                            SAVEGAME_FILE = gameOptions.GetSaveGameFile(Engine.Instance.PlayerManager.DefaultPlayer.Name, out anyCogido);
-                            if (anyCogido)
+                            SAVEGAME_FILE = gameOptions.GetSaveGameFile(Engine.Instance.PlayerManager.DefaultPlayer.Name, out requireSave);
+                            if (requireSave)
                                 SaveGameOptions(false);
                             ApplyGameOptions();
                         }
@@ -305,8 +305,8 @@ namespace MelmeVan.Logic
                 // this in its own icon.
                 this.gameOptions = new GameOptions();
 
-                bool anyCogido;
-                SAVEGAME_FILE = gameOptions.GetSaveGameFile(Engine.Instance.PlayerManager.DefaultPlayer.Name, out anyCogido);
+                bool requireSave;
+                SAVEGAME_FILE = gameOptions.GetSaveGameFile(Engine.Instance.PlayerManager.DefaultPlayer.Name, out requireSave);
 
                 Engine.Instance.StorageManager.SaveObject(gameOptions, SAVEGAME_FOLDER, OPTIONS_FILE);
             }

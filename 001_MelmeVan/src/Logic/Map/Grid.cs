@@ -308,25 +308,25 @@ namespace MelmeVan.Logic.Map
                 #region Busqueda de las celdas de la cuadricula donde está la cámara
                 // partimos de la esquina superior izquierda
                 GridCell cell = gridMatrix[0, 0];
-                int tmpX = cell.X;
-                int tmpY = cell.Y;
+                int edgeX = cell.X;
+                int edgeY = cell.Y;
                 currentColumn = 0;
                 currentRow = 0;
                 
                 // Advances while the camera lies beyond the running edge and records the index
                 // before it. With cells at 0 and 800 and camera X = 900, the loop stops after two
                 // steps with column 1.
-                for (int cols = 1; cols <= width && cameraPosition.X > tmpX; cols++)
+                for (int cols = 1; cols <= width && cameraPosition.X > edgeX; cols++)
                 {
                     currentColumn = cols - 1;
-                    tmpX += GridSizeX;
+                    edgeX += GridSizeX;
                 }
 
                 //busqueda de la celda de las columnas en la que se encuentra la camara
-                for (int rows = 1; rows <= height && cameraPosition.Y > tmpY; rows++)
+                for (int rows = 1; rows <= height && cameraPosition.Y > edgeY; rows++)
                 {
                     currentRow = rows - 1;
-                    tmpY += GridSizeY;
+                    edgeY += GridSizeY;
                 }
                 #endregion
 

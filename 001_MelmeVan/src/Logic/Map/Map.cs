@@ -219,8 +219,8 @@ namespace MelmeVan.Logic.Map
             }
 
             // Assumes a MelmeVanManager object exists; a missing one throws here.
-            MelmeVanManager m = XWorld.Instance.GetObject("MelmeVanManager") as MelmeVanManager;
-            m.ResetRecentDeactivation();
+            MelmeVanManager gameManager = XWorld.Instance.GetObject("MelmeVanManager") as MelmeVanManager;
+            gameManager.ResetRecentDeactivation();
           
         }
 

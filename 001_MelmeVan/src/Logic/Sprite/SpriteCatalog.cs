@@ -146,11 +146,11 @@ namespace MelmeVan.Logic.Sprite
 
 		}
 
-		public SpriteDefinition GetSprite(string p)
+		public SpriteDefinition GetSprite(string id)
 		{
 			SpriteDefinition value = null;
 			// Returns null for an unknown sprite name instead of throwing.
-			indexedSpriteList.TryGetValue(p, out value);
+			indexedSpriteList.TryGetValue(id, out value);
 			return value;
 		}
 	}

@@ -92,10 +92,10 @@ namespace MelmeVan.Logic.UI
             {
                 awnsersList = new List<XUIButton>();
             }
-            foreach (XUIControl tmp in awnsersList)
+            foreach (XUIControl answerButton in awnsersList)
             {
-                RemoveChildControl(tmp);
-                tmp.Destroy();
+                RemoveChildControl(answerButton);
+                answerButton.Destroy();
             }
             awnsersList.Clear();
         }

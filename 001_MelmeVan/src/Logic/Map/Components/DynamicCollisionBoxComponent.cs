@@ -114,21 +114,21 @@ namespace MelmeVan.Logic.Map.Components
 
             collidedInLastUpdate = true;
 
-            StaticCollisionBoxComponent bic = null;
+            StaticCollisionBoxComponent staticBox = null;
 
             // This geom may be either g1 or g2, so the Tag is taken from whichever geom is the
             // other one.
             if (g1 == geomBody)
             {
-                bic = g2.Tag as StaticCollisionBoxComponent;
+                staticBox = g2.Tag as StaticCollisionBoxComponent;
             }
 
             if (g2 == geomBody)
             {
-                bic = g1.Tag as StaticCollisionBoxComponent;
+                staticBox = g1.Tag as StaticCollisionBoxComponent;
             }
 
-            if (bic != null && bic.Walkable)
+            if (staticBox != null && staticBox.Walkable)
             {
                 collidedWithWalkable = true;
             }

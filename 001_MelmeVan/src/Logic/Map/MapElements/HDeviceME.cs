@@ -159,11 +159,11 @@ namespace MelmeVan.Logic.Map.MapElements
             spriteCatalog = parentMap.GetSpriteCatalog(s[0]);
 
             spriteDef = spriteCatalog.GetSprite(s[1]);
-            AnimSpriteDefinition aux = spriteDef as AnimSpriteDefinition;
+            AnimSpriteDefinition animSpriteDef = spriteDef as AnimSpriteDefinition;
 
-            if (aux != null)
+            if (animSpriteDef != null)
             {
-                spriteAnimator = new SpriteAnimator(aux);
+                spriteAnimator = new SpriteAnimator(animSpriteDef);
                 spriteAnimator.Initialize();
             }
 
