@@ -98,8 +98,7 @@ namespace MelmeVan.Logic.Map.MapElements
 
         public override Vector2 GetAbsoluteDimensions()
         {
-            Vector2 result = new Vector2(MapSize * CollisionWidth * textureSizeX * GetScaleFromLayer(Layer), MapSize * CollisionHeight * textureSizeY * GetScaleFromLayer(Layer));
-            return result;
+            return new Vector2(MapSize * CollisionWidth * textureSizeX * GetScaleFromLayer(Layer), MapSize * CollisionHeight * textureSizeY * GetScaleFromLayer(Layer));
         }
 
         /// <summary>

@@ -141,10 +141,8 @@ namespace MelmeVan.Logic.Map.MapElements
 
         public override Vector2 GetAbsoluteDimensions()
         {
-            Vector2 collisionDimensions = new Vector2(MapSize * CollisionWidth * textureSizeX * GetScaleFromLayer(Layer),
+            return new Vector2(MapSize * CollisionWidth * textureSizeX * GetScaleFromLayer(Layer),
                 MapSize * CollisionHeight * textureSizeY * GetScaleFromLayer(Layer));
-
-            return collisionDimensions;
         }
 
         public override void EditorUpdatePositioning()

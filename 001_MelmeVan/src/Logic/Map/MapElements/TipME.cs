@@ -218,8 +218,7 @@ namespace MelmeVan.Logic.Map.MapElements {
             // Sprite size in pixels is the UV span times texture size, e.g. UVs 0.25 to 0.5 on a
             // 256 wide texture give 64.
             Vector2 baseDimension = new Vector2((spriteUvCoords.Z - spriteUvCoords.X) * textureWidth, (spriteUvCoords.W - spriteUvCoords.Y) * textureHeight);
-            Vector2 absoluteDimension = GetScaleFromLayer(Layer) * MapSize * baseDimension;
-            return absoluteDimension;
+            return GetScaleFromLayer(Layer) * MapSize * baseDimension;
         }
         public override void SetActive(bool isActive) {
             base.SetActive(isActive);
