@@ -177,15 +177,15 @@ namespace MelmeVan.Logic
                     break;
             }
         }
-        public void LoadMap(string message, int anchor)
+        public void LoadMap(string mapPath, int anchor)
         {         
             // PlayMapGS reads this pair: index 0 is the map path and index 1 is the anchor. The
             // array is replaced on each load, so a state that is already running keeps its own
             // reference.
             gameStateParams = new object[2];
-            gameStateParams[0]= message;
+            gameStateParams[0]= mapPath;
             gameStateParams[1] = anchor;
-            currentMap = message;
+            currentMap = mapPath;
             // Before any savegame is loaded, the map still loads but is not recorded as the last
             // played level. Otherwise the new level is saved right away, so CONTINUE resumes here.
             if (currentSaveGame != null)
