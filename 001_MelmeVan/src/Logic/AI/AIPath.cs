@@ -375,14 +375,14 @@ namespace MelmeVan.Logic.AI
         {
             bool result = false;
 
-            float aux = 0;
+            float clampedX = 0;
             bool xNotValid = false;
 
             // Si lo que hay valido con el valor del punto de destino actual o con el valor del punto de orignen actual hay que compronar que no se pasa de destino
-            aux = MathHelper.Clamp(this.xInternal, Math.Min(destinyX, this.lastWayPointME.MapPosition.x), Math.Max(destinyX, this.lastWayPointME.MapPosition.x));
-            if (aux == destinyX || aux == this.lastWayPointME.MapPosition.x)
+            clampedX = MathHelper.Clamp(this.xInternal, Math.Min(destinyX, this.lastWayPointME.MapPosition.x), Math.Max(destinyX, this.lastWayPointME.MapPosition.x));
+            if (clampedX == destinyX || clampedX == this.lastWayPointME.MapPosition.x)
             {
-                if (this.x != aux)
+                if (this.x != clampedX)
                 {
                     xNotValid = true;
                 }

@@ -91,10 +91,10 @@ namespace MelmeVan.Logic.Map
                 {
                     // The clone keeps the old contents while the array is reallocated; the new
                     // element goes into the first slot past the old length.
-                    MapElement[] tmp = (MapElement[])mapElementArray.Clone();
+                    MapElement[] oldElements = (MapElement[])mapElementArray.Clone();
                     mapElementArray = new MapElement[mapElementArray.Length * 2];
-                    tmp.CopyTo(mapElementArray, 0);
-                    mapElementArray[tmp.Length] = mapElement;
+                    oldElements.CopyTo(mapElementArray, 0);
+                    mapElementArray[oldElements.Length] = mapElement;
                 }
 
                 this.empty = false;
