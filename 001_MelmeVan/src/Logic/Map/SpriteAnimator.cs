@@ -68,9 +68,9 @@ namespace MelmeVan.Logic.Map
         /// Restarts from frame 0 with a fresh timer. An unknown ID leaves a null animation, which
         /// freezes updates and zeroes the coordinates.
         /// </summary>
-        public void SetCurrentAnimation(string spriteID)
+        public void SetCurrentAnimation(string animID)
         {
-            currentSpriteAnim = animSpriteDefinition.GetSpriteAnim(spriteID);
+            currentSpriteAnim = animSpriteDefinition.GetSpriteAnim(animID);
             lastFrameChanged = 0;
             currentFrameIndex = 0;
         }
