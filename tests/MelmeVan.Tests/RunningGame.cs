@@ -147,8 +147,9 @@ namespace MelmeVan.Tests
 
         /// <summary>
         /// Presses a key (an X key name: Return, space, Up, Escape, ...) in the game window after
-        /// two updates (a scene shown in one update reads keys from the next), down for 0.2 s, then
-        /// up; then two updates, so the game has seen it.
+        /// two updates (a scene shown in one update reads keys from the next), down for 0.2 s and two
+        /// more updates, so that a slow frame cannot take both the press and the release; then up,
+        /// and two updates, so the game has seen it.
         /// </summary>
         public void Press(string key)
         {
@@ -157,6 +158,7 @@ namespace MelmeVan.Tests
             xdotool("windowfocus " + window);
             xdotool("keydown " + key);
             Thread.Sleep(200);
+            Frames(2);
             xdotool("keyup " + key);
             Frames(2);
         }
