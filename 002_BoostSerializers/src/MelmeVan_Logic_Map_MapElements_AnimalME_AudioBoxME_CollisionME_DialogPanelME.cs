@@ -74,7 +74,7 @@ namespace BoostSerializers {
                 // List order is kept. Elements are written first to last and appended in that
                 // order when read. Each goes through the base serializer, so a component of any
                 // registered type carries its own record.
-                for (global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>.Enumerator enumerator = ((global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>)(castObj.Components)).GetEnumerator(); enumerator.MoveNext(); ) {
+                for (global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>.Enumerator enumerator = castObj.Components.GetEnumerator(); enumerator.MoveNext(); ) {
                     temp = enumerator.Current;
                     serializeElement = temp;
                     base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, ((Tomahawk.Runtime.Logic.XComponent)(serializeElement)));
@@ -84,17 +84,17 @@ namespace BoostSerializers {
             // A null ID is written as an empty string. After a round trip it comes back as "", not
             // null, so code that tests ID for null sees a difference between saved and loaded
             // elements.
-            writer.Write((((global::MelmeVan.Logic.Map.MapElement)(castObj)).ID != null) ? ((global::MelmeVan.Logic.Map.MapElement)(castObj)).ID : "");
+            writer.Write((castObj.ID != null) ? castObj.ID : "");
             // The layer enum is stored as its int value. Renumbering MapLayers members changes
             // what older data loads as.
-            writer.Write(((int)(((global::MelmeVan.Logic.Map.MapElement)(castObj)).Layer)));
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapOrientation);
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapSize);
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapPosition.x);
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapPosition.y);
+            writer.Write(((int)(castObj.Layer)));
+            writer.Write(castObj.MapOrientation);
+            writer.Write(castObj.MapSize);
+            writer.Write(castObj.MapPosition.x);
+            writer.Write(castObj.MapPosition.y);
             // A null InitialWayPoint is also stored as "" and reads back as "".
-            writer.Write((((global::MelmeVan.Logic.Map.MapElement)(castObj)).InitialWayPoint != null) ? ((global::MelmeVan.Logic.Map.MapElement)(castObj)).InitialWayPoint : "");
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).Active);
+            writer.Write((castObj.InitialWayPoint != null) ? castObj.InitialWayPoint : "");
+            writer.Write(castObj.Active);
             global::MelmeVan.Logic.Map.MapElements.AnimalME baseExpandedType = castObj;
             // Fields specific to AnimalME start here, after everything MapElement writes. The
             // three strings follow the same null-to-empty rule as ID.
@@ -140,7 +140,7 @@ namespace BoostSerializers {
                     // Each element is read by the base serializer in the same form
                     // SerializeObjectField wrote it, and it consumes that element's whole record.
                     tempComponentsvar = base.DeserializeObjectField<Tomahawk.Runtime.Logic.XComponent>(reader);
-                    ((global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>)(castObj.Components)).Add(tempComponentsvar);
+                    castObj.Components.Add(tempComponentsvar);
                     tempComponents_Count = (tempComponents_Count - 1);
                 }
             }
@@ -149,18 +149,18 @@ namespace BoostSerializers {
                 castObj.Components = null;
             }
             global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).ID = reader.ReadString();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).Layer = ((global::MelmeVan.Logic.Map.MapElement.MapLayers)(reader.ReadInt32()));
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapOrientation = reader.ReadSingle();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapSize = reader.ReadSingle();
+            castObj.ID = reader.ReadString();
+            castObj.Layer = ((global::MelmeVan.Logic.Map.MapElement.MapLayers)(reader.ReadInt32()));
+            castObj.MapOrientation = reader.ReadSingle();
+            castObj.MapSize = reader.ReadSingle();
             // MapPosition is a struct property, so it is filled in a local and assigned whole, for
             // the same reason as the rotation.
             global::MelmeVan.Logic.Map.MapElement.PositionStruct tempMapPosition = new global::MelmeVan.Logic.Map.MapElement.PositionStruct();
             tempMapPosition.x = reader.ReadSingle();
             tempMapPosition.y = reader.ReadSingle();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapPosition = tempMapPosition;
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).InitialWayPoint = reader.ReadString();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).Active = reader.ReadBoolean();
+            castObj.MapPosition = tempMapPosition;
+            castObj.InitialWayPoint = reader.ReadString();
+            castObj.Active = reader.ReadBoolean();
             global::MelmeVan.Logic.Map.MapElements.AnimalME baseExpandedType = castObj;
             // Strings come back as stored, so an ID or name saved from null reads as "".
             castObj.SpriteId = reader.ReadString();
@@ -223,7 +223,7 @@ namespace BoostSerializers {
                 writer.Write(castObj.Components.Count);
                 object serializeElement;
                 global::Tomahawk.Runtime.Logic.XComponent temp;
-                for (global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>.Enumerator enumerator = ((global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>)(castObj.Components)).GetEnumerator(); enumerator.MoveNext(); ) {
+                for (global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>.Enumerator enumerator = castObj.Components.GetEnumerator(); enumerator.MoveNext(); ) {
                     temp = enumerator.Current;
                     serializeElement = temp;
                     base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, ((Tomahawk.Runtime.Logic.XComponent)(serializeElement)));
@@ -231,14 +231,14 @@ namespace BoostSerializers {
             }
             global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
             // A null ID or InitialWayPoint is stored as "" and reads back as "".
-            writer.Write((((global::MelmeVan.Logic.Map.MapElement)(castObj)).ID != null) ? ((global::MelmeVan.Logic.Map.MapElement)(castObj)).ID : "");
-            writer.Write(((int)(((global::MelmeVan.Logic.Map.MapElement)(castObj)).Layer)));
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapOrientation);
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapSize);
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapPosition.x);
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapPosition.y);
-            writer.Write((((global::MelmeVan.Logic.Map.MapElement)(castObj)).InitialWayPoint != null) ? ((global::MelmeVan.Logic.Map.MapElement)(castObj)).InitialWayPoint : "");
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).Active);
+            writer.Write((castObj.ID != null) ? castObj.ID : "");
+            writer.Write(((int)(castObj.Layer)));
+            writer.Write(castObj.MapOrientation);
+            writer.Write(castObj.MapSize);
+            writer.Write(castObj.MapPosition.x);
+            writer.Write(castObj.MapPosition.y);
+            writer.Write((castObj.InitialWayPoint != null) ? castObj.InitialWayPoint : "");
+            writer.Write(castObj.Active);
             global::MelmeVan.Logic.Map.MapElements.AudioBoxME baseExpandedType = castObj;
             writer.Write(((castObj).SpriteId != null) ? (castObj).SpriteId : "");
             writer.Write(((castObj).Animation != null) ? (castObj).Animation : "");
@@ -273,7 +273,7 @@ namespace BoostSerializers {
                 Tomahawk.Runtime.Logic.XComponent tempComponentsvar;
                 while ((tempComponents_Count > 0)) {
                     tempComponentsvar = base.DeserializeObjectField<Tomahawk.Runtime.Logic.XComponent>(reader);
-                    ((global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>)(castObj.Components)).Add(tempComponentsvar);
+                    castObj.Components.Add(tempComponentsvar);
                     tempComponents_Count = (tempComponents_Count - 1);
                 }
             }
@@ -281,16 +281,16 @@ namespace BoostSerializers {
                 castObj.Components = null;
             }
             global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).ID = reader.ReadString();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).Layer = ((global::MelmeVan.Logic.Map.MapElement.MapLayers)(reader.ReadInt32()));
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapOrientation = reader.ReadSingle();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapSize = reader.ReadSingle();
+            castObj.ID = reader.ReadString();
+            castObj.Layer = ((global::MelmeVan.Logic.Map.MapElement.MapLayers)(reader.ReadInt32()));
+            castObj.MapOrientation = reader.ReadSingle();
+            castObj.MapSize = reader.ReadSingle();
             global::MelmeVan.Logic.Map.MapElement.PositionStruct tempMapPosition = new global::MelmeVan.Logic.Map.MapElement.PositionStruct();
             tempMapPosition.x = reader.ReadSingle();
             tempMapPosition.y = reader.ReadSingle();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapPosition = tempMapPosition;
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).InitialWayPoint = reader.ReadString();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).Active = reader.ReadBoolean();
+            castObj.MapPosition = tempMapPosition;
+            castObj.InitialWayPoint = reader.ReadString();
+            castObj.Active = reader.ReadBoolean();
             global::MelmeVan.Logic.Map.MapElements.AudioBoxME baseExpandedType = castObj;
             castObj.SpriteId = reader.ReadString();
             castObj.Animation = reader.ReadString();
@@ -347,7 +347,7 @@ namespace BoostSerializers {
                 writer.Write(castObj.Components.Count);
                 object serializeElement;
                 global::Tomahawk.Runtime.Logic.XComponent temp;
-                for (global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>.Enumerator enumerator = ((global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>)(castObj.Components)).GetEnumerator(); enumerator.MoveNext(); ) {
+                for (global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>.Enumerator enumerator = castObj.Components.GetEnumerator(); enumerator.MoveNext(); ) {
                     temp = enumerator.Current;
                     serializeElement = temp;
                     base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, ((Tomahawk.Runtime.Logic.XComponent)(serializeElement)));
@@ -355,14 +355,14 @@ namespace BoostSerializers {
             }
             global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
             // Null strings are stored as "".
-            writer.Write((((global::MelmeVan.Logic.Map.MapElement)(castObj)).ID != null) ? ((global::MelmeVan.Logic.Map.MapElement)(castObj)).ID : "");
-            writer.Write(((int)(((global::MelmeVan.Logic.Map.MapElement)(castObj)).Layer)));
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapOrientation);
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapSize);
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapPosition.x);
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapPosition.y);
-            writer.Write((((global::MelmeVan.Logic.Map.MapElement)(castObj)).InitialWayPoint != null) ? ((global::MelmeVan.Logic.Map.MapElement)(castObj)).InitialWayPoint : "");
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).Active);
+            writer.Write((castObj.ID != null) ? castObj.ID : "");
+            writer.Write(((int)(castObj.Layer)));
+            writer.Write(castObj.MapOrientation);
+            writer.Write(castObj.MapSize);
+            writer.Write(castObj.MapPosition.x);
+            writer.Write(castObj.MapPosition.y);
+            writer.Write((castObj.InitialWayPoint != null) ? castObj.InitialWayPoint : "");
+            writer.Write(castObj.Active);
             global::MelmeVan.Logic.Map.MapElements.CollisionME baseExpandedType = castObj;
             // Width, then height, then the flag. The reader takes them in the same order.
             writer.Write((castObj).CollisionWidth);
@@ -394,7 +394,7 @@ namespace BoostSerializers {
                 Tomahawk.Runtime.Logic.XComponent tempComponentsvar;
                 while ((tempComponents_Count > 0)) {
                     tempComponentsvar = base.DeserializeObjectField<Tomahawk.Runtime.Logic.XComponent>(reader);
-                    ((global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>)(castObj.Components)).Add(tempComponentsvar);
+                    castObj.Components.Add(tempComponentsvar);
                     tempComponents_Count = (tempComponents_Count - 1);
                 }
             }
@@ -402,16 +402,16 @@ namespace BoostSerializers {
                 castObj.Components = null;
             }
             global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).ID = reader.ReadString();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).Layer = ((global::MelmeVan.Logic.Map.MapElement.MapLayers)(reader.ReadInt32()));
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapOrientation = reader.ReadSingle();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapSize = reader.ReadSingle();
+            castObj.ID = reader.ReadString();
+            castObj.Layer = ((global::MelmeVan.Logic.Map.MapElement.MapLayers)(reader.ReadInt32()));
+            castObj.MapOrientation = reader.ReadSingle();
+            castObj.MapSize = reader.ReadSingle();
             global::MelmeVan.Logic.Map.MapElement.PositionStruct tempMapPosition = new global::MelmeVan.Logic.Map.MapElement.PositionStruct();
             tempMapPosition.x = reader.ReadSingle();
             tempMapPosition.y = reader.ReadSingle();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapPosition = tempMapPosition;
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).InitialWayPoint = reader.ReadString();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).Active = reader.ReadBoolean();
+            castObj.MapPosition = tempMapPosition;
+            castObj.InitialWayPoint = reader.ReadString();
+            castObj.Active = reader.ReadBoolean();
             global::MelmeVan.Logic.Map.MapElements.CollisionME baseExpandedType = castObj;
             castObj.CollisionWidth = reader.ReadSingle();
             castObj.CollisionHeight = reader.ReadSingle();
@@ -468,7 +468,7 @@ namespace BoostSerializers {
                 writer.Write(castObj.Components.Count);
                 object serializeElement;
                 global::Tomahawk.Runtime.Logic.XComponent temp;
-                for (global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>.Enumerator enumerator = ((global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>)(castObj.Components)).GetEnumerator(); enumerator.MoveNext(); ) {
+                for (global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>.Enumerator enumerator = castObj.Components.GetEnumerator(); enumerator.MoveNext(); ) {
                     temp = enumerator.Current;
                     serializeElement = temp;
                     base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, ((Tomahawk.Runtime.Logic.XComponent)(serializeElement)));
@@ -476,14 +476,14 @@ namespace BoostSerializers {
             }
             global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
             // Null strings are stored as "".
-            writer.Write((((global::MelmeVan.Logic.Map.MapElement)(castObj)).ID != null) ? ((global::MelmeVan.Logic.Map.MapElement)(castObj)).ID : "");
-            writer.Write(((int)(((global::MelmeVan.Logic.Map.MapElement)(castObj)).Layer)));
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapOrientation);
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapSize);
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapPosition.x);
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapPosition.y);
-            writer.Write((((global::MelmeVan.Logic.Map.MapElement)(castObj)).InitialWayPoint != null) ? ((global::MelmeVan.Logic.Map.MapElement)(castObj)).InitialWayPoint : "");
-            writer.Write(((global::MelmeVan.Logic.Map.MapElement)(castObj)).Active);
+            writer.Write((castObj.ID != null) ? castObj.ID : "");
+            writer.Write(((int)(castObj.Layer)));
+            writer.Write(castObj.MapOrientation);
+            writer.Write(castObj.MapSize);
+            writer.Write(castObj.MapPosition.x);
+            writer.Write(castObj.MapPosition.y);
+            writer.Write((castObj.InitialWayPoint != null) ? castObj.InitialWayPoint : "");
+            writer.Write(castObj.Active);
         }
         
         /// <summary>
@@ -510,7 +510,7 @@ namespace BoostSerializers {
                 Tomahawk.Runtime.Logic.XComponent tempComponentsvar;
                 while ((tempComponents_Count > 0)) {
                     tempComponentsvar = base.DeserializeObjectField<Tomahawk.Runtime.Logic.XComponent>(reader);
-                    ((global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>)(castObj.Components)).Add(tempComponentsvar);
+                    castObj.Components.Add(tempComponentsvar);
                     tempComponents_Count = (tempComponents_Count - 1);
                 }
             }
@@ -518,16 +518,16 @@ namespace BoostSerializers {
                 castObj.Components = null;
             }
             global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).ID = reader.ReadString();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).Layer = ((global::MelmeVan.Logic.Map.MapElement.MapLayers)(reader.ReadInt32()));
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapOrientation = reader.ReadSingle();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapSize = reader.ReadSingle();
+            castObj.ID = reader.ReadString();
+            castObj.Layer = ((global::MelmeVan.Logic.Map.MapElement.MapLayers)(reader.ReadInt32()));
+            castObj.MapOrientation = reader.ReadSingle();
+            castObj.MapSize = reader.ReadSingle();
             global::MelmeVan.Logic.Map.MapElement.PositionStruct tempMapPosition = new global::MelmeVan.Logic.Map.MapElement.PositionStruct();
             tempMapPosition.x = reader.ReadSingle();
             tempMapPosition.y = reader.ReadSingle();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).MapPosition = tempMapPosition;
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).InitialWayPoint = reader.ReadString();
-            ((global::MelmeVan.Logic.Map.MapElement)(castObj)).Active = reader.ReadBoolean();
+            castObj.MapPosition = tempMapPosition;
+            castObj.InitialWayPoint = reader.ReadString();
+            castObj.Active = reader.ReadBoolean();
         }
     }
 }
