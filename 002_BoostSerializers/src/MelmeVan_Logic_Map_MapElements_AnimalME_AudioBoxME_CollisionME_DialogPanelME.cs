@@ -80,7 +80,6 @@ namespace BoostSerializers {
                     base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, ((Tomahawk.Runtime.Logic.XComponent)(serializeElement)));
                 }
             }
-            global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
             // A null ID is written as an empty string. After a round trip it comes back as "", not
             // null, so code that tests ID for null sees a difference between saved and loaded
             // elements.
@@ -95,7 +94,6 @@ namespace BoostSerializers {
             // A null InitialWayPoint is also stored as "" and reads back as "".
             writer.Write((castObj.InitialWayPoint != null) ? castObj.InitialWayPoint : "");
             writer.Write(castObj.Active);
-            global::MelmeVan.Logic.Map.MapElements.AnimalME baseExpandedType = castObj;
             // Fields specific to AnimalME start here, after everything MapElement writes. The
             // three strings follow the same null-to-empty rule as ID.
             writer.Write(((castObj).SpriteId != null) ? (castObj).SpriteId : "");
@@ -148,7 +146,6 @@ namespace BoostSerializers {
                 // A false flag restores null, matching a source object whose Components was null.
                 castObj.Components = null;
             }
-            global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
             castObj.ID = reader.ReadString();
             castObj.Layer = ((global::MelmeVan.Logic.Map.MapElement.MapLayers)(reader.ReadInt32()));
             castObj.MapOrientation = reader.ReadSingle();
@@ -161,7 +158,6 @@ namespace BoostSerializers {
             castObj.MapPosition = tempMapPosition;
             castObj.InitialWayPoint = reader.ReadString();
             castObj.Active = reader.ReadBoolean();
-            global::MelmeVan.Logic.Map.MapElements.AnimalME baseExpandedType = castObj;
             // Strings come back as stored, so an ID or name saved from null reads as "".
             castObj.SpriteId = reader.ReadString();
             castObj.Animation = reader.ReadString();
@@ -229,7 +225,6 @@ namespace BoostSerializers {
                     base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, ((Tomahawk.Runtime.Logic.XComponent)(serializeElement)));
                 }
             }
-            global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
             // A null ID or InitialWayPoint is stored as "" and reads back as "".
             writer.Write((castObj.ID != null) ? castObj.ID : "");
             writer.Write(((int)(castObj.Layer)));
@@ -239,7 +234,6 @@ namespace BoostSerializers {
             writer.Write(castObj.MapPosition.y);
             writer.Write((castObj.InitialWayPoint != null) ? castObj.InitialWayPoint : "");
             writer.Write(castObj.Active);
-            global::MelmeVan.Logic.Map.MapElements.AudioBoxME baseExpandedType = castObj;
             writer.Write(((castObj).SpriteId != null) ? (castObj).SpriteId : "");
             writer.Write(((castObj).Animation != null) ? (castObj).Animation : "");
             writer.Write(((castObj).Effect != null) ? (castObj).Effect : "");
@@ -280,7 +274,6 @@ namespace BoostSerializers {
             else {
                 castObj.Components = null;
             }
-            global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
             castObj.ID = reader.ReadString();
             castObj.Layer = ((global::MelmeVan.Logic.Map.MapElement.MapLayers)(reader.ReadInt32()));
             castObj.MapOrientation = reader.ReadSingle();
@@ -291,7 +284,6 @@ namespace BoostSerializers {
             castObj.MapPosition = tempMapPosition;
             castObj.InitialWayPoint = reader.ReadString();
             castObj.Active = reader.ReadBoolean();
-            global::MelmeVan.Logic.Map.MapElements.AudioBoxME baseExpandedType = castObj;
             castObj.SpriteId = reader.ReadString();
             castObj.Animation = reader.ReadString();
             castObj.Effect = reader.ReadString();
@@ -353,7 +345,6 @@ namespace BoostSerializers {
                     base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, ((Tomahawk.Runtime.Logic.XComponent)(serializeElement)));
                 }
             }
-            global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
             // Null strings are stored as "".
             writer.Write((castObj.ID != null) ? castObj.ID : "");
             writer.Write(((int)(castObj.Layer)));
@@ -363,7 +354,6 @@ namespace BoostSerializers {
             writer.Write(castObj.MapPosition.y);
             writer.Write((castObj.InitialWayPoint != null) ? castObj.InitialWayPoint : "");
             writer.Write(castObj.Active);
-            global::MelmeVan.Logic.Map.MapElements.CollisionME baseExpandedType = castObj;
             // Width, then height, then the flag. The reader takes them in the same order.
             writer.Write((castObj).CollisionWidth);
             writer.Write((castObj).CollisionHeight);
@@ -401,7 +391,6 @@ namespace BoostSerializers {
             else {
                 castObj.Components = null;
             }
-            global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
             castObj.ID = reader.ReadString();
             castObj.Layer = ((global::MelmeVan.Logic.Map.MapElement.MapLayers)(reader.ReadInt32()));
             castObj.MapOrientation = reader.ReadSingle();
@@ -412,7 +401,6 @@ namespace BoostSerializers {
             castObj.MapPosition = tempMapPosition;
             castObj.InitialWayPoint = reader.ReadString();
             castObj.Active = reader.ReadBoolean();
-            global::MelmeVan.Logic.Map.MapElements.CollisionME baseExpandedType = castObj;
             castObj.CollisionWidth = reader.ReadSingle();
             castObj.CollisionHeight = reader.ReadSingle();
             // The record ends with the walkable flag.
@@ -474,7 +462,6 @@ namespace BoostSerializers {
                     base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, ((Tomahawk.Runtime.Logic.XComponent)(serializeElement)));
                 }
             }
-            global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
             // Null strings are stored as "".
             writer.Write((castObj.ID != null) ? castObj.ID : "");
             writer.Write(((int)(castObj.Layer)));
@@ -517,7 +504,6 @@ namespace BoostSerializers {
             else {
                 castObj.Components = null;
             }
-            global::MelmeVan.Logic.Map.MapElement baseType = ((global::MelmeVan.Logic.Map.MapElement)(castObj));
             castObj.ID = reader.ReadString();
             castObj.Layer = ((global::MelmeVan.Logic.Map.MapElement.MapLayers)(reader.ReadInt32()));
             castObj.MapOrientation = reader.ReadSingle();
