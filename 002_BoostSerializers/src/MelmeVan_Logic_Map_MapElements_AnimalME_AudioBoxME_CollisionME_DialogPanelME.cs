@@ -69,15 +69,13 @@ namespace BoostSerializers {
                 // The count goes before the elements so the reader knows how many nested objects
                 // follow. It must equal the number written by the loop below.
                 writer.Write(castObj.Components.Count);
-                object serializeElement;
                 global::Tomahawk.Runtime.Logic.XComponent temp;
                 // List order is kept. Elements are written first to last and appended in that
                 // order when read. Each goes through the base serializer, so a component of any
                 // registered type carries its own record.
                 for (global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>.Enumerator enumerator = castObj.Components.GetEnumerator(); enumerator.MoveNext(); ) {
                     temp = enumerator.Current;
-                    serializeElement = temp;
-                    base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, ((Tomahawk.Runtime.Logic.XComponent)(serializeElement)));
+                    base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, temp);
                 }
             }
             // A null ID is written as an empty string. After a round trip it comes back as "", not
@@ -217,12 +215,10 @@ namespace BoostSerializers {
             writer.Write((castObj.Components != null));
             if ((castObj.Components != null)) {
                 writer.Write(castObj.Components.Count);
-                object serializeElement;
                 global::Tomahawk.Runtime.Logic.XComponent temp;
                 for (global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>.Enumerator enumerator = castObj.Components.GetEnumerator(); enumerator.MoveNext(); ) {
                     temp = enumerator.Current;
-                    serializeElement = temp;
-                    base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, ((Tomahawk.Runtime.Logic.XComponent)(serializeElement)));
+                    base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, temp);
                 }
             }
             // A null ID or InitialWayPoint is stored as "" and reads back as "".
@@ -337,12 +333,10 @@ namespace BoostSerializers {
             writer.Write((castObj.Components != null));
             if ((castObj.Components != null)) {
                 writer.Write(castObj.Components.Count);
-                object serializeElement;
                 global::Tomahawk.Runtime.Logic.XComponent temp;
                 for (global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>.Enumerator enumerator = castObj.Components.GetEnumerator(); enumerator.MoveNext(); ) {
                     temp = enumerator.Current;
-                    serializeElement = temp;
-                    base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, ((Tomahawk.Runtime.Logic.XComponent)(serializeElement)));
+                    base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, temp);
                 }
             }
             // Null strings are stored as "".
@@ -454,12 +448,10 @@ namespace BoostSerializers {
             writer.Write((castObj.Components != null));
             if ((castObj.Components != null)) {
                 writer.Write(castObj.Components.Count);
-                object serializeElement;
                 global::Tomahawk.Runtime.Logic.XComponent temp;
                 for (global::System.Collections.Generic.List<Tomahawk.Runtime.Logic.XComponent>.Enumerator enumerator = castObj.Components.GetEnumerator(); enumerator.MoveNext(); ) {
                     temp = enumerator.Current;
-                    serializeElement = temp;
-                    base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, ((Tomahawk.Runtime.Logic.XComponent)(serializeElement)));
+                    base.SerializeObjectField<Tomahawk.Runtime.Logic.XComponent>(writer, temp);
                 }
             }
             // Null strings are stored as "".
