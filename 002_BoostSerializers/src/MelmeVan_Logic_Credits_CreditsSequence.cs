@@ -46,8 +46,8 @@ public class MelmeVan_Logic_Credits_CreditsSequence : BoostSerializer
     writer.Write (targetObj2Serialize.Elements!=null);
     if (targetObj2Serialize.Elements!=null) {
      
-    writer.Write (((System.Collections.Generic.List<CreditsElement>)targetObj2Serialize.Elements).Count);
-    foreach (CreditsElement item_Elements in (System.Collections.Generic.List<CreditsElement>)targetObj2Serialize.Elements)
+    writer.Write (targetObj2Serialize.Elements.Count);
+    foreach (CreditsElement item_Elements in targetObj2Serialize.Elements)
       base.SerializeObjectField<CreditsElement>(writer, item_Elements);
     }     
   }
@@ -65,7 +65,7 @@ public class MelmeVan_Logic_Credits_CreditsSequence : BoostSerializer
     while (count_Elements-->0)
     {
       CreditsElement child_Elements = base.DeserializeObjectField<CreditsElement>(reader);
-      ((System.Collections.Generic.List<CreditsElement>)targetObj2Serialize.Elements).Add(child_Elements);
+      targetObj2Serialize.Elements.Add(child_Elements);
     }
     }
     else

@@ -46,17 +46,17 @@ public class MelmeVan_Logic_Map_Map : BoostSerializer
     writer.Write (targetObj2Serialize.MapElements!=null);
     if (targetObj2Serialize.MapElements!=null) {
      
-    writer.Write (((System.Collections.Generic.List<MapElement>)targetObj2Serialize.MapElements).Count);
-    foreach (MapElement item_MapElements in (System.Collections.Generic.List<MapElement>)targetObj2Serialize.MapElements)
+    writer.Write (targetObj2Serialize.MapElements.Count);
+    foreach (MapElement item_MapElements in targetObj2Serialize.MapElements)
       base.SerializeObjectField<MapElement>(writer, item_MapElements);
     }
     writer.Write (targetObj2Serialize.SpriteCatalogs!=null);
     if (targetObj2Serialize.SpriteCatalogs!=null) {
      
-    writer.Write (((System.Collections.Generic.List<string>)targetObj2Serialize.SpriteCatalogs).Count);
+    writer.Write (targetObj2Serialize.SpriteCatalogs.Count);
     // Null catalog names are written as "", so the loaded list keeps its length but holds empty
     // strings where nulls were.
-    foreach (string item_SpriteCatalogs in (System.Collections.Generic.List<string>)targetObj2Serialize.SpriteCatalogs)
+    foreach (string item_SpriteCatalogs in targetObj2Serialize.SpriteCatalogs)
       writer.Write(item_SpriteCatalogs!=null?item_SpriteCatalogs:"");
     }
     // These four values sit between the catalog list and the script list, so a change to either
@@ -68,8 +68,8 @@ public class MelmeVan_Logic_Map_Map : BoostSerializer
     writer.Write (targetObj2Serialize.ScriptSequences!=null);
     if (targetObj2Serialize.ScriptSequences!=null) {
      
-    writer.Write (((System.Collections.Generic.List<MelmeVan.Logic.Scripts.Script>)targetObj2Serialize.ScriptSequences).Count);
-    foreach (MelmeVan.Logic.Scripts.Script item_ScriptSequences in (System.Collections.Generic.List<MelmeVan.Logic.Scripts.Script>)targetObj2Serialize.ScriptSequences)
+    writer.Write (targetObj2Serialize.ScriptSequences.Count);
+    foreach (MelmeVan.Logic.Scripts.Script item_ScriptSequences in targetObj2Serialize.ScriptSequences)
       base.SerializeObjectField<MelmeVan.Logic.Scripts.Script>(writer, item_ScriptSequences);
     }     
   }
@@ -87,7 +87,7 @@ public class MelmeVan_Logic_Map_Map : BoostSerializer
     while (count_MapElements-->0)
     {
       MapElement child_MapElements = base.DeserializeObjectField<MapElement>(reader);
-      ((System.Collections.Generic.List<MapElement>)targetObj2Serialize.MapElements).Add(child_MapElements);
+      targetObj2Serialize.MapElements.Add(child_MapElements);
     }
     }
     else
@@ -101,7 +101,7 @@ public class MelmeVan_Logic_Map_Map : BoostSerializer
     while (count_SpriteCatalogs-->0)
     {
       string child_SpriteCatalogs = reader.ReadString();
-      ((System.Collections.Generic.List<string>)targetObj2Serialize.SpriteCatalogs).Add(child_SpriteCatalogs);
+      targetObj2Serialize.SpriteCatalogs.Add(child_SpriteCatalogs);
     }
     }
     else
@@ -119,7 +119,7 @@ public class MelmeVan_Logic_Map_Map : BoostSerializer
     while (count_ScriptSequences-->0)
     {
       MelmeVan.Logic.Scripts.Script child_ScriptSequences = base.DeserializeObjectField<MelmeVan.Logic.Scripts.Script>(reader);
-      ((System.Collections.Generic.List<MelmeVan.Logic.Scripts.Script>)targetObj2Serialize.ScriptSequences).Add(child_ScriptSequences);
+      targetObj2Serialize.ScriptSequences.Add(child_ScriptSequences);
     }
     }
     else
