@@ -41,25 +41,25 @@ public class MelmeVan_Logic_Credits_CreditsScene : BoostSerializer
    CreditsScene targetObj2Serialize = targetObj as CreditsScene;
     
     
-    ((XUIObject)targetObj2Serialize).UIName = reader.ReadString();
+    targetObj2Serialize.UIName = reader.ReadString();
     // A false flag leaves ChildControls null. True is followed by an Int32 count, and a count of
     // zero gives an empty list, not null.
     if (reader.ReadBoolean())
     {
-    ((XUIControl)targetObj2Serialize).ChildControls = new SerializableList<XUIControl>();
+    targetObj2Serialize.ChildControls = new SerializableList<XUIControl>();
     int count_ChildControls = reader.ReadInt32();
     while (count_ChildControls-->0)
     {
       XUIControl child_ChildControls = base.DeserializeObjectField<XUIControl>(reader);
-      ((System.Collections.Generic.List<XUIControl>)((XUIControl)targetObj2Serialize).ChildControls).Add(child_ChildControls);
+      targetObj2Serialize.ChildControls.Add(child_ChildControls);
     }
     }
     else
     {
-    ((XUIControl)targetObj2Serialize).ChildControls = null;
+    targetObj2Serialize.ChildControls = null;
     }
-    ((XUIScene)targetObj2Serialize).CanvasLayer = (Tomahawk.Runtime.Canvas.CanvasManager.CanvasLayers)reader.ReadInt32();
-    ((XUIScene)targetObj2Serialize).Timeline = base.DeserializeObjectField<Tomahawk.Runtime.Timeline.Timeline>(reader);
+    targetObj2Serialize.CanvasLayer = (Tomahawk.Runtime.Canvas.CanvasManager.CanvasLayers)reader.ReadInt32();
+    targetObj2Serialize.Timeline = base.DeserializeObjectField<Tomahawk.Runtime.Timeline.Timeline>(reader);
     
     // Filled in a local and assigned once, so the scene receives all three input settings
     // together.
@@ -67,7 +67,7 @@ public class MelmeVan_Logic_Credits_CreditsScene : BoostSerializer
     FakeFilled_InputConfig.Enabled = reader.ReadBoolean();
     FakeFilled_InputConfig.Keyboard = reader.ReadBoolean();
     FakeFilled_InputConfig.Player = (XUIScene.PlayerInputFilter)reader.ReadInt32();
-    ((XUIScene)targetObj2Serialize).InputConfig = FakeFilled_InputConfig;
+    targetObj2Serialize.InputConfig = FakeFilled_InputConfig;
     targetObj2Serialize.SequenceArchetype = reader.ReadString();
   }
 }
