@@ -41,7 +41,7 @@ public class MelmeVan_Logic_Credits_CategoryElement : BoostSerializer
     
     
     // A null Value is written as an empty string, so it reads back as "" rather than null.
-    writer.Write(((CreditsElement)targetObj2Serialize).Value!=null?((CreditsElement)targetObj2Serialize).Value:"");
+    writer.Write(targetObj2Serialize.Value!=null?targetObj2Serialize.Value:"");
   }
   
   public override void DeserializeInner(EndianBinaryReader reader, object targetObj)
@@ -49,7 +49,7 @@ public class MelmeVan_Logic_Credits_CategoryElement : BoostSerializer
    CategoryElement targetObj2Serialize = targetObj as CategoryElement;
     
     
-    ((CreditsElement)targetObj2Serialize).Value = reader.ReadString();
+    targetObj2Serialize.Value = reader.ReadString();
   }
 }
 }

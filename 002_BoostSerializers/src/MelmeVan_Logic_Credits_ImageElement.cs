@@ -40,7 +40,7 @@ public class MelmeVan_Logic_Credits_ImageElement : BoostSerializer
     
     
     // A null Value is written as an empty string and therefore loads back as "" instead of null.
-    writer.Write(((CreditsElement)targetObj2Serialize).Value!=null?((CreditsElement)targetObj2Serialize).Value:"");
+    writer.Write(targetObj2Serialize.Value!=null?targetObj2Serialize.Value:"");
   }
   
   public override void DeserializeInner(EndianBinaryReader reader, object targetObj)
@@ -48,7 +48,7 @@ public class MelmeVan_Logic_Credits_ImageElement : BoostSerializer
    ImageElement targetObj2Serialize = targetObj as ImageElement;
     
     
-    ((CreditsElement)targetObj2Serialize).Value = reader.ReadString();
+    targetObj2Serialize.Value = reader.ReadString();
   }
 }
 }

@@ -41,7 +41,7 @@ public class MelmeVan_Logic_Credits_LineElement : BoostSerializer
     
     
     // Null is replaced by an empty string on write, so a saved null Value reads back as "".
-    writer.Write(((CreditsElement)targetObj2Serialize).Value!=null?((CreditsElement)targetObj2Serialize).Value:"");
+    writer.Write(targetObj2Serialize.Value!=null?targetObj2Serialize.Value:"");
   }
   
   public override void DeserializeInner(EndianBinaryReader reader, object targetObj)
@@ -49,7 +49,7 @@ public class MelmeVan_Logic_Credits_LineElement : BoostSerializer
    LineElement targetObj2Serialize = targetObj as LineElement;
     
     
-    ((CreditsElement)targetObj2Serialize).Value = reader.ReadString();
+    targetObj2Serialize.Value = reader.ReadString();
   }
 }
 }

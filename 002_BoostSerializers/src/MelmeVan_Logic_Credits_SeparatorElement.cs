@@ -41,7 +41,7 @@ public class MelmeVan_Logic_Credits_SeparatorElement : BoostSerializer
     
     // Null is stored as an empty string and reading never restores null, so code that checks Value
     // for null sees "" instead.
-    writer.Write(((CreditsElement)targetObj2Serialize).Value!=null?((CreditsElement)targetObj2Serialize).Value:"");
+    writer.Write(targetObj2Serialize.Value!=null?targetObj2Serialize.Value:"");
   }
   
   public override void DeserializeInner(EndianBinaryReader reader, object targetObj)
@@ -49,7 +49,7 @@ public class MelmeVan_Logic_Credits_SeparatorElement : BoostSerializer
    SeparatorElement targetObj2Serialize = targetObj as SeparatorElement;
     
     
-    ((CreditsElement)targetObj2Serialize).Value = reader.ReadString();
+    targetObj2Serialize.Value = reader.ReadString();
   }
 }
 }
