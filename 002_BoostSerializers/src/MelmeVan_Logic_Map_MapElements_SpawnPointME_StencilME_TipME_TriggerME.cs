@@ -111,13 +111,13 @@ namespace BoostSerializers
         /// </summary>
         public override void DeserializeInner(EndianBinaryReader reader, object targetObj)
         {
-            var source = targetObj as SpawnPointME;
-            source.DefaultLocation.X = reader.ReadSingle();
-            source.DefaultLocation.Y = reader.ReadSingle();
-            source.DefaultLocation.Z = reader.ReadSingle();
-            source.DefaultScale.X = reader.ReadSingle();
-            source.DefaultScale.Y = reader.ReadSingle();
-            source.DefaultScale.Z = reader.ReadSingle();
+            var target = targetObj as SpawnPointME;
+            target.DefaultLocation.X = reader.ReadSingle();
+            target.DefaultLocation.Y = reader.ReadSingle();
+            target.DefaultLocation.Z = reader.ReadSingle();
+            target.DefaultScale.X = reader.ReadSingle();
+            target.DefaultScale.Y = reader.ReadSingle();
+            target.DefaultScale.Z = reader.ReadSingle();
             // The rotation is built in a local and assigned once, rather than set member by member
             // as location and scale are.
             var quat = new Microsoft.Xna.Framework.Quaternion();
@@ -125,19 +125,19 @@ namespace BoostSerializers
             quat.Y = reader.ReadSingle();
             quat.Z = reader.ReadSingle();
             quat.W = reader.ReadSingle();
-            source.DefaultRotation = quat;
+            target.DefaultRotation = quat;
 
             //DESERIALIZANDO LA LISTA DE COMPONENTES
             if (reader.ReadBoolean())
             {
-                source.Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
+                target.Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
                 int numElements = reader.ReadInt32();
                 // A count of zero or a negative count leaves the list empty; no components are
                 // read.
                 while (numElements > 0)
                 {
                     var component = base.DeserializeObjectField<Tomahawk.Runtime.Logic.XComponent>(reader);
-                    source.Components.Add(component);
+                    target.Components.Add(component);
                     numElements--;
                 }
             }
@@ -145,25 +145,25 @@ namespace BoostSerializers
             {
                 // A false flag means no count follows in the stream, and Components is set back to
                 // null.
-                source.Components = null;
+                target.Components = null;
             }
 
-            source.ID = reader.ReadString();
-            source.Layer = (MapElement.MapLayers)reader.ReadInt32();
-            source.MapOrientation = reader.ReadSingle();
-            source.MapSize = reader.ReadSingle();
+            target.ID = reader.ReadString();
+            target.Layer = (MapElement.MapLayers)reader.ReadInt32();
+            target.MapOrientation = reader.ReadSingle();
+            target.MapSize = reader.ReadSingle();
             // MapPosition is assembled in a local struct and then assigned, because it is read as
             // two separate floats.
             var pos = new MapElement.PositionStruct();
             pos.x = reader.ReadSingle();
             pos.y = reader.ReadSingle();
-            source.MapPosition = pos;
-            source.InitialWayPoint = reader.ReadString();
-            source.Active = reader.ReadBoolean();
+            target.MapPosition = pos;
+            target.InitialWayPoint = reader.ReadString();
+            target.Active = reader.ReadBoolean();
 
-            source.StartMovementDirection = (PlayerPawn.AutoMovementDirections)reader.ReadInt32();
-            source.StartingTime = reader.ReadSingle();
-            source.Anchor = reader.ReadInt32();
+            target.StartMovementDirection = (PlayerPawn.AutoMovementDirections)reader.ReadInt32();
+            target.StartingTime = reader.ReadSingle();
+            target.Anchor = reader.ReadInt32();
         }
     }
 
@@ -242,47 +242,47 @@ namespace BoostSerializers
 
         public override void DeserializeInner(EndianBinaryReader reader, object targetObj)
         {
-            var source = targetObj as StencilME;
-            source.DefaultLocation.X = reader.ReadSingle();
-            source.DefaultLocation.Y = reader.ReadSingle();
-            source.DefaultLocation.Z = reader.ReadSingle();
-            source.DefaultScale.X = reader.ReadSingle();
-            source.DefaultScale.Y = reader.ReadSingle();
-            source.DefaultScale.Z = reader.ReadSingle();
+            var target = targetObj as StencilME;
+            target.DefaultLocation.X = reader.ReadSingle();
+            target.DefaultLocation.Y = reader.ReadSingle();
+            target.DefaultLocation.Z = reader.ReadSingle();
+            target.DefaultScale.X = reader.ReadSingle();
+            target.DefaultScale.Y = reader.ReadSingle();
+            target.DefaultScale.Z = reader.ReadSingle();
             var quat = new Microsoft.Xna.Framework.Quaternion();
             quat.X = reader.ReadSingle();
             quat.Y = reader.ReadSingle();
             quat.Z = reader.ReadSingle();
             quat.W = reader.ReadSingle();
-            source.DefaultRotation = quat;
+            target.DefaultRotation = quat;
 
             //DESERIALIZANDO LA LISTA DE COMPONENTES
             if (reader.ReadBoolean())
             {
-                source.Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
+                target.Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
                 int numElements = reader.ReadInt32();
                 while (numElements > 0)
                 {
                     var component = base.DeserializeObjectField<Tomahawk.Runtime.Logic.XComponent>(reader);
-                    source.Components.Add(component);
+                    target.Components.Add(component);
                     numElements--;
                 }
             }
             else
             {
-                source.Components = null;
+                target.Components = null;
             }
 
-            source.ID = reader.ReadString();
-            source.Layer = (MapElement.MapLayers)reader.ReadInt32();
-            source.MapOrientation = reader.ReadSingle();
-            source.MapSize = reader.ReadSingle();
+            target.ID = reader.ReadString();
+            target.Layer = (MapElement.MapLayers)reader.ReadInt32();
+            target.MapOrientation = reader.ReadSingle();
+            target.MapSize = reader.ReadSingle();
             var pos = new MapElement.PositionStruct();
             pos.x = reader.ReadSingle();
             pos.y = reader.ReadSingle();
-            source.MapPosition = pos;
-            source.InitialWayPoint = reader.ReadString();
-            source.Active = reader.ReadBoolean();
+            target.MapPosition = pos;
+            target.InitialWayPoint = reader.ReadString();
+            target.Active = reader.ReadBoolean();
         }
     }
 
@@ -366,54 +366,54 @@ namespace BoostSerializers
 
         public override void DeserializeInner(EndianBinaryReader reader, object targetObj)
         {
-            var source = targetObj as TipME;
-            source.DefaultLocation.X = reader.ReadSingle();
-            source.DefaultLocation.Y = reader.ReadSingle();
-            source.DefaultLocation.Z = reader.ReadSingle();
-            source.DefaultScale.X = reader.ReadSingle();
-            source.DefaultScale.Y = reader.ReadSingle();
-            source.DefaultScale.Z = reader.ReadSingle();
+            var target = targetObj as TipME;
+            target.DefaultLocation.X = reader.ReadSingle();
+            target.DefaultLocation.Y = reader.ReadSingle();
+            target.DefaultLocation.Z = reader.ReadSingle();
+            target.DefaultScale.X = reader.ReadSingle();
+            target.DefaultScale.Y = reader.ReadSingle();
+            target.DefaultScale.Z = reader.ReadSingle();
             var quat = new Microsoft.Xna.Framework.Quaternion();
             quat.X = reader.ReadSingle();
             quat.Y = reader.ReadSingle();
             quat.Z = reader.ReadSingle();
             quat.W = reader.ReadSingle();
-            source.DefaultRotation = quat;
+            target.DefaultRotation = quat;
 
             //DESERIALIZANDO LA LISTA DE COMPONENTES
             if (reader.ReadBoolean())
             {
-                source.Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
+                target.Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
                 int numElements = reader.ReadInt32();
                 while (numElements > 0)
                 {
                     var component = base.DeserializeObjectField<Tomahawk.Runtime.Logic.XComponent>(reader);
-                    source.Components.Add(component);
+                    target.Components.Add(component);
                     numElements--;
                 }
             }
             else
             {
-                source.Components = null;
+                target.Components = null;
             }
 
-            source.ID = reader.ReadString();
-            source.Layer = (MapElement.MapLayers)reader.ReadInt32();
-            source.MapOrientation = reader.ReadSingle();
-            source.MapSize = reader.ReadSingle();
+            target.ID = reader.ReadString();
+            target.Layer = (MapElement.MapLayers)reader.ReadInt32();
+            target.MapOrientation = reader.ReadSingle();
+            target.MapSize = reader.ReadSingle();
             var pos = new MapElement.PositionStruct();
             pos.x = reader.ReadSingle();
             pos.y = reader.ReadSingle();
-            source.MapPosition = pos;
-            source.InitialWayPoint = reader.ReadString();
-            source.Active = reader.ReadBoolean();
+            target.MapPosition = pos;
+            target.InitialWayPoint = reader.ReadString();
+            target.Active = reader.ReadBoolean();
           
             // Tip-specific fields are read after Active, in the order they were written.
-            source.SpriteId = reader.ReadString();
-            source.Animation = reader.ReadString();
-            source.Effect = reader.ReadString();
-            source.ThreesholdDistance = reader.ReadSingle();
-            source.TipName = reader.ReadString();
+            target.SpriteId = reader.ReadString();
+            target.Animation = reader.ReadString();
+            target.Effect = reader.ReadString();
+            target.ThreesholdDistance = reader.ReadSingle();
+            target.TipName = reader.ReadString();
         }
     }
 
@@ -502,56 +502,56 @@ namespace BoostSerializers
 
         public override void DeserializeInner(EndianBinaryReader reader, object targetObj)
         {
-            var source = targetObj as TriggerME;
-            source.DefaultLocation.X = reader.ReadSingle();
-            source.DefaultLocation.Y = reader.ReadSingle();
-            source.DefaultLocation.Z = reader.ReadSingle();
-            source.DefaultScale.X = reader.ReadSingle();
-            source.DefaultScale.Y = reader.ReadSingle();
-            source.DefaultScale.Z = reader.ReadSingle();
+            var target = targetObj as TriggerME;
+            target.DefaultLocation.X = reader.ReadSingle();
+            target.DefaultLocation.Y = reader.ReadSingle();
+            target.DefaultLocation.Z = reader.ReadSingle();
+            target.DefaultScale.X = reader.ReadSingle();
+            target.DefaultScale.Y = reader.ReadSingle();
+            target.DefaultScale.Z = reader.ReadSingle();
             var quat = new Microsoft.Xna.Framework.Quaternion();
             quat.X = reader.ReadSingle();
             quat.Y = reader.ReadSingle();
             quat.Z = reader.ReadSingle();
             quat.W = reader.ReadSingle();
-            source.DefaultRotation = quat;
+            target.DefaultRotation = quat;
 
             //DESERIALIZANDO LA LISTA DE COMPONENTES
             if (reader.ReadBoolean())
             {
-                source.Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
+                target.Components = new SerializableList<Tomahawk.Runtime.Logic.XComponent>();
                 int numElements = reader.ReadInt32();
                 while (numElements > 0)
                 {
                     var component = base.DeserializeObjectField<Tomahawk.Runtime.Logic.XComponent>(reader);
-                    source.Components.Add(component);
+                    target.Components.Add(component);
                     numElements--;
                 }
             }
             else
             {
-                source.Components = null;
+                target.Components = null;
             }
 
-            source.ID = reader.ReadString();
-            source.Layer = (MapElement.MapLayers)reader.ReadInt32();
-            source.MapOrientation = reader.ReadSingle();
-            source.MapSize = reader.ReadSingle();
+            target.ID = reader.ReadString();
+            target.Layer = (MapElement.MapLayers)reader.ReadInt32();
+            target.MapOrientation = reader.ReadSingle();
+            target.MapSize = reader.ReadSingle();
             var pos = new MapElement.PositionStruct();
             pos.x = reader.ReadSingle();
             pos.y = reader.ReadSingle();
-            source.MapPosition = pos;
-            source.InitialWayPoint = reader.ReadString();
-            source.Active = reader.ReadBoolean();
+            target.MapPosition = pos;
+            target.InitialWayPoint = reader.ReadString();
+            target.Active = reader.ReadBoolean();
 
             // Trigger-specific fields are read after Active. A null ScriptPath or ScriptID was
             // written as "", so they come back as "" rather than null.
-            source.ScriptPath = reader.ReadString();
-            source.ScriptID = reader.ReadString();
-            source.RepeatTimes = reader.ReadInt32();
-            source.XDistance = reader.ReadSingle();
-            source.YDistance = reader.ReadSingle();
-            source.Enabled = reader.ReadBoolean();
+            target.ScriptPath = reader.ReadString();
+            target.ScriptID = reader.ReadString();
+            target.RepeatTimes = reader.ReadInt32();
+            target.XDistance = reader.ReadSingle();
+            target.YDistance = reader.ReadSingle();
+            target.Enabled = reader.ReadBoolean();
         }
     }
 }
